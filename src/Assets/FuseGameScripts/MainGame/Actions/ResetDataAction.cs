@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResetDataAction : Action {
+
+	public override void OnEnter(){
+		MGData.clean();
+	}
+
+}

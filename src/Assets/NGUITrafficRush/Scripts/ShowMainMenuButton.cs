@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class ShowMainMenuButton : MonoBehaviour 
+{
+	public GameObject button;
+
+	void OnEnable()
+	{
+        foreach (var level in UILevelCompleted.Levels)
+        {
+            UILevelCompleted.CompletLevel(level);
+            Debug.Log(level);
+		}
+
+        foreach (var level in UILevelCompleted.Levels)
+        {
+            if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(string.Format("{0}_Completed", level)) == 0)
+		    {
+			    NGUITools.SetActive(button, false);
+			    return;
+		    }
+		}
+        NGUITools.SetActive(button, true);
+	}
+}

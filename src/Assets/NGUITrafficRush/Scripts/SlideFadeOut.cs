@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SlideFadeOut : MonoBehaviour 
+{
+	void OnClick()
+	{
+		StartDeviceHoldingTut.fadeInUI = false;
+	}
+}

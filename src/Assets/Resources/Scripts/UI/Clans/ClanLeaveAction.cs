@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClanLeaveAction : MonoBehaviour {
+	public ClanServerHandler clanServerHandler;
+	
+	void OnClick() {
+		clanServerHandler.leaveClan();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ClanLoadAction : MonoBehaviour {
+	public ClanInfoCollector clanInfo;
+	public ClanServerHandler clanServerHandler;
+	
+	void OnClick(){
+		clanServerHandler.loadClan();
+		clanInfo.setClanInfo(clanServerHandler.currentClan);
+	}
+}

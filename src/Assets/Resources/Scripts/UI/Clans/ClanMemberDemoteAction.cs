@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClanMemberDemoteAction : MonoBehaviour {
+	public ClanMemberMenuHandler cma;
+	
+	void OnClick(){
+		cma.Demote();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClanMemberKickAction : MonoBehaviour {
+	public ClanMemberMenuHandler cma;
+	
+	void OnClick(){
+		cma.Kick();
+	}
+}

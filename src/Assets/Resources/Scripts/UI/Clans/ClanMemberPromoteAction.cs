@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClanMemberPromoteAction : MonoBehaviour {
+	public ClanMemberMenuHandler cma;
+
+	void OnClick() {
+		cma.PromoteSoldier();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClanRefreshAction : MonoBehaviour {
+	public ClanServerHandler serverHandler;
+	
+	void OnClick() {
+		serverHandler.loadClan();
+	}
+}

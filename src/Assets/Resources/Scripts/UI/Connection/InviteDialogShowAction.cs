@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class InviteDialogShowAction : MonoBehaviour {
+	
+	public ChatPlayerActions chatPlayerActions;
+	
+	void OnClick(){
+		chatPlayerActions.showInviteDialog();
+		
+	}
+}

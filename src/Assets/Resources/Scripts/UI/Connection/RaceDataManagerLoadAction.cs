@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RaceDataManagerLoadAction : MonoBehaviour {
+	
+	public RaceDataMessageManager manager;
+	void OnClick () {
+		manager.LoadRaces();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SelectCurrentCarUI : MonoBehaviour {
+    void OnClick() {
+        CarDealerManager.Singleton.updateSelectedCar();
+        Events.instance.Raise(new CarSelectedEvent(GameManager.Player.car));
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GUIInputPlayerName : MonoBehaviour 
+{
+		public UIInput input;
+	
+		void Start () 
+		{
+			input.text = PlayerLocalData.Name;
+		}
+}

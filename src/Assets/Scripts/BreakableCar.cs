@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BreakableCar : MonoBehaviour
+{
+    public string carType = string.Empty;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CarComponentManager : MonoBehaviour
+{
+	[CarComponentList]
+	public CarComponentList componentList = new CarComponentList ();
+}

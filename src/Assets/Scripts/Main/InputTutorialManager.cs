@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class InputTutorialManager : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+
+}

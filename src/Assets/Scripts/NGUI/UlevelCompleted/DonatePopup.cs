@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DonatePopupButton : MonoBehaviour {
+
+	public ChatMessageDefinition msr;
+	
+	void OnClick () {
+		print ("clicked");
+		msr.ToggleDonatePopup (this);
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class InputTest : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

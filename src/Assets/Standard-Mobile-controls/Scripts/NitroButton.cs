@@ -1,0 +1,10 @@
+using RG.TG;
+using UnityEngine;
+
+public class NitroButton : MonoBehaviour
+{
+    void OnEnable()
+    {
+        if (GameManager.interfaceSettings != null) GameManager.interfaceSettings.setPositions();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[RequireComponent(typeof(BoxCollider))]
+public class UIScrollList : MonoBehaviour
+{	
+	public UIPanel panel;
+
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UISpriteColorChanger : MonoBehaviour {
+	
+	public UISprite	element;
+	public Color color;
+	
+	void OnClick () {
+		element.color = color;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UISpriteColorChangerOnEnable : MonoBehaviour {
+	
+	public UISprite	element;
+	public Color color;
+	
+	void OnEnable () {
+		element.color = color;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ChatSendButtonAction : MonoBehaviour
+{
+	public ChatInput chatInput;
+
+	void OnClick()
+	{
+		chatInput.OnSubmit();
+	}
+}

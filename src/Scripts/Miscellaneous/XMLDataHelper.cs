@@ -1,0 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
+public class XMLDataHelper
+{
+    public delegate void XMLCallback(string xmlData);
+
+    public static IEnumerator getXMLData(XMLCallback call, string fileName)
+    {
+        if (fileName != null && fileName.Length > 0 && fileName.Contains(".xml"))
+        {
+            WWW www = new WWW("https://storage.example/datacontainer/" + fileName);
+            yield return www;
+            while (!www.isDone) yield return null;
+            call(www.data);
+            
+            www.Dispose();
+            www = null;
+            Resources.UnloadUnusedAssets();
+        }
+        else
+        {
+            call(string.Empty);
+        }
+
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Collectable : MonoBehaviour {
+
+    public abstract void Pickup ();
+}

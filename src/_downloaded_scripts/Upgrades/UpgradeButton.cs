@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UpgradeButton : MonoBehaviour
+{
+    public UpgradeUI upgradeUI;
+
+    private void OnClick()
+    {
+        upgradeUI.Upgrade();
+    }
+}

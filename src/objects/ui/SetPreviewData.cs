@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetPreviewData : MonoBehaviour
+{
+	private void OnClick()
+	{
+		GameManager.previewSceneData.SceneName = "Garage2_Tutorial";
+	}
+}
