@@ -132,13 +132,13 @@ public class BadConnectionWarning : MonoBehaviour
 
 	private const string SERVER_ERROR_SENDER_ID = "server_error";
 
-	private UIShowDialogEvent restartAppDialog = new UIShowDialogEvent("restart_app", "An error has occured", "Please restart the app", string.Empty, string.Empty, visible: true, "OK", cancelable: false, "Cancel", "main_menu");
+	private UIShowDialogEvent restartAppDialog = new UIShowDialogEvent("restart_app", "An error has occured", "Please restart the app", string.Empty, string.Empty, buttonGoEnabled: true, "OK", buttonCancelEnabled: false, "Cancel", "main_menu");
 
-	private UIShowDialogEvent internetReachabilityDialog = new UIShowDialogEvent("internet_reachability", "OOPS!", "YOU ARE NOT CONNECTED TO THE INTERNET.", string.Empty, string.Empty, visible: true, "OK", cancelable: false);
+	private UIShowDialogEvent internetReachabilityDialog = new UIShowDialogEvent("internet_reachability", "OOPS!", "YOU ARE NOT CONNECTED TO THE INTERNET.", string.Empty, string.Empty, buttonGoEnabled: true, "OK", buttonCancelEnabled: false);
 
-	private UIShowDialogEvent retryingConnectionDialog = new UIShowDialogEvent("internet_reachability", "CONNECTING", "RESTORING CONNECTION TO DATABASE.", string.Empty, string.Empty, visible: true, "OK", cancelable: false);
+	private UIShowDialogEvent retryingConnectionDialog = new UIShowDialogEvent("internet_reachability", "CONNECTING", "RESTORING CONNECTION TO DATABASE.", string.Empty, string.Empty, buttonGoEnabled: true, "OK", buttonCancelEnabled: false);
 
-	private UIShowDialogEvent serverErrorDialog = new UIShowDialogEvent("internet_reachability", "SERVER ERROR", "RESTORING CONNECTION TO DATABASE.", string.Empty, string.Empty, visible: true, "Retry", cancelable: true);
+	private UIShowDialogEvent serverErrorDialog = new UIShowDialogEvent("internet_reachability", "SERVER ERROR", "RESTORING CONNECTION TO DATABASE.", string.Empty, string.Empty, buttonGoEnabled: true, "Retry", buttonCancelEnabled: true);
 
 	public static BadConnectionWarning Singleton { get; private set; }
 
@@ -210,7 +210,7 @@ public class BadConnectionWarning : MonoBehaviour
 			}
 			else
 			{
-				DialogStackManager.Singleton.AddDialogToStack(internetReachabilityDialog);
+				DialogStackManager.Singleton.AddDialogToStack(internetReachabilityDialog, false);
 			}
 			offlineModeIsActive = true;
 		}
@@ -222,7 +222,7 @@ public class BadConnectionWarning : MonoBehaviour
 			}
 			else
 			{
-				DialogStackManager.Singleton.AddDialogToStack(retryingConnectionDialog);
+				DialogStackManager.Singleton.AddDialogToStack(retryingConnectionDialog, false);
 			}
 		}
 		else
@@ -234,14 +234,14 @@ public class BadConnectionWarning : MonoBehaviour
 			}
 			else
 			{
-				DialogStackManager.Singleton.AddDialogToStack(serverErrorDialog);
+				DialogStackManager.Singleton.AddDialogToStack(serverErrorDialog, false);
 			}
 		}
 	}
 
 	public void OnDialogAction(UIDialogActionEvent e)
 	{
-		if (e.sender.ID == "internet_reachability" && e.sender.senderID == "server_error" && e.action == DIALOG_ACTION_BUTTONS.ACTION1)
+		if (e.sender.ID == "internet_reachability" && e.sender.senderID == "server_error" && e.action == UIDialogActionEvent.Action.Confirm)
 		{
 			if (LeaderboardDatabaseManager.Singleton != null)
 			{

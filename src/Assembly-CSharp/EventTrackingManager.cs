@@ -3,7 +3,6 @@ using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
 using System.Text;
-using FuseSDKMiddlewares;
 
 using System.Globalization;
 

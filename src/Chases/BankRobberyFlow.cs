@@ -214,7 +214,7 @@ public class  BankRobberyFlow: MonoBehaviour
 		this.stopChasers(false);
 		yield return new WaitForSeconds(MissionResultUI.Singleton.timing.showingFailUiDelay);
 		NGUITools.SetActive(MissionResultUI.Singleton.gameObject, true);
-		MissionResultUI.Singleton.result = ((!time) ? MissionResultUI.Result.Failed5 : MissionResultUI.Result.Failed4);
+		MissionResultUI.Singleton.result = ((!time) ? MissionResultUI.Result.FailByDamage : MissionResultUI.Result.FailByTime);
 		MissionResultUI.Singleton.RefreshUI();
 		GameManager.levelFailed = true;
 		GameManager.levelEnding = true;

@@ -1,11 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RGSDK;
-using Fuse;
-using Fuse.Mediators;
-using Fuse.Displayer;
-using RGSDK.ClientAPI.Data;
-using RGSDK.Items;
 
 
 public class TimerCriticalEvent : GameEvent
@@ -1161,7 +1155,7 @@ public class PVPSeasonStartEvent : GameEvent { }
 
 public class FuseAdAvailabilityResponseEvent : GameEvent
 {
-    public Fuse.FuseZone zone;
+    public FuseZone zone;
 	public bool adAvailable;
 	public FuseMisc.FuseError error;
     public FuseAdAvailabilityResponseEvent(FuseZone _zone, bool _adAvailable, FuseMisc.FuseError _error)
@@ -1173,7 +1167,7 @@ public class FuseAdAvailabilityResponseEvent : GameEvent
 }
 public class FuseAdWillCloseEvent : GameEvent
 {
-    public Fuse.FuseZone zone;
+    public FuseZone zone;
 
     public FuseAdWillCloseEvent(FuseZone _zone)
     {
@@ -1183,7 +1177,7 @@ public class FuseAdWillCloseEvent : GameEvent
 
 public class FuseAdFailedToDisplayEvent : GameEvent
 {
-    public Fuse.FuseZone zone;
+    public FuseZone zone;
 
     public FuseAdFailedToDisplayEvent(FuseZone _zone)
     {
@@ -1193,7 +1187,7 @@ public class FuseAdFailedToDisplayEvent : GameEvent
 
 public class FuseAdDidShowEvent : GameEvent
 {
-    public Fuse.FuseZone zone;
+    public FuseZone zone;
     public int networkId;
     public int mediaType;
 
@@ -1207,7 +1201,7 @@ public class FuseAdDidShowEvent : GameEvent
 
 public class FuseIAPOfferAcceptedWithObjectEvent : GameEvent
 {
-    public Fuse.FuseZone zone;
+    public FuseZone zone;
     public FuseMisc.IAPOfferInfo iapOfferInfo;
 
     public FuseIAPOfferAcceptedWithObjectEvent(FuseZone _zone, FuseMisc.IAPOfferInfo _iapOfferInfo)
@@ -1219,7 +1213,7 @@ public class FuseIAPOfferAcceptedWithObjectEvent : GameEvent
 
 public class FuseRewardedAdCompletedWithObjectEvent : GameEvent
 {
-    public Fuse.FuseZone zone;
+    public FuseZone zone;
     public FuseMisc.RewardedInfo rewardedInfo;
 
     public FuseRewardedAdCompletedWithObjectEvent(FuseZone _zone, FuseMisc.RewardedInfo _rewardedInfo)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using RestSharp;
 using Newtonsoft.Json;
-using LitJson1;
+using LitJson;
 using UnityEngine;
 
 public class AzureWebAppApi

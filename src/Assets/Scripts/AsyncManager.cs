@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using RestSharp;
-using SimpleJSON;
 using ZalreLia.Utilities;
 using EVP;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using RestSharp;
-using SimpleJSON;
 using ZalreLia.Utilities;
 using EVP;
 

@@ -53,7 +53,7 @@ public class BreakableContainer : MonoBehaviour
             }
         }
 
-        if (deactivatedChildrenCount == childCount && GameManager.getMode() == GameManager.Mode.FreeRiding && canRespawn)
+        if (deactivatedChildrenCount == childCount && GameManager.getMode() == GameManager.Mode.Cruise && canRespawn)
         {
             deactivatedChildrenCount = 0;
             respawn = true;
@@ -92,7 +92,7 @@ public class BreakableContainer : MonoBehaviour
         {
             if (GameManager.Singleton != null && GameManager.Player != null && GameManager.Player.car != null)
             {
-                if (GameManager.getMode() == GameManager.Mode.FreeRiding && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange)
+                if (GameManager.getMode() == GameManager.Mode.Cruise && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange)
                 {
                     return true;
                 }

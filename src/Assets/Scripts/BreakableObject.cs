@@ -226,7 +226,7 @@ public class BreakableObject : MGBaseClass
         {
             if (GameManager.Singleton != null && GameManager.Player != null && GameManager.Player.car != null)
             {
-                if (GameManager.getMode() == GameManager.Mode.FreeRiding && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange)
+                if (GameManager.getMode() == GameManager.Mode.Cruise && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange)
                 {
                     return true;
                 }

@@ -8,7 +8,7 @@ public class OpponentTutorialManager : MonoBehaviour
     public GameObject breakables;
     public Transform start;
     public float carMaxSpeed = 15;
-    public TrackingWayPoint waypoint;
+    public TargetPoint waypoint;
     public Transform[] waypointSpawnPoints;
 
     public int stepIndex = -1;

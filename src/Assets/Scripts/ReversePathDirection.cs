@@ -22,7 +22,7 @@ public class ReversePathDirection : MonoBehaviour
     public class BossStartPoint
     {
         public WayPoints startPoint;
-        public Boss boss;
+        public AIBoss boss;
     }
 
     [Serializable]

@@ -6,7 +6,7 @@ public class SteeringKeyboardTutorialManager : MonoBehaviour
 	public UISprite steerRight;
 	public UISprite steerRight2;
 	public UISprite steerLeft;
-	public TrackingWayPoint waypoint;
+	public TargetPoint waypoint;
 	public Transform[] waypointSpawnPoints;
 	public Transform waypointSpawnPointAfterSteering;
 

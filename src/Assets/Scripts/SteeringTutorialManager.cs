@@ -8,7 +8,7 @@ public class SteeringTutorialManager : MonoBehaviour
 	public UnityEngine.Transform circleLeft;
 	public UnityEngine.Transform circleRight;
 	public UnityEngine.Transform circleCenter;
-	public TrackingWayPoint waypoint;
+	public TargetPoint waypoint;
 	public Transform[] waypointSpawnPoints;
 	public Transform waypointSpawnPointAfterSteering;
 

@@ -5,7 +5,7 @@ public class SteeringGamepadTutorialManager : MonoBehaviour {
     public UISprite steerRight;
     public UISprite steerRight2;
     public UISprite steerLeft;
-    public TrackingWayPoint waypoint;
+    public TargetPoint waypoint;
     public Transform[] waypointSpawnPoints;
     public Transform waypointSpawnPointAfterSteering;
     public UIPanel nitroButton;

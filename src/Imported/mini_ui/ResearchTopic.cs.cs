@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
 
 [Serializable]
 public class ResearchTopic : ScriptableObject

@@ -60,7 +60,7 @@ public class EditProfile : MonoBehaviour
 
     void OnDialogAction(UIDialogActionEvent e)
     {
-        if (e.sender.ID == "edit_profile" && e.action == UIDialogActionEvent.ACTION.LEFT)
+        if (e.sender.ID == "edit_profile" && e.action == UIDialogActionEvent.Action.Confirm)
         {
             Debug.Log("Edi profile pause");
             if (GameManager.Player.profileIsCreated)

@@ -32,7 +32,7 @@ public class MainShopUI : MonoBehaviour
 	{
 		if(e.sender.ID == "internet_reachability")
 		{
-			if(e.action == UIDialogActionEvent.DialogAction.CLOSE)
+			if(e.action == UIDialogActionEvent.Action.Cancel)
 			{
 				NGUITools.SetActive(this.gameObject, false);
 				Events.instance.Raise(new RedirectEvent("main", true, false));

@@ -60,7 +60,7 @@ public class ProximityMineContainer : MonoBehaviour
 	private bool isPlayerOutsideOfTheRange {
 		get{
 			if (GameManager.Singleton != null && GameManager.Player != null && GameManager.Player.car != null) {
-				if (GameManager.getMode() == GameManager.Mode.RampageShowDown && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange) {
+				if (GameManager.getMode() == GameManager.Mode.Cruise && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange) {
 					return true;
 				} else if (GameManager.getMode() == GameManager.Mode.Race && Vector3.Distance(transform.position, GameManager.Player.car.transform.position) > playerOutsideRange) {
 					return true;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZalreLia.Managers;
 
 using System.Collections.Generic;
 

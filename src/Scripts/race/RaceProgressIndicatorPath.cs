@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using ZalreLia.Managers;
 
 public class RaceProgressIndicatorPath : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ZalreLia.Managers;
 
 public class RaceFinishFXTrigger : MonoBehaviour
 {

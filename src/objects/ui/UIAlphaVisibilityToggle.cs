@@ -13,7 +13,7 @@ public class UIAlphaVisibilityToggle : MonoBehaviour
 
 	public Actions action = Actions.Toggle;
 
-	private void OnClick()
+	public void OnClick()
 	{
 		switch (action)
 		{

@@ -44,8 +44,8 @@ public class FuseZone
             iapOfferInfoJO.AddField("ProductPrice", ProductPrice);
             iapOfferInfoJO.AddField("ItemName", ItemName);
             iapOfferInfoJO.AddField("ItemAmount", ItemAmount);
-            iapOfferInfoJO.AddField("StartTime", StartTime.ToUnixTimestamp());
-            iapOfferInfoJO.AddField("EndTime", EndTime.ToUnixTimestamp());
+            iapOfferInfoJO.AddField("StartTime", (long)(StartTime - DateTime.UnixEpoch).TotalSeconds);
+            iapOfferInfoJO.AddField("EndTime", (long)(EndTime - DateTime.UnixEpoch).TotalSeconds);
             iapOfferInfoJO.AddField("Metadata", Convert.ToBase64String(Encoding.UTF8.GetBytes(Metadata)));
 
             rootJo.AddField("IAPOfferInfo", iapOfferInfoJO);

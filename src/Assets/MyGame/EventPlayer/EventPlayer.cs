@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FullInspector;
 using UnityEngine;
 
 [Serializable]

@@ -51,7 +51,7 @@ public class EarnFreeCashWithVideoController: MonoBehaviour
 
     void OnUIDialogAction(UIDialogActionEvent e)
     {
-        if (e.sender.ID == "get_free_cash" && e.sender.senderID == dialog.senderID && e.action == EnumUIDialogAction.OK)
+        if (e.sender.ID == "get_free_cash" && e.sender.senderID == dialog.senderID && e.action == UIDialogActionEvent.Action.Confirm)
         {
             senderDialog = e.sender;
         }

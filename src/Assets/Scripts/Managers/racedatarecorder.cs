@@ -16,11 +16,11 @@ public class PlayerRaceRecorder : MonoBehaviour
     {
         get 
         {
-            return LitJson1.JsonMapper.ToObject<List<WARaceRecordData>>(ObscuredPrefs.GetString("PlayerRaceRecorder_Recorded_Datas","[]"));
+            return LitJson.JsonMapper.ToObject<List<WARaceRecordData>>(ObscuredPrefs.GetString("PlayerRaceRecorder_Recorded_Datas","[]"));
         }
         set
         {
-            ObscuredPrefs.SetString("PlayerRaceRecorder_Recorded_Datas", LitJson1.JsonMapper.ToJson(value));
+            ObscuredPrefs.SetString("PlayerRaceRecorder_Recorded_Datas", LitJson.JsonMapper.ToJson(value));
 
         }
     }

@@ -22,7 +22,7 @@ public class EscapeSpawnManager : MonoBehaviour
 	public TrackingTarget.HideType hideArrow = TrackingTarget.HideType.OnScreen;
 	public enum TrackingType {None, Radar, Arrow}
 	public TrackingType trackingType = TrackingType.None;
-	public TrackingTarget.TrackingBehavior arrowBehaviour = TrackingTarget.TrackingBehavior.Flashing;
+	public TrackingTarget.TrackingBehavior arrowBehaviour = TrackingTarget.TrackingBehavior.PingExact;
 	public float arrowOnTime = 1f;
 	public float arrowOffTime = 2f;
 	public bool arrowResize = true;

@@ -1,4 +1,3 @@
-using RG.TG;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using RG.TG;
 using UnityEngine;
 
 public class JoystickCarDirection : MonoBehaviour

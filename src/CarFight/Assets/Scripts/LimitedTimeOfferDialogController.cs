@@ -33,7 +33,7 @@ public class LimitdTimeOfferDialogController : MonoBehaviour
 
 	void Click(GameObject go)
 	{
-		AndroidIAPManager.Singleton.purchaseConsumableProduct (iosProductId);
+		AndroidIAPManager.Singleton.purchaseConsumableProduct (iosProductId, EconomyManager.Singleton.products.getProductByID (iosProductId)?.buyInGameCurrency);
 	}
 
 	void GetFreeResources()

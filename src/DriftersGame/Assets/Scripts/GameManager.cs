@@ -240,7 +240,7 @@ public class GameManager : MonoBehaviour {
 			if (FuelManager.Singleton.remainingSeconds > 0)
 			{
 				DateTime now = DateTime.Now;
-				Notifications.ScheduleNotification( now.AddSeconds(FuelManager.Singleton.remainingSeconds + 20), "Fueled up and ready to go!", 2);
+				Notifications.ScheduleNotification( now.AddSeconds(FuelManager.Singleton.remainingSeconds + 20), "Fueled up and ready to go!", 2, string.Empty, string.Empty);
 				notifIds.Add(2);
 			}
 
@@ -250,12 +250,12 @@ public class GameManager : MonoBehaviour {
 				{
 					DateTime now = DateTime.Now;
 					var time = now.Add(DailyChallengeManager.timer.remaining);
-					Notifications.ScheduleNotification( time.AddSeconds(60), "The 3 challenge limit has been reached!", 4);
+					Notifications.ScheduleNotification( time.AddSeconds(60), "The 3 challenge limit has been reached!", 4, string.Empty, string.Empty);
 					notifIds.Add(4);
 				} else {
 					DateTime now = DateTime.Now;
 					var time = now.Add(DailyChallengeManager.timer.remaining);
-					Notifications.ScheduleNotification( time.AddSeconds(60), "New challenge received!", 3);
+					Notifications.ScheduleNotification( time.AddSeconds(60), "New challenge received!", 3, string.Empty, string.Empty);
 					notifIds.Add(3);
 				}
 			}
@@ -276,7 +276,7 @@ public class GameManager : MonoBehaviour {
 						Debug.LogError("Upgrade_Delay :" + s);
 						DateTime now = DateTime.Now;
 						var time = now.Add(rtd.timer.remaining);
-						Notifications.ScheduleNotification( time.AddSeconds(60), s, i);
+						Notifications.ScheduleNotification( time.AddSeconds(60), s, i, string.Empty, string.Empty);
 						notifIds.Add(i);
 					}
 					else if (rtd.data["ID"].ToString() == "Buy_Car_Delay")
@@ -286,12 +286,12 @@ public class GameManager : MonoBehaviour {
 						Debug.LogError("Buy_Car_Delay :" + s);
 						DateTime now = DateTime.Now;
 						var time = now.Add(rtd.timer.remaining);
-						Notifications.ScheduleNotification( time.AddSeconds(60), s, i);
+						Notifications.ScheduleNotification( time.AddSeconds(60), s, i, string.Empty, string.Empty);
 						notifIds.Add(i);
 					}
 				}
 			}
-			Notifications.ScheduleNotification( System.DateTime.Now.AddDays(7), "Ready to hit the road again ?", 2222, "Week");
+			Notifications.ScheduleNotification( System.DateTime.Now.AddDays(7), "Ready to hit the road again ?", 2222, "Week", string.Empty);
 			notifIds.Add(2222);
 
 		}

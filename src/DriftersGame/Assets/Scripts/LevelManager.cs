@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using ZalreLia.GameAnalytics;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class LevelManager : MonoBehaviour {
@@ -83,7 +82,7 @@ public class LevelManager : MonoBehaviour {
         }
         set
         {
-            ObscuredPrefs.SetString("RANDOM_PVP_LEVEL_IDS", LitJson1.JsonMapper.ToJson(value));
+            ObscuredPrefs.SetString("RANDOM_PVP_LEVEL_IDS", LitJson.JsonMapper.ToJson(value));
             ObscuredPrefs.Save();
         }
     }

@@ -94,7 +94,7 @@ public class ResourceManager : MonoBehaviour {
 	
 	void OnUIDialogAction (UIDialogActionEvent e)
 	{
-		if (e.action == UIDialogActionEvent.Action.BUTTON1 && e.sender.ID == "exchange_gold_to_researchpoints") {
+		if (e.action == UIDialogActionEvent.Action.Confirm && e.sender.ID == "exchange_gold_to_researchpoints") {
 			int gold = (int)e.sender.data ["gold"];
 			string componentCategory = (string)e.sender.data ["componentCategory"];
 			string componentLevel = (string)e.sender.data ["componentLevel"];
@@ -123,7 +123,7 @@ public class ResourceManager : MonoBehaviour {
 			return;
 		}
 
-		if (e.action == UIDialogActionEvent.Action.BUTTON1 && e.sender.ID == "out_of_resource") {
+		if (e.action == UIDialogActionEvent.Action.Confirm && e.sender.ID == "out_of_resource") {
 			redirectToPage = currentDialog.goToPage;
 			goToGarageAndRedirectToShop ();
 		}

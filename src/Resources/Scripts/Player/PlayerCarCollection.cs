@@ -19,7 +19,7 @@ public class PlayerCarCollection : ScriptableObject
     private string tutorialCarName = "Tutorial";
     public string init(string _carName, bool _selectManually = false)
     {
-        if (GameManager.Player.CurrentTutorial < Player.Tutorial.COMPLETED)
+        if (GameManager.Player.CurrentTutorial < Player.Tutorials.Completed)
         {
             PlayerCarHolder holder = getCarHolderByCarName(tutorialCarName);
             if (holder != null)
@@ -268,7 +268,7 @@ public class PlayerCarCollection : ScriptableObject
                 break;
 
             /// 4. If price is not in cash - do nothing
-            if (price.currency != Price.Currency.Cash)
+            if (price.currency != Currency.Cash)
                 continue;
 
             /// 5. If car is not more expensive than the current one - do nothing

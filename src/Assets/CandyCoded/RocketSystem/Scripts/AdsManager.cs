@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CandyRun;
 
 public class AdsManager : MonoBehaviour
 {

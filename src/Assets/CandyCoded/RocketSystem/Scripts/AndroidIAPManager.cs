@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Prime31;
-using ZalreLia.Attributes;
 
 public class AndroidIAPManager : MonoBehaviour
 {

@@ -33,7 +33,7 @@ public class BuyCarDelayCompletionDialog : MonoBehaviour {
 
 	
 	void OnUIDialogAction(UIDialogActionEvent e){
-		if(e.sender.ID == "car_delivery_complete" && e.action == UIDialogActionEvent.Action.Yes){ 
+		if(e.sender.ID == "car_delivery_complete" && e.action == UIDialogActionEvent.Action.Confirm){ 
 			selectedCarName = e.sender.data["carName"].ToString();
 			CarDealerManager.Singleton.next(selectedCarName); 
 			

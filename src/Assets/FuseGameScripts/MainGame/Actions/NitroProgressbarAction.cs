@@ -8,7 +8,7 @@ public class NitroProgressbarAction : Action {
 	}
 	
 	void Update(){
-		if(GameManager.getMode() == GameManager.Mode.Normal){
+		if(GameManager.getMode() == GameManager.Mode.Cruise){
 			Nitro nitro = GameManager.Player.car.nitro;
 
 			if(nitro.progressValue > 67){

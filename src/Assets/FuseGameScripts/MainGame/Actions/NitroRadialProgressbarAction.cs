@@ -53,7 +53,7 @@ public class NitroRadialProgressbarAction : Action {
 		
 		
 		
-		if(GameManager.getMode() == GameManager.Mode.Normal){
+		if(GameManager.getMode() == GameManager.Mode.Cruise){
 
 			if(GameManager.Player.car == null	 && GameManager.Player.car == null	){ return; }				
 			

@@ -176,7 +176,7 @@ public class CarUpgradeUI : MonoBehaviour {
     private void OnUIDialogAction(UIDialogActionEvent e){
         if (e.sender.ID == "car_research_complete")
         {
-            if (e.action == UIDialogActionEvent.Action.Ok)
+            if (e.action == UIDialogActionEvent.Action.Confirm)
             {
                 Car car = CarDealerManager.Singleton.getCarByResearchTopic(lastResearchedTopic);
                 if (lastResearchedTopic)
@@ -191,7 +191,7 @@ public class CarUpgradeUI : MonoBehaviour {
 
         if (e.sender.ID == "upgrade_research_complete")
         {
-            if (e.action == UIDialogActionEvent.Action.Ok)
+            if (e.action == UIDialogActionEvent.Action.Confirm)
             {
                 Car car = CarDealerManager.Singleton.getCarByResearchTopic(lastResearchedTopic);
 

@@ -1,5 +1,4 @@
 using System;
-using FullInspector;
 
 [Serializable]
 public class CheckOnRaceEndEvent : CheckEvent

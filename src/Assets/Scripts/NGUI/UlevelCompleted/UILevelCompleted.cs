@@ -35,8 +35,8 @@ public class UILevelCompleted : MonoBehaviour {
 	
 	IEnumerator skipe () {
 		yield return new WaitForEndOfFrame();
-		UIVisibilityToggle[] vs = transform.GetComponents<UIVisibilityToggle>();
-		foreach (UIVisibilityToggle root in vs) {
+		UIAlphaVisibilityToggle[] vs = transform.GetComponents<UIAlphaVisibilityToggle>();
+		foreach (UIAlphaVisibilityToggle root in vs) {
 			root.OnClick();
 		}
 		

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZalreLia.Mathematics;
 
 public class UIFuelProgressbar: MonoBehaviour {
 	

@@ -13,7 +13,7 @@ public class AzureWebAppApiManager : MonoBehaviour
 	public Environment environment;
 
 	private bool debugEnabled = false;
-	private string apiBaseUrl = "https://gameapi.example";
+	[SerializeField] private string apiBaseUrl = "https://gameapi.example";
 	private string apiBaseUrlStaging = "/api/";
 	private string apiBaseUrlTest = "/api/";
 	private string apiBaseUrlProduction = "/api/";

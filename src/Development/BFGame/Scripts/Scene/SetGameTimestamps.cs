@@ -1,5 +1,5 @@
 using System;
-using EventTrackingManager;
+using static EventTrackingManager;
 using UnityEngine;
 
 /// <summary>

@@ -124,7 +124,7 @@ public class DamageFeedbackController : MonoBehaviour
 					
 					action();
 					
-					CameraManager.Zoom.play();
+					CameraManager.Zoom.play(0);
 					smoke.reset();
 					
 					if(gameObject.GetComponent<TimerBarController>()){
@@ -164,7 +164,7 @@ public class DamageFeedbackController : MonoBehaviour
 
 		if(_aIEscape != null && _aIEscape.onChallengeTriggerd){
 			GameManager.levelEnding = true;
-			CameraManager.Zoom.play();
+			CameraManager.Zoom.play(0);
 			GameManager.Pause.setState(false, 0.5f);
 		}
 

@@ -163,7 +163,7 @@ public class PrisonEscapeFlow : MonoBehaviour
 
 		yield return new WaitForSeconds(MissionResultUI.Singleton.timing.showingFailUiDelay);
 		NGUITools.SetActive(MissionResultUI.Singleton.gameObject, true);
-		MissionResultUI.Singleton.result = time ? MissionResultUI.Result.FailedGameOverTime : MissionResultUI.Result.FailedGameOver;
+		MissionResultUI.Singleton.result = time ? MissionResultUI.Result.FailByTime : MissionResultUI.Result.FailByDamage;
 		MissionResultUI.Singleton.RefreshUI();
 		
 		GameManager.levelFailed = true;            

@@ -38,7 +38,7 @@ public class UIComponentUpgradeButtonController : MonoBehaviour {
             }
         }
 
-        if (e.sender.ID == "upgrade_research_complete" && e.action == UIDialogActionEvent.Action.Ok) {
+        if (e.sender.ID == "upgrade_research_complete" && e.action == UIDialogActionEvent.Action.Confirm) {
             updateState(category);
         }
     }

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Prime31;
-using SmartLocalization;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Prime31.Extensions;
 
 public class AndroidFacebookUserAuthentication : MonoBehaviour
 {
@@ -126,12 +124,12 @@ public class AndroidFacebookUserAuthentication : MonoBehaviour
 
     private void OnUIDialogAction(UIDialogActionEvent e)
     {
-        if (e.sender.ID == FacebookDialogManager.Singleton.loginInfoDialog.ID && e.action == UIDialogActionEvent.Action.OK)
+        if (e.sender.ID == FacebookDialogManager.Singleton.loginInfoDialog.ID && e.action == UIDialogActionEvent.Action.Confirm)
         {
             e.sender.hide();
             confirmLogin();
         }
-        else if (e.sender.ID == FacebookDialogManager.Singleton.logoutInfoDialog.ID && e.action == UIDialogActionEvent.Action.OK)
+        else if (e.sender.ID == FacebookDialogManager.Singleton.logoutInfoDialog.ID && e.action == UIDialogActionEvent.Action.Confirm)
         {
             e.sender.hide();
             confirmLogout();

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Prime31;
-using SmartLocalization;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Prime31.Extensions;
 
 public class IOSFacebookUserAuthentication : MonoBehaviour
 {

@@ -5,7 +5,7 @@ public class UIButtonFacebookLogin : MonoBehaviour {
 
 	private void OnClick()
 	{
-        if (GameManager.Player.CurrentTutorial > Player.Tutorial.FirstStrictBattle)
+        if (GameManager.Player.CurrentTutorial > Player.Tutorials.OpponentTakedown)
         {
             RGAnalytics.SendEvent("Main_Menu_Nav", "Facebook_Login",
                 string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,

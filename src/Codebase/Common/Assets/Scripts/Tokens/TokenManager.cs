@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using SimpleDebugger;
 using UnityEngine;
 
 public class TokenManager : MonoBehaviour

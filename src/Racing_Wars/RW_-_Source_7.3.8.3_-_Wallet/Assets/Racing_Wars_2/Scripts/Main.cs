@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using ZalreLia.Cache;
 using System;
 using System.IO;
 

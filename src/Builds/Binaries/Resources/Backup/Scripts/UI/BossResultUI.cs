@@ -414,7 +414,7 @@ public class BossResultUI : MonoBehaviour
 					}
 				}
 				uiRaceRankListItem.Set(_data.results[i], i, 10000);
-				uiRaceRankListItem.setProfileImage(_data.results[i].profileTexture);
+				uiRaceRankListItem.setProfileImage(_data.results[i].profileTexture, i);
 				
 				item.gameObject.SetActive(true);
 			}
@@ -498,7 +498,7 @@ public class BossResultUI : MonoBehaviour
 				}
 			}
 			uiRaceRankListItem.Set(_data.results[i], i, 10000);
-			uiRaceRankListItem.setProfileImage(_data.results[i].profileTexture);
+			uiRaceRankListItem.setProfileImage(_data.results[i].profileTexture, i);
 		}
 		
 		uiRaceRankListItemPrefab.SetActive(false);

@@ -1,4 +1,3 @@
-using SimpleDebugger;
 using UnityEngine;
 
 public class WheelSektor : MonoBehaviour

@@ -27,7 +27,7 @@ public class UpgradeCarDelayCompletionDialog : MonoBehaviour
 
 	private void OnRealTimeDelayComplited(RealTimeDelayComplitedEvent e)
 	{
-		if (e.sender.delayType == RealTimeDelay.DelayType.UPGRADE && DelayManager.Singleton != null && !DelayManager.Singleton.ignoreAllDelays)
+		if (e.sender.delayType == RealTimeDelay.DelayType.Upgrade && DelayManager.Singleton != null && !DelayManager.Singleton.ignoreAllDelays)
 		{
 			UIShowDialogEvent uishowDialogEvent = this.dialog.GetClone();
 			if (uishowDialogEvent.data == null)
@@ -49,7 +49,7 @@ public class UpgradeCarDelayCompletionDialog : MonoBehaviour
 	{
 		if (e.sender.ID == "upgrade_delivery_complete")
 		{
-			if (e.action == UIDialogActionEvent.Action.POSITIVE)
+			if (e.action == UIDialogActionEvent.Action.Confirm)
 			{
 				this.selectedCarName = e.sender.data["carName"].ToString();
 				this.selectedCategoryName = e.sender.data["componentCategory"].ToString();

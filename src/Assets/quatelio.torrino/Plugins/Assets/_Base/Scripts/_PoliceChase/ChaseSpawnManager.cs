@@ -201,7 +201,7 @@ public class ChaseSpawnManager : MonoBehaviour
 
     bool canDestroyAllCars()
     {
-        return !(TraffickingManager.state == TraffickingState.ChaseInProgress || forceSpawn);
+        return !(TraffickingManager.state == TraffickingManager.State.ChaseInProgress || forceSpawn);
     }
 
     bool canSpawn()

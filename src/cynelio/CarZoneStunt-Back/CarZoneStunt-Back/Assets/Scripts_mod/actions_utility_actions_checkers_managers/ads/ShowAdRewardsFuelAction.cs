@@ -20,7 +20,7 @@ public class ShowAdRewardsFuelAction : Action
         if (FuseManager.Singleton != null)
         {
             this.isDone = false;
-            RGAdSupportManager.ShowVideoRewardAd("Free_Fuel", onAdFuelCompletion);
+            RGAdMediationManager.ShowVideoAd("Free_Fuel", onAdFuelCompletion);
             if (Application.isEditor)
             {
                 this.OnAdFinished(AdAction.FAILED);

@@ -1,0 +1,6 @@
+namespace ZalreLia.AdMediation {
+    public enum RequestType {
+        AD_PRELOAD,
+        AD_SHOW
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZalreLia {
+    public enum Plateform {
+        Android,
+        IOS
+    }
+}
