@@ -73,6 +73,10 @@ public class Main : MonoBehaviour
 	public string downloadCompletedText = "Download Completed!!";
 	public string internetConnectionCheckingText = "Checking your internet connection, please wait.";
 	public string serverConnectionCheckingText = "Checking server connection, please wait.";
+	/// <summary>
+	/// Where the expansion file is downloaded from ({0} version, {1} package).
+	/// </summary>
+	public string downloadServerUrl = "https://downloads.example/main.{0}.{1}.obb?dl=1";
 
 	/// <summary>
 	/// Reftery this loader to try agian to load the game after connection error occured.
@@ -315,7 +319,7 @@ public class Main : MonoBehaviour
 				v =  GooglePlayDownloader.obb_version;
 			}
 
-			string exp = string.Format("https://downloads.example/main.{0}.{1}.obb?dl=1" , v , p);
+			string exp = string.Format(downloadServerUrl , v , p);
 			return exp;
 		}
 	}
