@@ -149,10 +149,13 @@ namespace UnityEngine
         /// <summary>The frame rate the driver uses when a caller does not give a delta time.</summary>
         public static float defaultDeltaTime = 1f / 30f;
 
-        /// <summary>Forgets every object, the scene, the time: a fresh engine (tests call it first).</summary>
+        /// <summary>Quits as the player does (OnApplicationQuit, then every object destroyed) and forgets the scene
+        /// and the time: a fresh engine, with the saves kept (tests call it first).</summary>
         public static void Reset()
         {
-            foreach (var g in GameObject.all.ToList()) g.destroyed = true;
+            foreach (var b in Live()) if (b.awoken) Call(b, "OnApplicationQuit");
+            foreach (var g in GameObject.all.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
+            foreach (var g in GameObject.all) g.destroyed = true;
             foreach (var b in behaviours) b.destroyed = true;
             GameObject.all.Clear(); behaviours.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
             Time.Reset();
