@@ -112,15 +112,17 @@ namespace Host
             return buttons.Where(b => b && b.gameObject.activeInHierarchy).Select(b => b.GetComponentInChildren<Text>().text is string t && t != "" ? t : b.name);
         }
 
+        static string Quote(string text) { return "\"" + text.Replace("\n", " ") + "\""; }
+
         /// <summary>What the screen shows now, one line.</summary>
         public string Describe()
         {
             if (!main) return "scene " + Application.loadedLevel + " loaded";
             var parts = new List<string>();
-            if (info.gameObject.activeInHierarchy) parts.Add("info: \"" + info.text + "\"");
-            if (checkingContent.gameObject.activeInHierarchy) parts.Add("\"" + checkingContent.text + "\"");
+            if (info.gameObject.activeInHierarchy) parts.Add("info: " + Quote(info.text));
+            if (checkingContent.gameObject.activeInHierarchy) parts.Add(Quote(checkingContent.text));
             if (agePanel.activeInHierarchy) parts.Add("age check: " + terms.ageLabel.text);
-            if (errorDialog.gameObject.activeInHierarchy) parts.Add("dialog: \"" + dialogText.text + "\" [Retry]");
+            if (errorDialog.gameObject.activeInHierarchy) parts.Add("dialog: " + Quote(dialogText.text) + " [Retry]");
             if (progressBar.gameObject.activeInHierarchy) parts.Add("progress: " + progressBar.info.text + " " + progressBar.progressInfo.text);
             var b = VisibleButtons().ToList();
             if (b.Count > 0) parts.Add("buttons: " + string.Join(", ", b));
