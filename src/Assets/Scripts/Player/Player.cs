@@ -121,11 +121,19 @@ public class Player : MonoBehaviour
     void OnEnable()
     {
         Events.instance.AddListener<PlayerControleEvent>(OnPlayerControle);
+        Events.instance.AddListener<AddCashEvent>(OnAddCash);
     }
 
     void OnDisable()
     {
         Events.instance.RemoveListener<PlayerControleEvent>(OnPlayerControle);
+        Events.instance.RemoveListener<AddCashEvent>(OnAddCash);
+    }
+
+    // Cash picked up or earned on the road (collectables, wrecked chasers).
+    void OnAddCash(AddCashEvent e)
+    {
+        cash += e.value;
     }
 
     void OnPlayerControle(PlayerControleEvent e)
