@@ -99,15 +99,16 @@ namespace UnityEngine
         internal readonly IEnumerator root;
         internal string methodName;
         Func<bool> wait;
-        internal bool done;
+        internal bool done, endOfFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
-        internal bool Ready { get { return wait == null || !wait(); } }
+        internal bool Ready { get { return !endOfFrame && (wait == null || !wait()); } }
 
         internal void Step()
         {
             wait = null;
+            endOfFrame = false;
             while (!done && stack.Count > 0)
             {
                 var top = stack.Peek();
@@ -118,7 +119,8 @@ namespace UnityEngine
                 if (!more) { stack.Pop(); continue; }
                 var y = top.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
-                wait = WaitFor(y);
+                if (y is WaitForEndOfFrame) endOfFrame = true;
+                else wait = WaitFor(y);
                 return;
             }
             if (!done) Stop();
@@ -186,6 +188,8 @@ namespace UnityEngine
                 foreach (var c in b.coroutines.ToList())
                     if (!c.done && !b.destroyed && c.Ready) c.Step();
             foreach (var b in Live()) if (b.isActiveAndEnabled && b.started) Call(b, "LateUpdate");
+            var atEnd = Live().SelectMany(b => b.coroutines).Where(c => c.endOfFrame).ToList();
+            foreach (var c in atEnd) if (!c.done) c.Step();
             EndOfFrame();
         }
 
