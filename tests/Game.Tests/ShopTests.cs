@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>What the shop, fuel, ad and delay jobs share: the player, scene objects built as the scene holds them,
+    /// and events caught off the game's bus.</summary>
+    public abstract class ShopTest : GameTest
+    {
+        /// <summary>An object built inactive, its fields set, then switched on: Awake and OnEnable see the fields.</summary>
+        protected static T Make<T>(string name, Action<T> set = null, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent, false);
+            var c = go.AddComponent<T>();
+            set?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        protected static T Child<T>(Component parent, string name) where T : Component { return Child<T>(parent.transform, name); }
+
+        protected static T Child<T>(Transform parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+
+        protected static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
+
+        protected static Player NewPlayer(int cash = 0, int gold = 0)
+        {
+            var player = new GameObject("Player").AddComponent<Player>();
+            player.cash = cash;
+            player.gold = gold;
+            return player;
+        }
+
+        /// <summary>Events of one type raised on the game's bus while it is held.</summary>
+        protected sealed class Caught<T> : IDisposable where T : GameEvent
+        {
+            public readonly List<T> all = new List<T>();
+            public Caught() { Events.instance.AddListener<T>(On); }
+            void On(T e) { all.Add(e); }
+            public void Dispose() { Events.instance.RemoveListener<T>(On); }
+        }
+    }
+
+    public class ShopTests : ShopTest
+    {
+        // SHOP-3: the exchange button turns gold into cash at its rate, less its cash fee; short of gold it asks for more.
+        [Theory]
+        [InlineData(10, 3, 7, 2500, false)]
+        [InlineData(2, 3, 2, 0, true)]
+        public void ExchangeButtonTurnsGoldIntoCashOrSaysGoldIsShort(int gold, int amount, int goldAfter, int cashAfter, bool outOfGold)
+        {
+            NewPlayer(cash: 0, gold: gold);
+            var exchange = Make<CashToGold>("CashToGold", c => { c.amount = amount; c.amountCash = 500; c.cashPerGold = 1000; });
+            using var shortOf = new Caught<OutOfResourceEvent>();
+
+            Assert.True(UICamera.Click(exchange.gameObject));
+
+            Assert.Equal(goldAfter, PlayerLocalData.Gold);
+            Assert.Equal(cashAfter, PlayerLocalData.Cash);
+            Assert.Equal(outOfGold ? new[] { Currency.Gold } : new Currency[0], shortOf.all.ConvertAll(e => e.currency).ToArray());
+        }
+
+        // SHOP-3: a cash spend button takes its amount.
+        [Fact]
+        public void SpendButtonTakesItsCash()
+        {
+            NewPlayer(cash: 1000);
+            var spend = Make<CashSpend>("CashSpend", c => c.amount = 300);
+            UICamera.Click(spend.gameObject);
+            Assert.Equal(700, PlayerLocalData.Cash);
+        }
+
+        // SHOP-4 (gold; cash is in CoreTests): the gold bar shows the gold and follows gains and spends.
+        [Fact]
+        public void GoldBarFollowsGoldGainedAndSpent()
+        {
+            var player = NewPlayer(gold: 40);
+            var bar = Make<UIGoldBar>("GoldBar", b => b.lb_value = Label("Value"));
+            Assert.Equal("[G] 40", bar.lb_value.text);
+
+            player.gold += 25;
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.Equal("[G] 65", bar.lb_value.text);
+
+            player.gold -= 60;
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.Equal("[G] 5", bar.lb_value.text);
+        }
+
+        // SHOP-4: earned cash floats up as "[$] n" from the feedback spot and goes; nothing floats for no cash.
+        [Fact]
+        public void EarnedCashFloatsUpAndGoes()
+        {
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var earnPrefab = new GameObject("CashEarn");
+            earnPrefab.transform.SetParent(prefabs.transform, false);
+            var earn = earnPrefab.AddComponent<UIEarnCash>();
+            earn.panel = Child<UIPanel>(earn, "Panel");
+            earn.label = Child<UILabel>(earn.panel, "Label");
+            var hud = new GameObject("HUD");
+            Make<UICashEarnFeedback>("CashEarnFeedback", f => f.cashEarnPrefab = earnPrefab, hud.transform);
+
+            Events.instance.Raise(new AddCashEvent(0));
+            Events.instance.Raise(new AddCashEvent(750));
+            EngineDriver.Frame();
+
+            var floating = UnityEngine.Object.FindObjectsOfType<UIEarnCash>();
+            Assert.Single(floating);
+            Assert.Equal("[$] 750", floating[0].label.text);
+            Assert.Same(hud.transform, floating[0].transform.parent);
+            Assert.True(EngineDriver.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIEarnCash>().Length == 0));
+        }
+    }
+
+    public class FuelTests : ShopTest
+    {
+        static FuelManager Fuel(float fuel)
+        {
+            ObscuredPrefs.SetFloat("Player_Fuel", fuel);
+            return Make<FuelManager>("FuelManager", f => { f.maxFuel = 100; f.costPerLevel = 20; f.secondsPerUnit = 60f; });
+        }
+
+        // FUEL-1: the bar shows fuel/max and READY while a race is paid for; a race start shows "-cost", and below the
+        // cost the time until the next race.
+        [Fact]
+        public void FuelBarShowsFuelAndTheTimeUntilTheNextRace()
+        {
+            var fuel = Fuel(30f);
+            var barObject = new GameObject("FuelBar");
+            barObject.SetActive(false);
+            var progress = barObject.AddComponent<UIProgressbar>();
+            progress.bar = Child<UISprite>(progress, "Bar");
+            progress.text = Child<UILabel>(progress, "Value");
+            var bar = barObject.AddComponent<UIFuelProgressbar>();
+            bar.timeToFill = Child<UILabel>(bar, "TimeToFill");
+            bar.blinkCurve = new AnimationFloatCurve();
+            bar.feedback = Make<UITextInfoFeedback>("Feedback", f =>
+            {
+                f.lable = Child<UILabel>(f, "Label");
+                f.scaleCurve = new AnimationFloatCurve { speed = 1f };
+                f.yPositionOffsetCurve = new AnimationFloatCurve { speed = 1f };
+            }, barObject.transform);
+            barObject.SetActive(true);
+            EngineDriver.Frame();
+
+            Assert.Equal("30/100", progress.text.text);
+            Assert.Equal(0.3f, progress.fillAmount, 3);
+            Assert.Equal("READY", bar.timeToFill.text);
+
+            fuel.useFuel();
+            Assert.Equal("-20", bar.feedback.lable.text);
+            Assert.True(bar.feedback.lable.gameObject.activeSelf);
+            Assert.Equal("10/100", progress.text.text);
+            Assert.Equal("10:00", bar.timeToFill.text);
+        }
+
+        // FUEL-1: the free-fuel button shows the free time left as dd:hh:mm:ss, or its plain label when there is none.
+        [Theory]
+        [InlineData(0, null)]
+        [InlineData(90000, "01:01:00:00")]
+        public void FreeFuelButtonShowsTheFreeTimeLeft(int freeSeconds, string shown)
+        {
+            var fuel = Fuel(50f);
+            if (freeSeconds > 0) fuel.startFreeFuel(freeSeconds);
+            var button = Make<FreeFuelTimeButton>("FreeFuelButton", b =>
+            {
+                b.timeGroup = new GameObject("TimeGroup");
+                b.lbTime = Child<UILabel>(b.timeGroup.transform, "Time");
+                b.lbBtn = Child<UILabel>(b, "Label");
+            });
+            EngineDriver.Frame();
+
+            Assert.Equal(shown != null, button.timeGroup.activeSelf);
+            Assert.Equal(shown == null, button.lbBtn.gameObject.activeSelf);
+            if (shown != null) Assert.Equal(shown, button.lbTime.text);
+        }
+
+        // FUEL-2: fuel bought with gold fills the tank; short of gold it asks for more and the tank stays.
+        [Theory]
+        [InlineData(7, 5, 2, 100f, false)]
+        [InlineData(1, 2, 1, 30f, true)]
+        public void BuyingFuelWithGoldFillsTheTankOrSaysGoldIsShort(int gold, int price, int goldAfter, float fuelAfter, bool outOfGold)
+        {
+            NewPlayer(gold: gold);
+            Fuel(30f);
+            var buy = Make<UIBuyFuel>("BuyFuel", b => b.price = price);
+            using var shortOf = new Caught<OutOfResourceEvent>();
+
+            UICamera.Click(buy.gameObject);
+
+            Assert.Equal(goldAfter, PlayerLocalData.Gold);
+            Assert.Equal(fuelAfter, ObscuredPrefs.GetFloat("Player_Fuel", -1f));
+            Assert.Equal(outOfGold, shortOf.all.Count == 1);
+        }
+    }
+}
