@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -11,7 +12,7 @@ namespace Game.Tests
     public abstract class ShopTest : GameTest
     {
         /// <summary>An object built inactive, its fields set, then switched on: Awake and OnEnable see the fields.</summary>
-        protected static T Make<T>(string name, Action<T> set = null, Transform parent = null) where T : Component
+        protected static T Make<T>(string name, System.Action<T> set = null, Transform parent = null) where T : Component
         {
             var go = new GameObject(name);
             go.SetActive(false);
@@ -40,6 +41,50 @@ namespace Game.Tests
             player.gold = gold;
             return player;
         }
+
+        /// <summary>The scene's DialogManager with one dialog per id, made from one dialog prefab (title, text, Go and
+        /// Cancel buttons), as the scene's template list holds them.</summary>
+        protected static Dictionary<string, Dialog> Dialogs(params string[] ids)
+        {
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var prefab = new GameObject("Dialog");
+            prefab.transform.SetParent(prefabs.transform, false);
+            var d = prefab.AddComponent<Dialog>();
+            d.panel = prefab.AddComponent<UIPanel>();
+            d.bg = Child<UISprite>(d, "Bg");
+            d.bg.gameObject.AddComponent<BoxCollider>();
+            d.title = Child<UILabel>(d, "Title");
+            d.text = Child<UILabel>(d, "Text");
+            d.buttonGo = new GameObject("Go");
+            d.buttonGo.transform.SetParent(prefab.transform, false);
+            d.buttonCancel = new GameObject("Cancel");
+            d.buttonCancel.transform.SetParent(prefab.transform, false);
+            d.content = new DialogContentController { contents = new DialogContent[0] };
+            d.morePanels = new UIPanel[0];
+            d.moreButtons = new DialogButton[0];
+            d.colliders = new BoxCollider[0];
+            d.fadeInCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            d.fadeOutCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+
+            var manager = Make<DialogManager>("DialogManager", m =>
+            {
+                m.parent = new GameObject("UI Root (2D)").transform;
+                foreach (string id in ids) m.templates.Add(new DialogTemplateHolder { dialogID = id, dialogPrefab = prefab });
+            });
+            EngineDriver.Frame();
+            var dialogs = new Dictionary<string, Dialog>();
+            foreach (var t in manager.templates) dialogs[t.dialogID] = t.dialog;
+            return dialogs;
+        }
+
+        /// <summary>A dialog as a scene sets it on a manager's field; no page to go to.</summary>
+        protected static UIShowDialogEvent DialogEvent(string id, string title)
+        {
+            return new UIShowDialogEvent(id, title, title + "?", string.Empty, string.Empty, true, "OK", true, "CANCEL", string.Empty);
+        }
+
+        protected static bool Shown(Dialog dialog) { return dialog.buttonGo.activeSelf; }
 
         /// <summary>Events of one type raised on the game's bus while it is held.</summary>
         protected sealed class Caught<T> : IDisposable where T : GameEvent
@@ -204,6 +249,96 @@ namespace Game.Tests
             Assert.Equal(goldAfter, PlayerLocalData.Gold);
             Assert.Equal(fuelAfter, ObscuredPrefs.GetFloat("Player_Fuel", -1f));
             Assert.Equal(outOfGold, shortOf.all.Count == 1);
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    public class AdsTests : ShopTest
+    {
+        Dictionary<string, Dialog> dialogs;
+        AdsManager ads;
+
+        /// <summary>The first scene's start of the plugin set (ad mediation, game variables, launch count), then the
+        /// garage's ad objects: timers, Fuse, the dialogs and AdsManager with the dialogs the scene gives it.</summary>
+        void Scene(int adsOnConsecutiveLaunch, System.Action goActions)
+        {
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "rg_game_variables.txt"),
+                "{\"AdsOnConsecutiveLaunch\": \"" + adsOnConsecutiveLaunch + "\"}");
+            Make<Terms>("Terms", t => { t.ageSlider = Child<Slider>(t, "AgeSlider"); t.ageLabel = Child<InputField>(t, "AgeInput"); });
+            EngineDriver.Frame();
+
+            Make<UnbiasedTimerManager>("UnbiasedTimerManager", m =>
+            {
+                m.timers.Add(new UnbiasedTimer("free_cash_timer", 3600));
+                m.timers.Add(new UnbiasedTimer("free_fuel_time", 3600));
+            });
+            Make<FuseManager>("FuseManager");
+            dialogs = Dialogs("free_cash", "earn_cash_completed", "get_free_fuel", "refill_fuel_completed", "no_ad_to_watch");
+            ads = Make<AdsManager>("AdsManager", a =>
+            {
+                a.freeCashDialog = DialogEvent("free_cash", "FREE CASH");
+                a.earnCashCompletedDialog = DialogEvent("earn_cash_completed", "CASH EARNED");
+                a.getFreeFuelDialog = DialogEvent("get_free_fuel", "FREE FUEL");
+                a.refillFuelCompletedDialog = DialogEvent("refill_fuel_completed", "FUEL REFILLED");
+                a.noAdToWatchDialog = DialogEvent("no_ad_to_watch", "NO AD");
+            });
+            goActions();
+        }
+
+        // ADS-1: in an ad session the free-cash button offers a video; Go plays it and pays the placement's cash, starts
+        // the free-cash timer (the red "!" goes) and says so; before the ad sessions it says there is no ad.
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(5, false)]
+        public void FreeCashVideoPaysCashAndWaitsForTheTimer(int adsOnConsecutiveLaunch, bool adSession)
+        {
+            NewPlayer(cash: 100);
+            Scene(adsOnConsecutiveLaunch, () =>
+                ads.freeCashDialog.goAction = Make<ShowAdRewardsCashAction>("ShowAdRewardsCash"));
+            var button = Make<UIShowRewardsCashAdOffer>("FreeCashButton", b =>
+            {
+                b.gameObject.AddComponent<UIButton>();
+                b.exlMark = Child<UISprite>(b, "ExclamationMark");
+            });
+            EngineDriver.Frame();
+            Assert.True(button.exlMark.enabled);
+
+            UICamera.Click(button.gameObject);
+            Assert.Equal(!adSession, Shown(dialogs["no_ad_to_watch"]));
+            Assert.Equal(adSession, Shown(dialogs["free_cash"]));
+            if (!adSession) return;
+
+            Assert.Equal("FREE CASH", dialogs["free_cash"].title.text);
+            UICamera.Click(dialogs["free_cash"].buttonGo);
+            EngineDriver.Frame();
+
+            Assert.Equal(1100, PlayerLocalData.Cash);
+            Assert.True(UnbiasedTimerManager.Singleton.getTimerByKey("free_cash_timer").isActive);
+            Assert.True(Shown(dialogs["earn_cash_completed"]));
+            Assert.False(button.exlMark.enabled);
+        }
+
+        // ADS-2: the free-fuel button offers a video; Go plays it and adds the placement's fuel, starts the free-fuel
+        // timer and says the tank was refilled.
+        [Fact]
+        public void FreeFuelVideoAddsFuelAndStartsItsTimer()
+        {
+            NewPlayer();
+            ObscuredPrefs.SetFloat("Player_Fuel", 30f);
+            Make<FuelManager>("FuelManager");
+            Scene(0, () => ads.getFreeFuelDialog.goAction = Make<ShowAdRewardsFuelAction>("ShowAdRewardsFuel"));
+            var button = Make<UIBuyFuelWithVideo>("FreeFuelButton", b => b.gameObject.AddComponent<UIImageButton>());
+
+            UICamera.Click(button.gameObject);
+            Assert.True(Shown(dialogs["get_free_fuel"]));
+            UICamera.Click(dialogs["get_free_fuel"].buttonGo);
+
+            Assert.Equal(50f, ObscuredPrefs.GetFloat("Player_Fuel", -1f));
+            Assert.True(UnbiasedTimerManager.Singleton.getTimerByKey("free_fuel_time").isActive);
+            Assert.False(ads.CanEarnFreeFuel());
+            Assert.True(Shown(dialogs["refill_fuel_completed"]));
         }
     }
 }
