@@ -98,6 +98,134 @@ namespace Game.Tests
 
     public class ShopTests : ShopTest
     {
+        const string CashPackId = "com.rg.racingwars.stackofcash";
+
+        /// <summary>The shop scene's economy (one cash pack for real money), billing and resource managers, and a buy
+        /// button for the pack or for a pack priced in gold.</summary>
+        static BuyResourcesButton Shop(BuyResourcesButton.Resource payWith, float price)
+        {
+            var pack = new EconomyManager.Product
+            {
+                name = "Stack of cash",
+                IAPProductId = CashPackId,
+                payAmount = 1.99f,
+                buyInGameCurrency = new Price { currency = Currency.Cash, cash = 5000 },
+            };
+            Make<EconomyManager>("EconomyManager", e => e.products = new EconomyManager.Products
+            {
+                cashProducts = new List<EconomyManager.Product> { pack },
+                goldProducts = new List<EconomyManager.Product>(),
+                offerProducts = new List<EconomyManager.Product>(),
+                discountProducts = new List<EconomyManager.Product>(),
+            });
+            Make<AndroidIAPManager>("AndroidIAPManager");
+            Make<ResourceManager>("ResourceManager", r =>
+            {
+                r.exchangeRate = new ExchangeRate();
+                r.OutOfResourceGoldDialog = DialogEvent("out_of_resource", "NOT ENOUGH GOLD");
+                r.OutOfResourceGoldDialog.goToPage = "shop_gold";
+            });
+            return Make<BuyResourcesButton>("BuyPack", b =>
+            {
+                b.defaultUI = new BuyResourcesButton.UIGroup { parent = new GameObject("Default") };
+                b.defaultUI.lbPrice = Child<UILabel>(b.defaultUI.parent.transform, "Price");
+                b.discountUI = new BuyResourcesButton.UIGroup { parent = new GameObject("Discount") };
+                b.amountLabel = Child<UILabel>(b, "Amount");
+                b.buyButton = new GameObject("Buy");
+                b.resourceUsed = payWith;
+                b.price = price;
+                b.IAPProductId = payWith == BuyResourcesButton.Resource.Real ? CashPackId : string.Empty;
+                b.product = pack;
+            });
+        }
+
+        // SHOP-1: a cash pack for real money shows its cash and price; a paid purchase is consumed and adds the pack's
+        // cash and counts an IAP, an unpaid one changes nothing.
+        [Theory]
+        [InlineData(true, 5100, 1)]
+        [InlineData(false, 100, 0)]
+        public void CashPackAddsItsCashOnlyWhenPaid(bool paid, int cashAfter, int iaps)
+        {
+            NewPlayer(cash: 100);
+            var button = Shop(BuyResourcesButton.Resource.Real, 0f);
+            EngineDriver.Frame();
+            Assert.Equal(string.Format("${0:n0}", 5000), button.amountLabel.text);
+            Assert.Equal(1.99f.ToString(), button.defaultUI.lbPrice.text);
+
+            Prime31.GoogleIAB.SetTestPurchasesSucceed(paid);
+            try
+            {
+                UICamera.Click(button.buyButton);
+                EngineDriver.Frame();
+            }
+            finally { Prime31.GoogleIAB.SetTestPurchasesSucceed(false); }
+
+            Assert.Equal(cashAfter, PlayerLocalData.Cash);
+            Assert.Equal(iaps, EventTrackingManager.FuseEventTracking.TotalIAPs);
+        }
+
+        // SHOP-1: a pack priced in gold takes its gold (on the phone build that is all it does); short of gold, the
+        // out-of-gold dialog comes up and the gold stays.
+        [Theory]
+        [InlineData(50, 20, false)]
+        [InlineData(10, 10, true)]
+        public void GoldPricedPackTakesGoldOrShowsOutOfGold(int gold, int goldAfter, bool outOfGold)
+        {
+            NewPlayer(cash: 100, gold: gold);
+            var dialogs = Dialogs("out_of_resource");
+            var button = Shop(BuyResourcesButton.Resource.Gold, 30f);
+            EngineDriver.Frame();
+            Assert.Equal("G30", button.defaultUI.lbPrice.text);
+
+            UICamera.Click(button.buyButton);
+
+            Assert.Equal(goldAfter, PlayerLocalData.Gold);
+            Assert.Equal(100, PlayerLocalData.Cash);
+            Assert.Equal(outOfGold, Shown(dialogs["out_of_resource"]));
+            if (outOfGold) Assert.Equal("NOT ENOUGH GOLD", dialogs["out_of_resource"].title.text);
+        }
+
+        // SHOP-1: confirming the out-of-gold dialog in a race loads the garage, which then opens the gold shop page.
+        [Fact]
+        public void OutOfGoldInARaceGoesToTheGarageGoldShop()
+        {
+            Application.LoadLevel("race");
+            EngineDriver.Frame();
+            NewPlayer(gold: 0);
+            Make<LevelManager>("LevelManager");
+            var dialogs = Dialogs("out_of_resource");
+            var button = Shop(BuyResourcesButton.Resource.Gold, 30f);
+            EngineDriver.RunFor(0.5f);
+            UICamera.Click(button.buyButton);
+
+            UICamera.Click(dialogs["out_of_resource"].buttonGo);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "garage", 10));
+
+            using var redirects = new Caught<RedirectEvent>();
+            Make<ResourceManager>("ResourceManager", r => r.exchangeRate = new ExchangeRate());
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.Equal(new[] { "shop_gold" }, redirects.all.ConvertAll(e => e.page).ToArray());
+        }
+
+        // SHOP-1: the shop opened offline says so; closing that dialog leaves the shop for the main page.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ShopOpenedOfflineSaysSoAndGoesBackToMain(bool online)
+        {
+            Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+            var dialogs = Dialogs("internet_reachability");
+            using var redirects = new Caught<RedirectEvent>();
+            var shop = Make<MainShopUI>("MainShop");
+
+            Assert.Equal(!online, Shown(dialogs["internet_reachability"]));
+            if (online) return;
+            UICamera.Click(dialogs["internet_reachability"].buttonCancel);
+            Assert.False(shop.gameObject.activeSelf);
+            Assert.Equal(new[] { "main" }, redirects.all.ConvertAll(e => e.page).ToArray());
+        }
+
         // SHOP-3: the exchange button turns gold into cash at its rate, less its cash fee; short of gold it asks for more.
         [Theory]
         [InlineData(10, 3, 7, 2500, false)]
