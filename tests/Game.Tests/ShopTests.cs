@@ -226,6 +226,67 @@ namespace Game.Tests
             Assert.Equal(new[] { "main" }, redirects.all.ConvertAll(e => e.page).ToArray());
         }
 
+        // SHOP-2: the offer's timer counts down from 48 hours; the offer dialog shows what the pack holds; a paid offer
+        // starts its free fuel and closes the offer (its timer stops showing), an unpaid one leaves all as it was.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void LimitedTimeOfferShowsItsTimeAndGivesFreeFuelWhenPaid(bool paid)
+        {
+            NewPlayer();
+            var fuel = Make<FuelManager>("FuelManager");
+            var offerPack = new EconomyManager.Product
+            {
+                IAPProductId = "com.rg.racingwars.offer",
+                buyInGameCurrency = new Price { currency = Currency.CashAndGold, cash = 20000, gold = 50, freeFuelTime = 86400 },
+            };
+            Make<EconomyManager>("EconomyManager", e => e.products = new EconomyManager.Products
+            {
+                cashProducts = new List<EconomyManager.Product>(),
+                goldProducts = new List<EconomyManager.Product>(),
+                offerProducts = new List<EconomyManager.Product> { offerPack },
+                discountProducts = new List<EconomyManager.Product>(),
+            });
+            Make<AndroidIAPManager>("AndroidIAPManager");
+            var offer = Make<LimitedTimeOfferManager>("LimitedTimeOfferManager");
+            var timer = Make<SpecialOfferTimerUI>("OfferTimer", t => t.lbTime = Child<UILabel>(t, "Time"));
+            var dialog = Dialogs("limited_time_offer")["limited_time_offer"];
+            var controller = Make<LimitdTimeOfferDialogController>("OfferDialogController", c =>
+            {
+                c.dialog = dialog;
+                c.buyButton = new GameObject("Buy");
+                c.lbCash = Child<UILabel>(c, "Cash");
+                c.lbGold = Child<UILabel>(c, "Gold");
+                c.lbFuel = Child<UILabel>(c, "Fuel");
+                c.btnLabel = Child<UILabel>(c, "Price");
+            });
+            EngineDriver.Frame();
+            Assert.Matches("^47:59:5[0-9]$", timer.lbTime.text);
+
+            var show = DialogEvent("limited_time_offer", "LIMITED OFFER");
+            show.data = new Dictionary<string, object>
+            {
+                { "iosProductId", "com.rg.racingwars.offer" }, { "price", "4.99" }, { "cash", 20000 }, { "gold", 50 }, { "freeFuelTime", 86400 },
+            };
+            Events.instance.Raise(show);
+            Assert.Equal("4.99", controller.btnLabel.text);
+            Assert.Equal("[$] 20000", controller.lbCash.text);
+            Assert.Equal("[G] 50", controller.lbGold.text);
+            Assert.Equal("[F] 24h Free Fuel", controller.lbFuel.text);
+
+            Prime31.GoogleIAB.SetTestPurchasesSucceed(paid);
+            try { UICamera.Click(controller.buyButton); }
+            finally { Prime31.GoogleIAB.SetTestPurchasesSucceed(false); }
+            timer.lbTime.text = string.Empty;
+            EngineDriver.Frame();
+
+            Assert.Equal(paid, fuel.isFreeFuel);
+            Assert.InRange(fuel.freeFuelRemainingSeconds, paid ? 86398 : 0, paid ? 86400 : 0);
+            Assert.Equal(!paid, offer.canGetOffer());
+            Assert.Matches(paid ? "^$" : "^47:59:5[0-9]$", timer.lbTime.text);
+            Assert.Equal(paid ? 20000 : 0, PlayerLocalData.Cash);
+        }
+
         // SHOP-3: the exchange button turns gold into cash at its rate, less its cash fee; short of gold it asks for more.
         [Theory]
         [InlineData(10, 3, 7, 2500, false)]
@@ -448,6 +509,38 @@ namespace Game.Tests
             Assert.False(button.exlMark.enabled);
         }
 
+        // ADS-3: an ad action waits for the current Fuse zone's ad: a loaded ad plays with the sound muted and ends the
+        // action when it closes; with no ad the action gives up after two seconds.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AdActionPlaysTheZonesAdMutedOrGivesUpAfterTwoSeconds(bool adLoaded)
+        {
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            Make<FMODManager>("FMODManager");
+            var fuse = Make<FuseManager>("FuseManager", f => f.zones.Add(new FuseZone { name = "RACE_END", androidId = "race_end" }));
+            fuse.selectZoneByName("RACE_END");
+            var action = Make<ShowAdAction>("ShowAd", a => a.zoneName = "RACE_END");
+            var mutedWhileShown = new List<bool>();
+            Events.EventDelegate<FuseAdDidShowEvent> onShow = e => mutedWhileShown.Add(FMODManager.Mute);
+            Events.instance.AddListener(onShow);
+            try
+            {
+                if (adLoaded) FuseManager.preloadAd();
+                action.Enter();
+                EngineDriver.RunFor(1.5f);
+                Assert.Equal(adLoaded, action.isDone);
+                EngineDriver.RunFor(1f);
+                Assert.True(action.isDone);
+            }
+            finally { Events.instance.RemoveListener(onShow); }
+
+            Assert.Equal(adLoaded ? new[] { true } : new bool[0], mutedWhileShown.ToArray());
+            Assert.False(FMODManager.Mute);
+        }
+
         // ADS-2: the free-fuel button offers a video; Go plays it and adds the placement's fuel, starts the free-fuel
         // timer and says the tank was refilled.
         [Fact]
@@ -467,6 +560,50 @@ namespace Game.Tests
             Assert.True(UnbiasedTimerManager.Singleton.getTimerByKey("free_fuel_time").isActive);
             Assert.False(ads.CanEarnFreeFuel());
             Assert.True(Shown(dialogs["refill_fuel_completed"]));
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    public class DelayTests : ShopTest
+    {
+        static DelayManager Scene()
+        {
+            Make<UnbiasedTimerManager>("UnbiasedTimerManager");
+            return Make<DelayManager>("DelayManager");
+        }
+
+        static bool WaitFor(System.Func<bool> condition)
+        {
+            return EngineDriver.RunUntil(() => { System.Threading.Thread.Sleep(10); return condition(); }, 500);
+        }
+
+        // DELAY-1: a special car offer runs as a saved delay: each second it tells the time left as dd:hh:mm:ss, it is
+        // still running after a restart, and it ends after its time and leaves the save.
+        [Fact]
+        public void CarOfferDelayTicksThroughARestartAndEnds()
+        {
+            Scene();
+            var shown = new List<string>();
+            Events.EventDelegate<RealTimeDelayTickEvent> onTick = e => shown.Add(e.sender.getRemainingTime);
+            Events.instance.AddListener(onTick);
+            using var ends = new Caught<RealTimeDelayComplitedEvent>();
+            Events.instance.Raise(new CarOfferEvent("Viper", 25, 3));
+            Assert.Contains("Viper", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", string.Empty));
+
+            Assert.True(WaitFor(() => shown.Count > 0));
+            Events.instance.RemoveListener(onTick);
+            Assert.Equal("00:00:00:01", shown[0]);
+            Assert.Empty(ends.all);
+
+            Restart();
+            var delays = Scene();
+            Assert.True(delays.checkDelay("Viper"));
+            Assert.True(WaitFor(() => ends.all.Count > 0));
+            Assert.Equal("Viper", ends.all[0].sender.ID);
+            Assert.False(delays.checkDelay("Viper"));
+            Assert.DoesNotContain("Viper", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", string.Empty));
         }
     }
 }
