@@ -223,7 +223,7 @@ public class HintManager : MonoBehaviour
 				if(ctl != null)
 				{
 					totalRequirementsMet++;
-					dialog.text = ctl.tier.ToString() + "Is Unlocked!";
+					dialog.text = ctl.tier.ToString() + " Is Unlocked!";
 
                     //Raise Event
                     Events.instance.Raise(new CarTierUnlockedEvent(ctl));
