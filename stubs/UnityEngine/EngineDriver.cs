@@ -235,7 +235,7 @@ namespace UnityEngine
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
-            foreach (var g in go.SelfAndDescendants().Where(g => g.activeSelf).ToList())
+            foreach (var g in Affected(go).ToList())
                 foreach (var b in g.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (b.destroyed) continue;
@@ -246,6 +246,14 @@ namespace UnityEngine
                         foreach (var c in b.coroutines.ToList()) c.Stop();
                     }
                 }
+        }
+
+        // The object itself (whose own flag just changed) and the descendants reached through active children only.
+        static IEnumerable<GameObject> Affected(GameObject go)
+        {
+            yield return go;
+            foreach (Transform c in go.transform)
+                if (c.gameObject.activeSelf) foreach (var g in Affected(c.gameObject)) yield return g;
         }
 
         internal static void EnabledChanged(MonoBehaviour b, bool enabled)
