@@ -186,6 +186,9 @@ namespace Game.Tests
             Assert.Equal("PrisonEscape", GameManager.previewSceneData.SceneName);
 
             EngineDriver.Frame();
+            Scene.Player(Player.Tutorials.Completed);
+            Scene.Add<FuelManager>("FuelManager");
+            Scene.Add<GameManager>("GameManager", g => g._interfaceSettings = new GameManager.InterfaceSettings());
             var garageFader = Fader(SceneFadeInOut.State.SceneStarting);
             Assert.Equal(1f, garageFader.alpha);
             EngineDriver.RunUntil(() => garageFader.state == SceneFadeInOut.State.None);
