@@ -190,6 +190,7 @@ namespace UnityEngine
             foreach (var b in Live()) if (b.isActiveAndEnabled && b.started) Call(b, "LateUpdate");
             var atEnd = Live().SelectMany(b => b.coroutines).Where(c => c.endOfFrame).ToList();
             foreach (var c in atEnd) if (!c.done) c.Step();
+            Input.EndFrame();
             EndOfFrame();
         }
 

@@ -156,32 +156,44 @@ namespace UnityEngine
     }
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftShift = 304, Mouse0 = 323, Mouse1, Mouse2 }
 
-    /// <summary>The device's input: plain values that the start or a test sets.</summary>
+    /// <summary>The device's input: plain values that the start or a test sets. What was pressed or released
+    /// "this frame" (keysDown, buttonsUp, mouseDown, ...) holds for the next frame only.</summary>
     public static partial class Input
     {
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        public static readonly HashSet<string> buttonsHeld = new HashSet<string>();
-        public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+        public static readonly HashSet<string> buttonsHeld = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
+        public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        public static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
         public static readonly List<Touch> touches = new List<Touch>();
         public static Vector3 mousePosition;
         public static Vector3 acceleration;
         public static bool multiTouchEnabled;
+        static int pressedFrame = -1;
+        // Called by the driver at the end of each frame: a press lasts the frame after it was made.
+        internal static void EndFrame()
+        {
+            if (pressedFrame < 0) pressedFrame = Time.frameCount;
+            if (Time.frameCount <= pressedFrame) return;
+            buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear(); keysUp.Clear(); mouseDown.Clear(); mouseUp.Clear();
+            pressedFrame = -1;
+        }
+        static KeyCode Key(string name) { return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None; }
         public static bool anyKey { get { return keysHeld.Count > 0; } }
-        public static bool anyKeyDown { get { return false; } }
+        public static bool anyKeyDown { get { return keysDown.Count > 0; } }
         public static float GetAxis(string name) { return axes.TryGetValue(name, out var v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static bool GetButton(string name) { return buttonsHeld.Contains(name); }
-        public static bool GetButtonDown(string name) { return false; }
-        public static bool GetButtonUp(string name) { return false; }
+        public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
+        public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
         public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
-        public static bool GetKey(string k) { return false; }
-        public static bool GetKeyDown(KeyCode k) { return false; }
-        public static bool GetKeyDown(string k) { return false; }
-        public static bool GetKeyUp(KeyCode k) { return false; }
-        public static bool GetKeyUp(string k) { return false; }
-        public static bool GetMouseButton(int b) { return false; }
-        public static bool GetMouseButtonDown(int b) { return false; }
-        public static bool GetMouseButtonUp(int b) { return false; }
+        public static bool GetKey(string k) { return keysHeld.Contains(Key(k)); }
+        public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
+        public static bool GetKeyDown(string k) { return keysDown.Contains(Key(k)); }
+        public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
+        public static bool GetKeyUp(string k) { return keysUp.Contains(Key(k)); }
+        public static bool GetMouseButton(int b) { return mouseHeld.Contains(b); }
+        public static bool GetMouseButtonDown(int b) { return mouseDown.Contains(b); }
+        public static bool GetMouseButtonUp(int b) { return mouseUp.Contains(b); }
         public static string[] GetJoystickNames() { return new string[0]; }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int i) { return touches[i]; }
