@@ -1,0 +1,453 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RaceTests : GameTest
+    {
+        /// <summary>A scene object: made inactive, its component added and set up, then turned on (Awake sees the fields).</summary>
+        static T Make<T>(string name, System.Action<T> setup = null, GameObject on = null) where T : Component
+        {
+            var go = on ?? new GameObject(name);
+            bool wasActive = go.activeSelf;
+            go.SetActive(false);
+            var c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(wasActive || on == null);
+            return c;
+        }
+
+        /// <summary>Runs frames by count (game time stands still while paused).</summary>
+        static void Frames(int count) { for (int i = 0; i < count; i++) EngineDriver.Frame(); }
+
+        static T Widget<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+
+        /// <summary>Counts the events of one type raised on the game's bus.</summary>
+        static List<T> Listen<T>() where T : GameEvent
+        {
+            var seen = new List<T>();
+            Events.instance.AddListener<T>(e => seen.Add(e));
+            return seen;
+        }
+
+        static Player MakePlayer()
+        {
+            return Make<Player>("Player");
+        }
+
+        static GameManager MakeGameManager()
+        {
+            if (GameManager.Player == null) MakePlayer();
+            return Make<GameManager>("GameManager", g =>
+            {
+                g._interfaceSettings = new GameManager.InterfaceSettings();
+                g.fakeProfileImages = new Texture2D[0];
+            });
+        }
+
+
+        /// <summary>The player's car as the race scene spawns it: vehicle physics, nitro, its pattern (no stored upgrades).</summary>
+        static Car PlayerCar(System.Action<GameObject> extra = null)
+        {
+            MakeGameManager();
+            var pattern = ScriptableObject.CreateInstance<PlayerCarPattern>();
+            pattern.model = "Tutorial";
+            pattern.carSkins = new CarSkin[0];
+            var go = new GameObject("PlayerCar");
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>();
+            var vehicle = go.AddComponent<EVP.VehicleController>();
+            vehicle.maxSpeed = 20f;
+            vehicle.motorMax = 10f;
+            var car = go.AddComponent<Car>();
+            car.pattern = pattern;
+            go.AddComponent<Nitro>().properties = new NitroProperties();
+            go.AddComponent<NitroController>();
+            extra?.Invoke(go);
+            GameManager.Player.car = car;
+            GameManager.Player.ignoreCarPattern = true;
+            go.SetActive(true);
+            return car;
+        }
+
+        /// <summary>The HUD's top panel: level label and the nitro bar.</summary>
+        static TopPanel MakeTopPanel(GameObject earnXPPrefab = null)
+        {
+            return Make<TopPanel>("TopPanel", t =>
+            {
+                t.settings.ui.level = new TopPanel.UILevel
+                {
+                    label = Widget<UILabel>("Level"),
+                    progressBar = Widget<UISprite>("NitroBar"),
+                    earnXPPrefab = earnXPPrefab,
+                };
+            });
+        }
+
+        // RACE-2
+        static UIButton NitroButton()
+        {
+            var go = new GameObject("NitroButton");
+            go.SetActive(false);
+            var button = go.AddComponent<UIButton>();
+            go.AddComponent<UISprite>();
+            var start = go.AddComponent<StartNitroAction>();
+            go.AddComponent<NGUIButtonAction>().onReleaseActions = new global::Action[] { start };
+            go.SetActive(true);
+            return button;
+        }
+
+        // RACE-2: with a full tank, the nitro button boosts top speed and motor for the tank's duration, the gauge
+        // empties meanwhile and "SUPER NITRO!" shows; a half tank boosts less; below half the button stays off.
+        [Theory]
+        [InlineData(50, true, 30f, 14f, "SUPER NITRO!")]
+        [InlineData(25, true, 25f, 12f, "")]
+        [InlineData(20, false, 20f, 10f, "")]
+        public void NitroButtonBoostsTheCarByTheTanksFill(int fill, bool starts, float boostedMaxSpeed, float boostedMotorMax, string message)
+        {
+            var car = PlayerCar();
+            car.nitro.nitroPerSecond = 0f;
+            Make<LevelManager>("LevelManager");
+            Make<CameraManager>("CameraManager");
+            var powerups = Make<XpPowerups>("XpPowerups", x => { x.label = Widget<UILabel>("Message"); x.scaling = Widget<UIPanel>("Scaling"); });
+            MakeTopPanel();
+            var gauge = Make<NitroRadialProgressbarAction>("NitroGauge", null, Widget<UISprite>("NitroGauge").gameObject);
+            var button = NitroButton();
+            var starts_ = Listen<NitroStartEvent>();
+            var stops = Listen<NitroStopEvent>();
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+
+            Events.instance.Raise(new PlayerAddNitroEvent(fill));
+            EngineDriver.Frame();
+            Assert.Equal(starts, button.isEnabled);
+            UICamera.Click(button.gameObject);
+            EngineDriver.Frame();
+
+            var vehicle = car.vehicleController;
+            Assert.Equal(starts ? 1 : 0, starts_.Count);
+            Assert.Equal(boostedMaxSpeed, vehicle.maxSpeed, 3);
+            Assert.Equal(boostedMotorMax, vehicle.motorMax, 3);
+            Assert.Equal(message, powerups.label.text ?? "");
+            if (!starts) return;
+
+            float duration = 4f * fill / 50f;
+            EngineDriver.RunFor(duration / 2f);
+            Assert.Equal(fill / 100f, gauge.sprite.fillAmount, 1);  // the time left over a full tank's duration
+            Assert.Empty(stops);
+
+            EngineDriver.RunFor(duration / 2f + 0.2f);
+            Assert.Single(stops);
+            Assert.Equal(20f, vehicle.maxSpeed, 3);
+            Assert.Equal(10f, vehicle.motorMax, 3);
+        }
+
+        // RACE-3: spinning the car round is a donut (20 XP), half round a drift (5 XP), a short turn nothing; the
+        // stunt message shows it, and the XP flies to the level bar: Player.xp up, the nitro tank and bar filled.
+        [Theory]
+        [InlineData(30, 20, "DONUT!", "+20 XP")]
+        [InlineData(15, 5, "DRIFT!", "+5 XP")]
+        [InlineData(6, 0, "", "")]
+        public void TurningTheCarRoundEarnsStuntXp(int framesTurning, int xp, string message, string xpText)
+        {
+            var car = PlayerCar();
+            car.nitro.nitroPerSecond = 0f;
+            var earnXP = new GameObject("EarnXP");
+            earnXP.SetActive(false);
+            var flyer = earnXP.AddComponent<UIEarnXP>();
+            flyer.pointType = UIEarnXP.PointType.Boost;
+            flyer.sprite = Widget<UISprite>("Sprite");
+            flyer.sprite.transform.parent = earnXP.transform;
+            var top = MakeTopPanel(earnXP);
+            var stunt = Make<StuntXp>("StuntXp", x => { x.label = Widget<UILabel>("Stunt"); x.xpLabel = Widget<UILabel>("StuntXp"); });
+            Make<PlayerActionManager>("PlayerActionManager", m => m.donutDriftAction = new PlayerActionManager.DonutDriftAction
+            {
+                donut = new PlayerActionManager.DonutDriftAction.Donut(),
+                drift = new PlayerActionManager.DonutDriftAction.Drift(),
+            });
+            EngineDriver.Frame();
+
+            for (int i = 1; i <= framesTurning; i++)
+            {
+                car.transform.rotation = Quaternion.Euler(0f, i * 10f, 0f);
+                EngineDriver.Frame();
+            }
+            EngineDriver.Frame();
+            Assert.Equal(message, stunt.label.text);
+            Assert.Equal(xpText, stunt.xpLabel.text);
+
+            EngineDriver.RunFor(1.5f);
+            Assert.Equal(xp, GameManager.Player.xp);
+            Assert.Equal(xp, PlayerLocalData.XP);
+            Assert.Equal(xp, (int)car.nitro.capacity);
+            Assert.Equal(xp / 50f, top.settings.ui.level.progressBar.fillAmount, 3);
+        }
+
+        // RACE-3: the level-up popup shows the player's level, fades in, then out, and closes itself.
+        [Fact]
+        public void LevelUpPopupShowsThePlayersLevelThenCloses()
+        {
+            MakePlayer();
+            PlayerLocalData.Level = 4;
+            var popup = Make<UILevelUP>("LevelUp", u => { u.level = Widget<UILabel>("Level"); u.panel = u.gameObject.AddComponent<UIPanel>(); });
+            EngineDriver.Frame();
+            Assert.False(popup.gameObject.activeSelf);
+
+            popup.gameObject.SetActive(true);
+            Assert.Equal("4", popup.level.text);
+            EngineDriver.RunFor(0.9f);
+            Assert.True(popup.panel.alpha > 0.8f);
+            EngineDriver.RunUntil(() => !popup.gameObject.activeSelf, 200);
+            Assert.False(popup.gameObject.activeSelf);
+            Assert.True(popup.panel.alpha < 0.05f);
+        }
+
+        // RACE-7: the health bar prefab (Resources "UIHealth_Bar") as the art sets it up: the bar image with its
+        // colours from green (full) to red (empty), the name and power texts, the profile picture.
+        static UIHealthBar HealthBarPrefab()
+        {
+            var prefab = (GameObject)Resources.Load("UIHealth_Bar");  // as TimerBarController loads it
+            GameObject Part(string name) { var g = new GameObject(name); g.transform.parent = prefab.transform; return g; }
+            var bar = prefab.AddComponent<UIHealthBar>();
+            bar.panel = Part("Panel");
+            bar.FG = Part("FG").AddComponent<UnityEngine.UI.Image>();
+            bar.profileImage = Part("Profile").AddComponent<UnityEngine.UI.Image>();
+            bar.powerPanel = Part("Power");
+            bar.lb_name = Part("Name").AddComponent<TextMesh>();
+            bar.lb_power = bar.powerPanel.AddComponent<TextMesh>();
+            bar.colors = new[]
+            {
+                new UIHealthBar.HealthColor { color = Color.green, curve = AnimationCurve.Linear(0, 0, 1, 1) },
+                new UIHealthBar.HealthColor { color = Color.red, curve = AnimationCurve.Linear(0, 0, 1, 1) },
+            };
+            new GameObject("Canvas").AddComponent<Canvas>();
+            return bar;
+        }
+
+        /// <summary>The player's car with its health, crash handler and health bar, and an opponent that hits hard.</summary>
+        static (Car car, HealthController health, CrashHandler opponent) CarsThatCrash(float armor)
+        {
+            HealthBarPrefab();
+            var car = PlayerCar(go =>
+            {
+                go.AddComponent<CrashHandler>();
+                go.AddComponent<HealthController>().armorPercent = armor;
+                go.AddComponent<TimerBarController>();
+            });
+            var opponent = Make<CrashHandler>("Opponent", c => { c.maxDamage = 40f; c.ToMinImpactForce = 1f; c.ToMaxImpactForce = 10f; });
+            opponent.gameObject.AddComponent<BoxCollider>();
+            EngineDriver.Frame();
+            return (car, car.GetComponent<HealthController>(), opponent);
+        }
+
+        /// <summary>What the physics engine reports to the player car's scripts when the opponent hits it.</summary>
+        static void Crash(Car car, CrashHandler opponent, float relativeSpeed)
+        {
+            var collision = new Collision { collider = opponent.GetComponent<Collider>(), relativeVelocity = new Vector3(0f, 0f, relativeSpeed) };
+            car.gameObject.SendMessage("OnCollisionEnter", collision);
+            EngineDriver.Frame();
+        }
+
+        // RACE-7: a hit costs the opponent's damage for its speed, less the car's armour; the bar above the car
+        // shrinks and turns from green to red, Player.health follows.
+        [Theory]
+        [InlineData(10f, 0f, 60f)]
+        [InlineData(10f, 50f, 80f)]
+        [InlineData(5.5f, 50f, 90f)]
+        [InlineData(1f, 0f, 100f)]
+        public void CrashCostsHealthShownOnTheBar(float relativeSpeed, float armor, float healthLeft)
+        {
+            var (car, health, opponent) = CarsThatCrash(armor);
+            var bar = UnityEngine.Object.FindObjectOfType<UIHealthBar>();
+            Assert.Equal(1f, bar.FG.fillAmount);
+
+            Crash(car, opponent, relativeSpeed);
+
+            Assert.Equal(healthLeft, health.currentHealth, 3);
+            Assert.Equal(healthLeft / 100f, bar.FG.fillAmount, 3);
+            Assert.Equal(1f - healthLeft / 100f, bar.FG.color.r, 3);
+            Assert.Equal((int)healthLeft, GameManager.Player.health);
+        }
+
+        // RACE-7: enough hits wreck the car: CarDestroyedEvent names the car and the one who hit it.
+        [Fact]
+        public void HitsUntilNoHealthIsLeftWreckTheCar()
+        {
+            var (car, health, opponent) = CarsThatCrash(50f);
+            var wrecks = Listen<CarDestroyedEvent>();
+            for (int i = 0; i < 4; i++) Crash(car, opponent, 10f);
+            Assert.Empty(wrecks);
+            Assert.Equal(20f, health.currentHealth, 3);
+
+            Crash(car, opponent, 10f);
+            var wreck = Assert.Single(wrecks);
+            Assert.Same(car.gameObject, wreck.destroyedObject);
+            Assert.Same(opponent.gameObject, wreck.destroyedByObject);
+        }
+
+        // RACE-7: a full destruction bar starts hyper mode: 5 s of full armour (hits cost nothing) and harder hits;
+        // then the bar is emptied and the car is as before.
+        [Fact]
+        public void FullDestructionBarGivesFiveSecondsOfHyperMode()
+        {
+            var (car, health, opponent) = CarsThatCrash(50f);
+            car.gameObject.AddComponent<FlashController>().flashObjectsl = new FlashController.FlashRenderer[0];
+            var hyper = car.gameObject.AddComponent<HyperMode>();
+            hyper.renderers = new MeshRenderer[0];
+            hyper.particleSystem = new ParticleSystem[0];
+            var crash = car.GetComponent<CrashHandler>();
+            float ownDamage = crash.maxDamage;
+            var destruction = Make<DestructionBar>("DestructionBar", d => { d.bar = Widget<UISprite>("Bar"); d.hyper = Widget<UISprite>("Hyper"); });
+            var top = MakeTopPanel();
+            EngineDriver.Frame();
+
+            top.DestructionPointsDisplay = 150;
+            EngineDriver.Frame();
+            Assert.False(hyper.isActive);
+            Assert.Equal(0.75f, destruction.bar.fillAmount, 3);
+
+            top.DestructionPointsDisplay = 200;
+            EngineDriver.Frame();
+            Assert.True(hyper.isActive);
+            Assert.True(destruction.hyper.gameObject.activeSelf);
+            Assert.Equal(ownDamage + 10f, crash.maxDamage, 3);
+            Crash(car, opponent, 10f);
+            Assert.Equal(100f, health.currentHealth, 3);
+
+            EngineDriver.RunFor(5f);
+            Assert.False(hyper.isActive);
+            Assert.Equal(0, destruction.Value);
+            Assert.False(destruction.isHyper);
+            Assert.Equal(50f, health.armorPercent);
+            Assert.Equal(ownDamage, crash.maxDamage, 3);
+            Crash(car, opponent, 10f);
+            Assert.Equal(80f, health.currentHealth, 3);
+        }
+
+        // RACE-4: a mission timer counts down; in its last 5 s the 3-2-1 sprites play, then it times out.
+        [Fact]
+        public void ClockCountsDownPlaysThreeTwoOneAndTimesOut()
+        {
+            UICountDown.CountDownSprite Count(string name) => new UICountDown.CountDownSprite
+            {
+                panel = Widget<UIPanel>(name),
+                scale = new UICountDown.ScaleAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
+                move = new UICountDown.MoveAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
+                alpha = new UICountDown.AlphaAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
+            };
+            var countDown = Make<UICountDown>("CountDown", c =>
+            {
+                c.panel = Widget<UIPanel>("CountDownPanel");
+                c.counts = new[] { Count("3"), Count("2"), Count("1") };
+            });
+            var timer = Make<TimerUI>("Timer", t =>
+            {
+                t.uiPanel = t.gameObject.AddComponent<UIPanel>();
+                t.time = Widget<UILabel>("Time");
+                t.fullScreenTime = Widget<UILabel>("FullScreenTime");
+                t.timeBg = Widget<UISprite>("TimeBg");
+                t.timeIcon = Widget<UISprite>("TimeIcon");
+            });
+            var shown = Listen<UICountDownEvent>();
+            var ends = Listen<UICountDownEndEvent>();
+            var timeouts = Listen<TimerTimeoutEvent>();
+
+            Events.instance.Raise(new TimerStartEvent { time = 8f, countDown = true, criticalThreshold = 20f });
+            EngineDriver.RunFor(1.5f);
+            Assert.Equal("00:00:06", timer.time.text);
+            Assert.False(countDown.panel.gameObject.activeSelf);
+            Assert.Empty(shown);
+
+            EngineDriver.RunFor(2f);
+            Assert.Equal(UICountDownEvent.Action.Show, Assert.Single(shown).action);
+            Assert.True(countDown.panel.gameObject.activeSelf);
+            Assert.Equal(0f, timer.time.alpha);
+
+            EngineDriver.RunFor(3f);
+            Assert.Single(ends);
+            Assert.False(countDown.panel.gameObject.activeSelf);
+            Assert.Empty(timeouts);
+
+            EngineDriver.RunFor(2f);
+            Assert.Equal("00:00:00", timer.time.text);
+            Assert.NotEmpty(timeouts);
+        }
+
+        // RACE-4: a race against the clock counts up from 0 and never times out; TimerStopEvent freezes and hides it.
+        [Fact]
+        public void ClockCountsUpUntilStopped()
+        {
+            var timer = Make<TimerUI>("Timer", t =>
+            {
+                t.uiPanel = t.gameObject.AddComponent<UIPanel>();
+                t.time = Widget<UILabel>("Time");
+                t.fullScreenTime = Widget<UILabel>("FullScreenTime");
+                t.timeBg = Widget<UISprite>("TimeBg");
+                t.timeIcon = Widget<UISprite>("TimeIcon");
+            });
+            var timeouts = Listen<TimerTimeoutEvent>();
+
+            Events.instance.Raise(new TimerStartEvent { time = 30f, countDown = false, criticalThreshold = 100f });
+            EngineDriver.RunFor(3.5f);
+            Assert.Equal("00:00:03", timer.time.text);
+
+            Events.instance.Raise(new TimerStopEvent { hide = true });
+            EngineDriver.RunFor(2f);
+            Assert.Equal("00:00:03", timer.time.text);
+            Assert.False(timer.isActive);
+            Assert.Empty(timeouts);
+        }
+
+        // RACE-6: the pause button ramps the game's time down to a stop and hides the HUD; a second tap brings both back.
+        [Fact]
+        public void PauseButtonStopsTimeAndHidesTheHudThenResumes()
+        {
+            MakeGameManager();
+            var hud = new GameObject("Joystick");
+            var fader = Make<UIFader>("Fader", f => f.panel = f.gameObject.AddComponent<UIPanel>());
+            Make<SceneFadeInOut>("SceneFadeInOut", s =>
+            {
+                s.state = SceneFadeInOut.State.None;
+                s.uiFader = fader;
+                s.UILoadScenePrefabs = new GameObject[0];
+                s.UIHideOnPause = new[] { hud };
+            });
+            var button = Make<PauseButton>("PauseButton");
+            EngineDriver.Frame();
+
+            UICamera.Click(button.gameObject);
+            EngineDriver.Frame();
+            Assert.True(Time.timeScale > 0f && Time.timeScale < 1f);
+            Assert.False(hud.activeSelf);
+            EngineDriver.RunUntil(() => Time.timeScale == 0f, 100);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(GameManager.Pause.getState());
+
+            UICamera.Click(button.gameObject);
+            EngineDriver.RunUntil(() => Time.timeScale == 1f, 100);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(hud.activeSelf);
+            Assert.False(GameManager.Pause.getState());
+        }
+
+        // RACE-6: while a tutorial holds the pause button off, a tap leaves the game running.
+        [Fact]
+        public void PauseButtonDoesNothingWhileATutorialHoldsItOff()
+        {
+            MakeGameManager();
+            PauseButton.dontEnable = true;
+            try
+            {
+                var button = Make<PauseButton>("PauseButton");
+                EngineDriver.Frame();
+                UICamera.Click(button.gameObject);
+                Frames(30);
+                Assert.Equal(1f, Time.timeScale);
+                Assert.False(GameManager.Pause.getState());
+            }
+            finally { PauseButton.dontEnable = false; }
+        }
+    }
+}
