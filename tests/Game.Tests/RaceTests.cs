@@ -326,6 +326,152 @@ namespace Game.Tests
             Assert.Equal(80f, health.currentHealth, 3);
         }
 
+        // RACE-5: driving round the track counts the laps (a lap is counted on passing the track's last waypoint) and
+        // the distance driven; the best lap time is the fastest lap, a slower lap after it leaves it.
+        [Fact]
+        public void DrivingRoundTheTrackCountsLapsDistanceAndTheBestLap()
+        {
+            var car = PlayerCar();
+            var corners = new[] { new Vector3(0, 0, 0), new Vector3(100, 0, 0), new Vector3(100, 0, 100), new Vector3(0, 0, 100) };
+            var path = Make<RaceProgressIndicatorPath>("RacePath", r =>
+            {
+                foreach (var c in corners) { var wp = new GameObject("WP"); wp.transform.position = c; r.waypoints.Add(wp.transform); }
+                r.pathLength = 400f;
+            });
+            Events.instance.Raise(new SetLapCountEvent { lapCount = 3 });
+            EngineDriver.Frame();
+
+            void Drive(int fromSide, int sides, float step)
+            {
+                for (int side = fromSide; side < fromSide + sides; side++)
+                    for (float d = step; d <= 100f + 0.01f; d += step)
+                    {
+                        Vector3 a = corners[side % 4], b = corners[(side + 1) % 4];
+                        car.transform.position = Vector3.Lerp(a, b, d / 100f);
+                        EngineDriver.Frame();
+                    }
+            }
+
+            Drive(0, 1, 2f);
+            Drive(1, 1, 2f);  // half way round, just past the second corner
+            Assert.Equal(0, path.currentLap);
+            Assert.Equal(200f / 1200f, path.distanceInPercent, 2);
+
+            Drive(2, 2, 2f);
+            Assert.Equal(1, path.currentLap);
+            float firstLap = RaceProgressIndicatorPath.BestLapTime;
+
+            Drive(0, 4, 10f);
+            Assert.Equal(2, path.currentLap);
+            float fastLap = RaceProgressIndicatorPath.BestLapTime;
+            Assert.True(fastLap < firstLap - 2f, fastLap + " vs " + firstLap);
+
+            Drive(0, 4, 2f);
+            Assert.Equal(3, path.currentLap);
+            Assert.Equal(fastLap, RaceProgressIndicatorPath.BestLapTime);
+        }
+
+        static Camera MainCamera()
+        {
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            return cam;
+        }
+
+        // RACE-5: a route target shows an arrow at the screen edge pointing to it once the mission turns it on; only
+        // the player's car reaches it (TargetPointReachedEvent), and then the target and its arrow go.
+        [Fact]
+        public void RouteTargetShowsAnArrowAndIsReachedByThePlayerOnly()
+        {
+            var car = PlayerCar();
+            car.gameObject.tag = "Player";
+            car.gameObject.AddComponent<BoxCollider>();
+            MainCamera();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var arrowPrefab = new GameObject("TrackingTarget");
+            arrowPrefab.transform.parent = prefabs.transform;
+            var tracking = arrowPrefab.AddComponent<TrackingTarget>();
+            tracking.arrow = Widget<UISprite>("Arrow").gameObject;
+            tracking.arrow.transform.parent = arrowPrefab.transform;
+            tracking.texture = new GameObject("Texture").transform;
+            tracking.texture.parent = arrowPrefab.transform;
+            tracking.texture.gameObject.AddComponent<UIPanel>();
+            tracking.texture.gameObject.AddComponent<UISprite>();
+
+            var uiCamera = new GameObject("UICamera").AddComponent<Camera>();
+            uiCamera.enabled = false;
+            var targetGo = new GameObject("Target");
+            targetGo.transform.position = new Vector3(100f, 0f, 10f);
+            var marker = new GameObject("Marker");
+            marker.transform.parent = targetGo.transform;
+            var target = Make<TargetPoint>("Target", t =>
+            {
+                t._UICamera = uiCamera;
+                t.trackingTargetPrefab = arrowPrefab;
+                t.hideArrow = TrackingTarget.HideType.InRadius;
+                t.trackingTargetColor = Color.yellow;
+            }, targetGo);
+            var trigger = targetGo.AddComponent<SphereCollider>();
+            var reached = Listen<TargetPointReachedEvent>();
+            EngineDriver.Frame();
+            Assert.False(trigger.enabled);
+            Assert.False(marker.activeSelf);
+            Assert.False(target.showArrow);
+
+            Events.instance.Raise(new TargetPointEvent { target = target, enable = true, hideByOnTrigger = true });
+            EngineDriver.Frame();
+            Assert.True(trigger.enabled);
+            Assert.True(marker.activeSelf);
+            Assert.True(target.showArrow);
+            Assert.Equal(Color.yellow, target.trackingTarget.arrow.GetComponent<UISprite>().color);
+            Assert.True((target.trackingTarget.arrow.transform.localRotation * Vector3.up).x > 0.9f);  // points right
+
+            var cop = new GameObject("Cop").AddComponent<BoxCollider>();
+            targetGo.SendMessage("OnTriggerEnter", cop);
+            Assert.Empty(reached);
+
+            targetGo.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+            Assert.Same(target, Assert.Single(reached).target);
+            Assert.False(trigger.enabled);
+            Assert.False(marker.activeSelf);
+            Assert.False(target.showArrow);
+        }
+
+        // RACE-5: at the race's end the finish flares light up and the screen blurs for a moment; when a result screen
+        // shows, the main camera goes off.
+        [Fact]
+        public void FinishLightsUpAndBlursThenTheResultScreenTurnsTheCameraOff()
+        {
+            var cam = MainCamera();
+            var blur = cam.gameObject.AddComponent<CC_RadialBlur>();
+            blur.enabled = false;
+            var flare = new GameObject("Flare").AddComponent<LensFlare>();
+            var confetti = new GameObject("Confetti");
+            Make<RaceFinishFXTrigger>("Finish", f =>
+            {
+                f.lensFlares = new[] { flare };
+                f.Objects = new[] { confetti };
+                f.particleSystems = new ParticleSystem[0];
+            });
+            Make<DisableCameraOnRaceEnd>("CameraSwitch");
+            EngineDriver.Frame();
+            Assert.False(flare.enabled);
+            Assert.False(confetti.activeSelf);
+
+            Events.instance.Raise(new OnRaceEndEvent(OnRaceEndEvent.State.OnWin));
+            Assert.True(flare.enabled);
+            Assert.True(blur.enabled);
+            Assert.True(confetti.activeSelf);
+
+            EngineDriver.RunFor(1.6f);
+            Assert.False(flare.enabled);
+            Assert.False(blur.enabled);
+            Assert.True(cam.enabled);
+
+            Events.instance.Raise(new MissionResultUIShownEvent(true));
+            Assert.False(cam.enabled);
+        }
+
         // RACE-4: a mission timer counts down; in its last 5 s the 3-2-1 sprites play, then it times out.
         [Fact]
         public void ClockCountsDownPlaysThreeTwoOneAndTimesOut()
