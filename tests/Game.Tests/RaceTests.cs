@@ -86,6 +86,110 @@ namespace Game.Tests
             });
         }
 
+        // RACE-1: with tap steering chosen (camera held static), the keyboard drives the car through CBController: forward and reverse
+        // gears, throttle, brake, and a turn (the car's angular velocity) that builds up while the key is held.
+        [Theory]
+        [InlineData(1f, 0f, 1f, 0f, 0)]
+        [InlineData(1f, 1f, 1f, 0f, 1)]
+        [InlineData(1f, -1f, 1f, 0f, -1)]
+        [InlineData(-1f, 0f, -1f, 0.5f, 0)]
+        public void KeyboardDrivesTheCar(float vertical, float horizontal, float gear, float brake, int turn)
+        {
+            var car = PlayerCar(go => { go.AddComponent<CruiseCamera>().state = CruiseCamera.State.Static; go.AddComponent<CBController>(); });
+            PlayerLocalData.JoystickControl = false;
+            EngineDriver.Frame();
+            try
+            {
+                Input.axes["DESKTOP_Vertical"] = vertical;
+                Input.axes["DESKTOP_Horizontal"] = horizontal;
+                EngineDriver.RunFor(1f);
+
+                var vehicle = car.vehicleController;
+                Assert.Equal(gear, vehicle.gearInput);
+                Assert.Equal(1f, vehicle.motorInput);
+                Assert.Equal(0f, vehicle.handbrakeInput);
+                Assert.Equal(brake, vehicle.brakeInput);
+                float spin = car.m_rigidbody.angularVelocity.y;
+                Assert.Equal(turn, Math.Sign(Math.Round(spin, 3)));
+                if (turn != 0) Assert.InRange(Math.Abs(spin), 0.5f, 3.61f);
+
+                Input.axes.Clear();  // keys released, no finger on the screen: the car rolls out, braking
+                EngineDriver.Frame();
+                EngineDriver.Frame();
+                Assert.Equal(0f, vehicle.motorInput);
+                Assert.Equal(0.5f, vehicle.brakeInput);
+            }
+            finally { Input.axes.Clear(); }
+        }
+
+        // RACE-1: the car takes its top speed, motor, grip, armour, crash damage and nitro from the highest upgrade
+        // installed in each group, and its mass from its model.
+        [Fact]
+        public void CarDrivesWithItsInstalledUpgrades()
+        {
+            MakeGameManager();
+            CarComponent Part(bool upgraded, System.Action<CarComponent> set) { var c = new CarComponent { isUpgraded = upgraded }; set(c); return c; }
+            var pattern = ScriptableObject.CreateInstance<PlayerCarPattern>();
+            pattern.merk = "Nissan";
+            pattern.model = "Skyline";
+            pattern.mass = 1500f;
+            pattern.carSkins = new CarSkin[0];
+            pattern.componentList.groups = new[]
+            {
+                new CarComponentGroup { category = "Engine", components = new[] { Part(true, c => c.maxSpeed = 25f), Part(true, c => c.maxSpeed = 30f), Part(false, c => c.maxSpeed = 35f) } },
+                new CarComponentGroup { category = "Grip", components = new[] { Part(true, c => { c.grip = 1.2f; c.friction = 2.1f; }), Part(false, c => c.grip = 1.5f) } },
+                new CarComponentGroup { category = "Armor", components = new[] { Part(true, c => { c.armor = 20f; c.maxDamage = 15f; c.maxImpact = 12f; c.smashResistance = 3f; }) } },
+                new CarComponentGroup { category = "Acceleration", components = new[] { Part(true, c => c.motorMax = 28f) } },
+                new CarComponentGroup { category = "Nitro", components = new[] { Part(true, c => c.nitroProperties = new NitroProperties { duration = 6f, maxCapacity = 60 }) } },
+            };
+            var go = new GameObject("PlayerCar");
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<EVP.VehicleController>();
+            go.AddComponent<CrashHandler>();
+            go.AddComponent<HealthController>();
+            go.AddComponent<Nitro>().properties = new NitroProperties();
+            go.AddComponent<CruiseChaseController>();
+            var car = go.AddComponent<Car>();
+            car.pattern = pattern;
+            GameManager.Player.car = car;
+            go.SetActive(true);
+            EngineDriver.Frame();
+
+            var vehicle = car.vehicleController;
+            Assert.Equal(30f, vehicle.maxSpeed);
+            Assert.Equal(28f, vehicle.motorMax);
+            Assert.Equal(1.2f, vehicle.frontSidewaysGrip);
+            Assert.Equal(1.2f, vehicle.rearSidewaysGrip);
+            Assert.Equal(2.1f, vehicle.sidewaysDriftFriction);
+            Assert.Equal(15f, go.GetComponent<CrashHandler>().maxDamage);
+            Assert.Equal(12f, go.GetComponent<CrashHandler>().ToMaxImpactForce);
+            Assert.Equal(20f, go.GetComponent<HealthController>().armorPercent);
+            Assert.Equal(6f, car.nitro.properties.duration);
+            Assert.Equal(3f, go.GetComponent<CruiseChaseController>().DamageResistance);
+            Assert.Equal(1500f, car.m_rigidbody.mass);
+        }
+
+        // RACE-1: outside the garage the camera widens its view with the car's speed, up to 3 degrees at 10 m/s.
+        [Fact]
+        public void CameraWidensItsViewWithSpeed()
+        {
+            var car = PlayerCar();
+            var cam = MainCamera();
+            Make<LevelManager>("LevelManager");
+            Make<CameraManager>("CameraManager");
+            EngineDriver.RunFor(1f);
+            Assert.Equal(27f, cam.fieldOfView, 2);
+
+            car.m_rigidbody.velocity = new Vector3(0f, 0f, 20f);
+            EngineDriver.RunFor(4f);
+            Assert.Equal(30f, cam.fieldOfView, 1);
+
+            car.m_rigidbody.velocity = new Vector3(0f, 0f, 5f);
+            EngineDriver.RunFor(4f);
+            Assert.Equal(28.5f, cam.fieldOfView, 1);
+        }
+
         // RACE-2
         static UIButton NitroButton()
         {
