@@ -190,6 +190,61 @@ namespace Game.Tests
             Assert.Equal(28.5f, cam.fieldOfView, 1);
         }
 
+        // DRAG-1: a drag race record that fails to upload (no connection) is kept in MGData RDP_Table.rdp and sent
+        // again by ServerReplicator, frame after frame and after a restart, until the server answers.
+        [Fact]
+        public void RaceRecordThatFailsToUploadIsKeptAndResent()
+        {
+            string server = "http://127.0.0.1:" + FreePort() + "/unityws/";
+            int sent = 0;
+            Application.LogCallback count = (message, stack, type) => { if (message.StartsWith(server + "raceData/add/new/")) sent++; };
+            Application.logMessageReceived += count;
+            try
+            {
+                RaceServerHandler Handler() => Make<RaceServerHandler>("RaceServerHandler", h =>
+                {
+                    h.serverType = ServerBehaviour.ServerType.Localhost;
+                    h.localhost = server;
+                    h.logQueries = true;
+                });
+                var handler = Handler();
+                Make<ServerReplicator>("ServerReplicator");
+                bool failed = false;
+                handler.RaceResultLoaded += (data, error) => failed = error;
+                EngineDriver.Frame();
+
+                var record = new ServerRaceDataPackage
+                {
+                    raceData = new RaceDataSummary { userTime = 12.5f, opponentId = 7 },
+                    userRaceData = new ServerRaceData { carName = "Nissan_Skyline" },
+                    opponentId = 7,
+                };
+                handler.RecordRace(record);
+                EngineDriver.RunUntil(() => failed, 100);
+                Assert.True(failed);
+                string kept = MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value;
+                var stored = LitJson.JsonMapper.ToObject<ServerRaceDataPackage>(kept);
+                Assert.Equal("Nissan_Skyline", stored.userRaceData.carName);
+                Assert.Equal(7, stored.opponentId);
+                Assert.Equal(1, stored.raceData.type);
+                Assert.Equal(-1f, stored.raceData.userTime);
+
+                int before = sent;
+                EngineDriver.RunFor(0.5f);
+                Assert.True(sent - before >= 2, "resent " + (sent - before) + " times");
+                Assert.Equal(kept, MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value);
+
+                Restart();
+                Handler();
+                Make<ServerReplicator>("ServerReplicator");
+                before = sent;
+                EngineDriver.RunFor(0.5f);
+                Assert.True(sent > before);
+                Assert.Equal(kept, MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value);
+            }
+            finally { Application.logMessageReceived -= count; }
+        }
+
         // RACE-2
         static UIButton NitroButton()
         {
