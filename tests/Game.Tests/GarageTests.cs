@@ -1,0 +1,275 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The garage scene's objects: the player with its car collection, the top panel, the dealer, the delays.</summary>
+    public abstract class GarageTest : GameTest
+    {
+        protected Player player;
+        protected CarDealerManager dealer;
+        protected DelayManager delays;
+        protected UILabel carNameLabel, carTierLabel, carPowerLabel;
+        protected readonly List<GameEvent> raised = new List<GameEvent>();
+
+        protected static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
+
+        protected static T Make<T>(string name, System.Action<T> set) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var c = go.AddComponent<T>();
+            set(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        protected static ResearchTopic Topic(string id, int points, ResearchTopic.TopicType type = ResearchTopic.TopicType.Upgrade, string category = "")
+        {
+            var t = ScriptableObject.CreateInstance<ResearchTopic>();
+            t.ID = id; t.points = points; t.topicType = type; t.upgradeCategory = category;
+            t.topicName = id; t.description = id + " INSTALLED";
+            return t;
+        }
+
+        protected static CarComponent Part(int cash, float maxSpeed = 0f, ResearchTopic topic = null, bool upgraded = false)
+        {
+            return new CarComponent { cash = cash, maxSpeed = maxSpeed, researchTopic = topic, isUpgraded = upgraded, description = "part " + cash, price = new Price() };
+        }
+
+        /// <summary>A car as the designers set it up: five upgrade groups (Engine has the given parts).</summary>
+        protected static PlayerCarPattern Pattern(string merk, string model, Car.Tier tier, int cash = 1200, int gold = 20, ResearchTopic topic = null, params CarComponent[] engine)
+        {
+            var p = ScriptableObject.CreateInstance<PlayerCarPattern>();
+            p.merk = merk; p.model = model; p.tier = tier; p.mass = 1300;
+            p.price = new Price { cash = cash, gold = gold };
+            p.researchTopic = topic;
+            p.carSkins = new CarSkin[0];
+            p.componentList = new CarComponentList
+            {
+                groups = new[] { "Engine", "Grip", "Impact", "Acceleration", "Nitro" }
+                    .Select((c, i) => new CarComponentGroup { category = c, components = i == 0 && engine.Length > 0 ? engine : new[] { Part(100, upgraded: true), Part(0) } })
+                    .ToArray()
+            };
+            return p;
+        }
+
+        protected static GameObject CarPrefab(PlayerCarPattern p)
+        {
+            var prefab = new GameObject(p.fullName);
+            prefab.SetActive(false);
+            prefab.AddComponent<Car>();
+            return prefab;
+        }
+
+        /// <summary>The garage scene with the player's cars for sale; the first one is the player's free car.</summary>
+        protected void BuildGarage(CarDealerManager.Show show, params PlayerCarPattern[] cars)
+        {
+            Application.LoadLevel("garage_Zenroza_Test");
+            EngineDriver.Frame();
+            carNameLabel = Label("CarName"); carTierLabel = Label("CarTier"); carPowerLabel = Label("CarPower");
+
+            Make<UnbiasedTimerManager>("UnbiasedTimerManager", t => { });
+            delays = Make<DelayManager>("DelayManager", d =>
+            {
+                d.componentUpgradeDelays = new List<ObscuredInt> { 1, 1, 1, 1 };
+                d.carDeliveryDelays = cars.Select(c => new CarDeliveryDelay { carName = c.fullName, delayInSeconds = 1 }).ToList();
+            });
+            Make<DialogManager>("DialogManager", d => { });
+            Make<DialogStackManager>("DialogStackManager", d => { });
+            Make<BuyCarDelayCompletionDialog>("BuyCarDelayCompletionDialog", d => d.dialog = new UIShowDialogEvent { ID = "car_delivery_complete" });
+            player = Make<Player>("Player", p =>
+            {
+                p.carCollection = ScriptableObject.CreateInstance<PlayerCarCollection>();
+                foreach (var c in cars)
+                    p.carCollection.holders.Add(new PlayerCarHolder { pattern = c, highPolyPrefab = CarPrefab(c) });
+            });
+            Make<TopPanel>("TopPanel", t =>
+            {
+                t.settings.ui.carNameLabel = carNameLabel;
+                t.settings.ui.carTierLabel = carTierLabel;
+                t.settings.ui.carPowerLabel = carPowerLabel;
+                t.settings.ui.level = new TopPanel.UILevel();
+            });
+            dealer = Make<CarDealerManager>("CarDealerManager", d =>
+            {
+                d.player = player;
+                d.show = show;
+                d.pages = new string[0];
+                d.dialogIdList = new string[0];
+            });
+            EngineDriver.Frame();
+        }
+
+        protected void Record<T>() where T : GameEvent { Events.instance.AddListener<T>(e => raised.Add(e)); }
+
+        /// <summary>What a dialog's Go or Cancel button raises (Dialog.OnClickGo / OnClickCancel) for a shown dialog.</summary>
+        protected static void Answer(UIShowDialogEvent shown, UIDialogActionEvent.Action action)
+        {
+            var go = new GameObject("Dialog " + shown.ID);
+            go.SetActive(false);
+            var dialog = go.AddComponent<Dialog>();
+            dialog.ID = shown.ID;
+            dialog.senderID = shown.senderID;
+            dialog.data = shown.data;
+            Events.instance.Raise(new UIDialogActionEvent(dialog, action));
+        }
+
+        protected static string SavedCell(string table, string field)
+        {
+            return MGData.getCell(table, 0, field, string.Empty).value;
+        }
+    }
+
+    public class GarageTests : GarageTest
+    {
+        static CarDealerActions DealerButton(CarDealerActions.Action action, System.Action<CarDealerActions> set = null)
+        {
+            return Make<CarDealerActions>(action.ToString(), a =>
+            {
+                a.action = action;
+                a.trigger = CarDealerActions.Trigger.OnClick;
+                a.showUIs = new GameObject[0];
+                a.hideUIs = new GameObject[0];
+                a.selectButton = new GameObject("Select");
+                a.SelectedButton = new GameObject("Selected");
+                if (set != null) set(a);
+            });
+        }
+
+        // GARAGE-1: the dealer shows the next car with its name, tier and power, and announces it.
+        [Fact]
+        public void NextCarShowsItsNameTierAndPowerInTheTopPanel()
+        {
+            BuildGarage(CarDealerManager.Show.Dealer,
+                Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2), Pattern("Ford", "GT", Car.Tier.T3));
+            Record<CarSelectedEvent>();
+            Assert.Equal("AUDI A1", carNameLabel.text);
+
+            var next = DealerButton(CarDealerActions.Action.NextCar);
+            EngineDriver.Frame();
+            UICamera.Click(next.gameObject);
+
+            Assert.Equal("BMW M3", carNameLabel.text);
+            Assert.Equal("2", carTierLabel.text);
+            Assert.Equal(player.car.getHP().ToString(), carPowerLabel.text);
+            Assert.True(player.car.gameObject.activeSelf);
+            Assert.Equal("BMW_M3", Assert.IsType<CarSelectedEvent>(Assert.Single(raised)).car.fullName);
+            // A car not owned yet: the select buttons stay hidden.
+            Assert.False(next.selectButton.activeSelf);
+            Assert.False(next.SelectedButton.activeSelf);
+        }
+
+        // GARAGE-1: "my cars" skips the cars not owned; choosing a car keeps it as the one to drive, an unowned one is refused.
+        [Theory]
+        [InlineData(CarDealerManager.Show.MyCars, "AUDI A1", "Audi_A1")]
+        [InlineData(CarDealerManager.Show.Dealer, "BMW M3", "Audi_A1")]
+        public void SelectingTheNextCarKeepsItOnlyIfItIsOwned(CarDealerManager.Show show, string shown, string selected)
+        {
+            BuildGarage(show, Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2));
+
+            var next = DealerButton(CarDealerActions.Action.NextCar);
+            var select = DealerButton(CarDealerActions.Action.SelectCar);
+            EngineDriver.Frame();
+            UICamera.Click(next.gameObject);
+            UICamera.Click(select.gameObject);
+
+            Assert.Equal(shown, carNameLabel.text);
+            Assert.Equal(selected, SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_SELECTED_CAR));
+        }
+
+        // GARAGE-2: paying cash takes the price at once; the car is the player's only when its delivery ends.
+        [Fact]
+        public void ACarBoughtWithCashIsDeliveredAfterItsDelay()
+        {
+            BuildGarage(CarDealerManager.Show.Dealer, Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2, cash: 1200));
+            player.cash = 5000;
+            Record<UIShowDialogEvent>();
+            var next = DealerButton(CarDealerActions.Action.NextCar);
+            var check = DealerButton(CarDealerActions.Action.CheckCash, a => a.cashButtonPriceLabel = Label("CashPrice"));
+            var buy = DealerButton(CarDealerActions.Action.BuyWithCash);
+            EngineDriver.Frame();
+
+            UICamera.Click(next.gameObject);
+            UICamera.Click(check.gameObject);
+            Assert.Equal("$1200", check.cashButtonPriceLabel.text);
+            UICamera.Click(buy.gameObject);
+            Assert.Equal(3800, PlayerLocalData.Cash);
+            Assert.DoesNotContain("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_NAME));
+
+            Events.instance.Raise(new BuyCarEvent(player.car));
+            Assert.Contains("BMW_M3", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
+            Thread.Sleep(1100);
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+
+            Assert.Contains("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_NAME));
+            Assert.Equal("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_SELECTED_CAR));
+            Assert.DoesNotContain("BMW_M3", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
+            var delivered = raised.OfType<UIShowDialogEvent>().Single(e => e.ID == "car_delivery_complete");
+            Assert.Equal("BMW_M3", delivered.data["carName"]);
+
+            // Its Go button takes the player to the delivered car.
+            UICamera.Click(next.gameObject);
+            Assert.Equal("AUDI A1", carNameLabel.text);
+            Answer(delivered, UIDialogActionEvent.Action.Confirm);
+            Assert.Equal("BMW M3", carNameLabel.text);
+        }
+
+        // GARAGE-2: short of cash, the dealer offers to make up the difference with gold (1 gold = 1000 cash).
+        [Fact]
+        public void ShortOfCashTheMissingCashIsBoughtWithGold()
+        {
+            BuildGarage(CarDealerManager.Show.Dealer, Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2, cash: 1200));
+            player.cash = 500;
+            player.gold = 3;
+            var exchange = Make<ResourceDialog>("ResourceDialog", d =>
+            {
+                d.window = new GameObject("Window");
+                d.messageLabel = Label("Message");
+                d.confirmButton = new GameObject("Confirm").AddComponent<CashToGold>();
+                d.confirmButton.goldLabel = Label("Gold");
+            });
+            var next = DealerButton(CarDealerActions.Action.NextCar);
+            var buy = DealerButton(CarDealerActions.Action.BuyWithCash);
+            EngineDriver.Frame();
+
+            UICamera.Click(next.gameObject);
+            UICamera.Click(buy.gameObject);
+            Assert.True(exchange.window.activeSelf);
+            Assert.Equal("You need [$] 700 more. Exchange 1 gold?", exchange.messageLabel.text);
+            Assert.Equal(500, PlayerLocalData.Cash);
+
+            UICamera.Click(exchange.confirmButton.gameObject);
+            Assert.Equal(2, PlayerLocalData.Gold);
+            Assert.Equal(300, PlayerLocalData.Cash);
+            Assert.False(exchange.window.activeSelf);
+        }
+
+        // GARAGE-2: gold: the price shows only when the player has enough; short of gold, the shop is offered and nothing is taken.
+        [Theory]
+        [InlineData(50, "G20", 30, false)]
+        [InlineData(10, "", 10, true)]
+        public void BuyingWithGoldTakesThePriceOrAsksForMoreGold(int gold, string label, int goldAfter, bool outOfGold)
+        {
+            BuildGarage(CarDealerManager.Show.Dealer, Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2, gold: 20));
+            player.gold = gold;
+            Record<OutOfResourceEvent>();
+            var next = DealerButton(CarDealerActions.Action.NextCar);
+            var check = DealerButton(CarDealerActions.Action.CheckGold, a => a.goldButtonPriceLabel = Label("GoldPrice"));
+            var buy = DealerButton(CarDealerActions.Action.BuyWithGold);
+            EngineDriver.Frame();
+
+            UICamera.Click(next.gameObject);
+            UICamera.Click(check.gameObject);
+            Assert.Equal(label, check.goldButtonPriceLabel.text);
+            Assert.Equal(outOfGold, raised.OfType<OutOfResourceEvent>().Any(e => e.currency == Currency.Gold));
+            UICamera.Click(buy.gameObject);
+            Assert.Equal(goldAfter, PlayerLocalData.Gold);
+        }
+    }
+}
