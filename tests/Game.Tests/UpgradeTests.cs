@@ -1,0 +1,203 @@
+using System.Linq;
+using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The upgrade screen over the garage: the player's car with a research tree, the upgrade button and its driver.</summary>
+    public abstract class UpgradeTest : GarageTest
+    {
+        protected ResearchTopic carTopic, engineTopic;
+        protected ResearchTopicTree carTree, upgradeTree;
+        protected CarUpgradeButton upgradeButton;
+        protected UIComponentUpgradeButtonController upgradeButtons;
+
+        /// <summary>A car whose Engine has a stock part, a next part (1000 cash, topic "engine_2" of the given points) and a locked one.</summary>
+        protected PlayerCarPattern UpgradableCar(int researchPoints = 0)
+        {
+            carTopic = Topic("car_bmw", 0, ResearchTopic.TopicType.Car);
+            engineTopic = Topic("engine_2", researchPoints, category: "Engine");
+            carTree = ScriptableObject.CreateInstance<ResearchTopicTree>();
+            upgradeTree = ScriptableObject.CreateInstance<ResearchTopicTree>();
+            carTree.windows.Add(new ResearchTopicNode(carTree) { ID = 1, researchTopic = carTopic, icon_name = "bmw_icon", subTree = upgradeTree, parents = { -1 } });
+            upgradeTree.windows.Add(new ResearchTopicNode(upgradeTree) { ID = 1, researchTopic = engineTopic, icon_name = "engine_icon", parents = { -1 } });
+            carTopic.parentTree = carTree; carTopic.parentResearchTopicNodeID = 1;
+            engineTopic.parentTree = upgradeTree; engineTopic.parentResearchTopicNodeID = 0;
+
+            var locked = Part(2000, 40f, Topic("engine_3", 100, category: "Engine"));
+            locked.isLocked = true;
+            locked.researchTopic.parentTree = upgradeTree;
+            return Pattern("BMW", "M3", Car.Tier.T1, topic: carTopic, engine: new[] { Stock(), Part(1000, 30f, engineTopic), locked });
+        }
+
+        static CarComponent Stock()
+        {
+            var stock = Part(0, 20f, upgraded: true);
+            stock.isDefault = true;
+            return stock;
+        }
+
+        protected void BuildUpgradeScreen(int researchPoints = 0)
+        {
+            BuildGarage(CarDealerManager.Show.MyCars, UpgradableCar(researchPoints));
+            Make<LevelManager>("LevelManager", l => l.levels.Add(new LevelData { toScene = "City", sceneOption = "default", name = "City" }));
+            LevelManager.LastCompletedLevelID = "City_default";
+            Make<UpgradeCarDelayCompletionDialog>("UpgradeCarDelayCompletionDialog", d => d.dialog = new UIShowDialogEvent { ID = "upgrade_delivery_complete" });
+            upgradeButton = Make<CarUpgradeButton>("UpgradeButton", b =>
+            {
+                b.lb_price = Label("Price"); b.skipDelayPrice = Label("SkipPrice"); b.timeLabel = Label("Time"); b.buttonText = Label("ButtonText");
+            });
+            upgradeButtons = Make<UIComponentUpgradeButtonController>("UpgradeButtons", c =>
+            {
+                c.category = "Engine";
+                c.upgradeButton = upgradeButton;
+                c.researchButton = new GameObject("ResearchButton");
+                c.researchProgressBar = Make<CarUpgradeResearchProgressBar>("ResearchProgress", p =>
+                    p.ui = new CarUpgradeResearchProgressBar.UI { lbValue = Label("Points"), progressBar = new GameObject("Bar").AddComponent<UISprite>() });
+            });
+            EngineDriver.Frame();
+            Events.instance.Raise(new RefreshUpgradeUIEvent());
+        }
+
+        protected string SavedCarData()
+        {
+            var row = MGData.db.getTable("player_car").getRow(new MGCell("player_car_player_id", PlayerLocalData.ID), new MGCell("player_car_car_name", "BMW_M3"));
+            return row.getCell("player_car_car_data").value;
+        }
+    }
+
+    public class UpgradeTests : UpgradeTest
+    {
+        // UPGRADE-2, UPGRADE-3: the upgrade is paid at once, ordered with a delivery time, and installed when the delivery ends.
+        [Fact]
+        public void AnUpgradeBoughtWithCashIsInstalledWhenItsDeliveryEnds()
+        {
+            BuildUpgradeScreen();
+            player.cash = 1500;
+            Record<ComponentUpgradeEvent>();
+            Record<UIShowDialogEvent>();
+            Record<RedirectEvent>();
+            Assert.Equal("[$] 1,000", upgradeButton.lb_price.text);
+            Assert.True(upgradeButton.isActive);
+
+            UICamera.Click(upgradeButton.gameObject);
+            Assert.Equal(500, PlayerLocalData.Cash);
+            var ordered = Assert.Single(raised.OfType<ComponentUpgradeEvent>());
+            Assert.Equal(("BMW_M3", "Engine", 0), (ordered.carName, ordered.componentCategory, ordered.componentIndex));
+            Assert.Contains("engine_2", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
+            Assert.Equal("SKIP DELIVERY COST", upgradeButton.buttonText.text);
+            Assert.False(player.car.componentList.groups[0].components[1].isUpgraded);
+
+            Thread.Sleep(1100);
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.True(player.car.componentList.groups[0].components[1].isUpgraded);
+            Assert.Contains("\"upgradedIndex\":1", SavedCarData());
+            Assert.DoesNotContain("engine_2", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
+            var delivered = raised.OfType<UIShowDialogEvent>().Single(e => e.ID == "upgrade_delivery_complete");
+            Assert.Equal("Engine", delivered.data["componentCategory"]);
+
+            // Its Go button opens the page of the upgraded stat.
+            Answer(delivered, UIDialogActionEvent.Action.Confirm);
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.Equal("top_speed", Assert.Single(raised.OfType<RedirectEvent>()).page);
+        }
+
+        // UPGRADE-2: short of cash the shop is offered; during a delivery the button skips it for gold, or offers gold when short.
+        [Theory]
+        [InlineData(999, 0, false, Currency.Cash, 999, 0)]
+        [InlineData(1000, 5, true, null, 0, 4)]
+        [InlineData(1000, 0, true, Currency.Gold, 0, 0)]
+        public void TheUpgradeButtonTakesCashThenGoldToSkipTheDelivery(int cash, int gold, bool clickAgain, Currency? outOf, int cashAfter, int goldAfter)
+        {
+            BuildUpgradeScreen();
+            player.cash = cash;
+            player.gold = gold;
+            Record<OutOfResourceEvent>();
+
+            UICamera.Click(upgradeButton.gameObject);
+            if (clickAgain)
+                UICamera.Click(upgradeButton.gameObject);
+
+            Assert.Equal(outOf, raised.OfType<OutOfResourceEvent>().Select(e => (Currency?)e.currency).SingleOrDefault());
+            Assert.Equal(cashAfter, PlayerLocalData.Cash);
+            Assert.Equal(goldAfter, PlayerLocalData.Gold);
+            // Installed at once only when the delivery was skipped.
+            Assert.Equal(goldAfter < gold, player.car.componentList.groups[0].components[1].isUpgraded);
+        }
+
+        static UpgradeSlots Slots(string name)
+        {
+            return Make<UpgradeSlots>(name, u =>
+            {
+                u.sprites = Enumerable.Range(0, 2).Select(i => new GameObject(name + i).AddComponent<UISprite>()).ToList();
+                u.activeSprite = "on"; u.inactiveSprite = "off"; u.emptySprite = ""; u.highlightSprite = "next";
+            });
+        }
+
+        // UPGRADE-1: choosing the Engine category lights its slots and shows the top speed now and after the next part.
+        [Fact]
+        public void ChoosingACategoryShowsItsSlotsAndTheStatBeforeAndAfter()
+        {
+            BuildGarage(CarDealerManager.Show.MyCars, UpgradableCar());
+            Record<ComponentCategorySelectedEvent>();
+            var engine = Make<UpgradeSelectButton>("Engine", b =>
+            {
+                b.category = "Engine";
+                b.description = "TOP SPEED";
+                b.ui = new UpgradeSelectButton.UI
+                {
+                    active = new GameObject("Active"), inactive = new GameObject("Inactive"), maxed = new GameObject("Maxed"), upgradeInfo = new GameObject("Info"),
+                    activeSlots = Slots("ActiveSlots"), inactiveSlots = Slots("InactiveSlots"), maxedSlots = Slots("MaxedSlots"), descriptionLabel = Label("Description"),
+                };
+            });
+            var speed = Make<UpgradeStatInfo>("Speed", i =>
+            {
+                i.category = "Engine";
+                i.ui = new UpgradeStatInfo.UI { lb_from = Label("From"), lb_to = Label("To"), from_format = "{0:0} MPH", to_format = "{0:0} MPH" };
+            });
+            EngineDriver.Frame();
+
+            UICamera.Click(engine.gameObject);
+
+            Assert.Equal("Engine", Assert.Single(raised.OfType<ComponentCategorySelectedEvent>()).category);
+            Assert.True(engine.ui.active.activeSelf);
+            Assert.False(engine.ui.maxed.activeSelf);
+            Assert.Equal("TOP SPEED", engine.ui.descriptionLabel.text);
+            Assert.Equal(new[] { "next", "" }, engine.ui.activeSlots.sprites.Select(x => x.spriteName));
+            Assert.Equal(new[] { "off", "" }, engine.ui.inactiveSlots.sprites.Select(x => x.spriteName));
+            Assert.Equal(("45 MPH", "67 MPH"), (speed.ui.lb_from.text, speed.ui.lb_to.text));
+        }
+
+        // UPGRADE-1: the preview offers the next part for cash once researched, and its research while not.
+        [Theory]
+        [InlineData(0, true, false, "[$] 1,000")]
+        [InlineData(50, false, true, "0/50")]
+        public void PreviewOffersTheNextPartOrItsResearch(int researchPoints, bool upgradeShown, bool researchShown, string label)
+        {
+            BuildGarage(CarDealerManager.Show.MyCars, UpgradableCar(researchPoints));
+            var upgrade = Make<CarUpgradeButton>("UpgradeButton", b =>
+            {
+                b.lb_price = Label("Price"); b.skipDelayPrice = Label("SkipPrice"); b.timeLabel = Label("Time"); b.buttonText = Label("ButtonText");
+            });
+            var research = Make<CarUpgradeResearchButton>("ResearchButton", b => b.ui = new CarUpgradeResearchButton.UI
+            {
+                lbValue = Label("Points"), progressBar = new GameObject("Bar").AddComponent<UISprite>(),
+                researchIcon = new GameObject("Research").AddComponent<UISprite>(), lockIcon = new GameObject("Lock").AddComponent<UISprite>(),
+            });
+            var screen = Make<CarUpgradeUI>("CarUpgradeUI", u => u.ui = new CarUpgradeUI.UI { upgradeButton = upgrade, researchButton = research });
+            EngineDriver.Frame();
+
+            screen.PreviewUpgrade("Engine");
+
+            Assert.Equal(upgradeShown, upgrade.isActive);
+            Assert.Equal(researchShown, research.isActive);
+            if (upgradeShown) Assert.Equal(label, upgrade.lb_price.text);
+            if (researchShown) Assert.Equal(label, research.ui.lbValue.text);
+            Assert.Equal("Engine", screen.CurrentCategory);
+        }
+    }
+}
