@@ -200,4 +200,94 @@ namespace Game.Tests
             Assert.Equal("Engine", screen.CurrentCategory);
         }
     }
+
+    public class ResearchTests : UpgradeTest
+    {
+        ResearchManager research;
+        ResourceManager resources;
+
+        void BuildResearch(int researchPoints, int topicPoints)
+        {
+            BuildGarage(CarDealerManager.Show.MyCars, UpgradableCar(topicPoints));
+            PlayerLocalData.ResearchPoints = researchPoints;
+            Make<LevelManager>("LevelManager", l => { });
+            research = Make<ResearchManager>("ResearchManager", r =>
+            {
+                r.trees = new System.Collections.Generic.List<ResearchTopicTree> { carTree };
+                r.carResearchCompletedDialog = new UIShowDialogEvent { ID = "car_research_complete" };
+                r.carUpgradeResearchCompletedDialog = new UIShowDialogEvent { ID = "upgrade_research_complete" };
+            });
+            resources = Make<ResourceManager>("ResourceManager", r =>
+            {
+                r.exchangeRate = new ExchangeRate();
+                r.OutOfResourceGoldDialog = new UIShowDialogEvent { ID = "out_of_resource" };
+                r.OutOfResourceCashDialog = new UIShowDialogEvent { ID = "out_of_resource" };
+                r.ExchangeGoldToResearchPointsDialog = new UIShowDialogEvent { ID = "exchange_gold_to_researchpoints" };
+            });
+            Record<UIShowDialogEvent>();
+            Record<OutOfResourceEvent>();
+        }
+
+        /// <summary>The topic's tile in the upgrade screen's mini research tree, as MiniUIResearchTreeView lays it out.</summary>
+        MiniUITopicItem TopicTile(ResearchTopicNode node)
+        {
+            UISprite Sprite(string n) { return new GameObject(n).AddComponent<UISprite>(); }
+            UIButton Button(string n) { return new GameObject(n).AddComponent<UIButton>(); }
+            var tile = Make<MiniUITopicItem>("Topic " + node.researchTopic.ID, t =>
+            {
+                t.BG_Car = Sprite("BG_Car"); t.BG_Upgrade = Sprite("BG_Upgrade"); t.BG_Active = Sprite("BG_Active"); t.border = Sprite("Border");
+                t.lockButton = Button("Lock"); t.useButton = Button("Use"); t.upgradesButton = Button("Upgrades"); t.checkButton = Button("Check");
+                t.checkMarkIcon = Sprite("Check"); t.icon_sprite = Sprite("Icon"); t.pointsProgresBar = Sprite("Progress");
+                t.lbName = Label("Name"); t.lbTier = Label("Tier"); t.lbPoints = Label("Points");
+                t.iconAtlases = new UIAtlas[0];
+                t.outputs = new System.Collections.Generic.List<MiniUITopicItem>();
+            });
+            tile.topicNode = node;
+            tile.check(null);
+            return tile;
+        }
+
+        // RESEARCH-1: holding "use" pours the player's research points into the topic until it is researched.
+        [Fact]
+        public void HoldingUseFillsTheTopicWithResearchPointsUntilItIsResearched()
+        {
+            BuildResearch(100, 45);
+            var tile = TopicTile(upgradeTree.windows[0]);
+            Assert.True(tile.useButton.gameObject.activeSelf);
+            Assert.Equal("0/45", tile.lbPoints.text);
+
+            UICamera.Press(tile.useButton.gameObject, true);
+            Assert.True(EngineDriver.RunUntil(() => engineTopic.isResearched, 200));
+            UICamera.Press(tile.useButton.gameObject, false);
+
+            Assert.Equal(45, ObscuredPrefs.GetInt("ResearchTopic_engine_2", 0));
+            Assert.Equal(55, PlayerLocalData.ResearchPoints);
+            Assert.Equal("45/45", tile.lbPoints.text);
+            Assert.False(tile.useButton.gameObject.activeSelf);
+            var done = raised.OfType<UIShowDialogEvent>().Single(e => e.ID == "upgrade_research_complete");
+            Assert.Equal("engine_2 ORDERED", done.text);
+        }
+
+        // RESEARCH-1: with no research points, the missing points are offered for gold (15 points a gold, rounded up).
+        [Theory]
+        [InlineData(5, 1, 60, false)]
+        [InlineData(3, 3, 0, true)]
+        public void WithoutResearchPointsTheMissingOnesAreBoughtWithGold(int gold, int goldAfter, int pointsAfter, bool outOfGold)
+        {
+            BuildResearch(0, 46);
+            player.gold = gold;
+            var tile = TopicTile(upgradeTree.windows[0]);
+
+            UICamera.Press(tile.useButton.gameObject, true);
+            EngineDriver.Frame();
+            var offer = raised.OfType<UIShowDialogEvent>().Single(e => e.ID == "exchange_gold_to_researchpoints");
+            Assert.Equal("[G] 4", offer.buttonGoText);
+
+            Answer(offer, UIDialogActionEvent.Action.Confirm);
+            Assert.Equal(goldAfter, PlayerLocalData.Gold);
+            Assert.Equal(pointsAfter, PlayerLocalData.ResearchPoints);
+            Assert.Equal(outOfGold, raised.OfType<OutOfResourceEvent>().Any(e => e.currency == Currency.Gold));
+            Assert.Equal(0, engineTopic.currentPoints);
+        }
+    }
 }
