@@ -58,11 +58,19 @@ namespace Game.Tests
             return p;
         }
 
+        /// <summary>The car's garage model: its body painted with the atlas of the car's first skin, if it has skins.</summary>
         protected static GameObject CarPrefab(PlayerCarPattern p)
         {
             var prefab = new GameObject(p.fullName);
             prefab.SetActive(false);
             prefab.AddComponent<Car>();
+            if (p.carSkins.Length > 0)
+            {
+                var body = new GameObject("Body").AddComponent<MeshRenderer>();
+                body.transform.SetParent(prefab.transform, false);
+                body.sharedMaterials = new[] { p.carSkins[0].garageCarAtlas };
+                prefab.AddComponent<CarSkinController>().carParts = new[] { body };
+            }
             return prefab;
         }
 
@@ -270,6 +278,65 @@ namespace Game.Tests
             Assert.Equal(outOfGold, raised.OfType<OutOfResourceEvent>().Any(e => e.currency == Currency.Gold));
             UICamera.Click(buy.gameObject);
             Assert.Equal(goldAfter, PlayerLocalData.Gold);
+        }
+    }
+
+    public class CustomizeTests : GarageTest
+    {
+        static CarSkin Skin(string id, Currency currency, int price, bool isDefault = false)
+        {
+            return new CarSkin
+            {
+                id = id, name = id.ToUpper(), isActive = true, isDefault = isDefault, isPurchased = isDefault, isSelected = isDefault,
+                garageCarAtlas = new Material((Shader)null) { name = id + "_atlas" },
+                price = new Price { currency = currency, cash = currency == Currency.Cash ? price : 0, gold = currency == Currency.Gold ? price : 0 },
+            };
+        }
+
+        // CUSTOM-1: previewing a skin paints the car with it and shows its price; buying takes the price, or offers the shop when short.
+        [Theory]
+        [InlineData(Currency.Cash, 800, 1000, "[$] 800", true, 200)]
+        [InlineData(Currency.Cash, 800, 500, "[$] 800", false, 500)]
+        [InlineData(Currency.Gold, 30, 10, "[G] 30", false, 10)]
+        public void APreviewedSkinIsPaintedOnTheCarAndBoughtForItsPrice(Currency currency, int price, int have, string label, bool bought, int left)
+        {
+            var bmw = Pattern("BMW", "M3", Car.Tier.T1);
+            bmw.carSkins = new[] { Skin("stock", Currency.Cash, 0, isDefault: true), Skin("flames", currency, price) };
+            BuildGarage(CarDealerManager.Show.MyCars, bmw);
+            if (currency == Currency.Cash) player.cash = have; else player.gold = have;
+            Record<CarSkinPurchasedEvent>();
+            Record<OutOfResourceEvent>();
+            var flames = player.car.pattern.carSkins[1];
+            var buy = Make<CarSkinBuyButton>("Buy", b => { b.priceLabel = Label("Price"); b.tokenGoldPricePlaceHolder = new GameObject("Tokens"); });
+            var screen = Make<CarCustomizeUI>("Customize", c => { c.skinNameLabel = Label("SkinName"); c.buyButton = buy; });
+            var preview = Make<CarSkinPreviewButton>("Preview", b =>
+            {
+                b._carCustomizeUi = screen;
+                b.ui = new CarSkinPreviewButton.UI
+                {
+                    skinIcon = new GameObject("Icon").AddComponent<UISprite>(), installedIcon = new GameObject("Installed").AddComponent<UISprite>(),
+                    availableIcon = new GameObject("Available").AddComponent<UISprite>(), lockedIcon = new GameObject("Locked").AddComponent<UISprite>(),
+                };
+            });
+            preview.carSkin = flames;
+            EngineDriver.Frame();
+            var body = player.car.GetComponentInChildren<MeshRenderer>();
+            Assert.Equal("stock_atlas", body.sharedMaterials[0].name);
+            Assert.True(preview.ui.lockedIcon.gameObject.activeSelf);
+
+            UICamera.Click(preview.gameObject);
+            Assert.Equal("flames_atlas", body.sharedMaterials[0].name);
+            Assert.Equal("FLAMES", screen.skinNameLabel.text);
+            Assert.True(buy.gameObject.activeSelf);
+            Assert.Equal(label, buy.priceLabel.text);
+
+            UICamera.Click(buy.gameObject);
+            Assert.Equal(bought, flames.isPurchased);
+            Assert.Equal(left, currency == Currency.Cash ? PlayerLocalData.Cash : PlayerLocalData.Gold);
+            if (bought)
+                Assert.Same(flames, Assert.Single(raised.OfType<CarSkinPurchasedEvent>()).skin);
+            else
+                Assert.Equal(currency, Assert.Single(raised.OfType<OutOfResourceEvent>()).currency);
         }
     }
 }
