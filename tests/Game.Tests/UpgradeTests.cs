@@ -289,5 +289,26 @@ namespace Game.Tests
             Assert.Equal(outOfGold, raised.OfType<OutOfResourceEvent>().Any(e => e.currency == Currency.Gold));
             Assert.Equal(0, engineTopic.currentPoints);
         }
+
+        // RESEARCH-2: the research tree opens at the car tree with the current car's topic pointed out, or at that car's upgrades.
+        [Theory]
+        [InlineData("research_tree", false, true)]
+        [InlineData("research_upgrades_tree", true, false)]
+        public void TheResearchTreeOpensAtTheCurrentCar(string dialog, bool upgrades, bool carNoticed)
+        {
+            BuildResearch(0, 45);
+            ResearchManager.SelectedResearchTopicID = "engine_2";
+            Record<ShowUIResearchTreeViewEvent>();
+            Record<SwitchTreeUIResearchTreeViewEvent>();
+            Record<NoticeUITopicItemEvent>();
+
+            Events.instance.Raise(new UIShowDialogEvent { ID = dialog });
+            EngineDriver.Frame();
+
+            Assert.Single(raised.OfType<ShowUIResearchTreeViewEvent>());
+            Assert.Equal("-1", ResearchManager.SelectedResearchTopicID);
+            Assert.Same(upgrades ? upgradeTree : carTree, Assert.Single(raised.OfType<SwitchTreeUIResearchTreeViewEvent>()).topicTree);
+            Assert.Equal(carNoticed, raised.OfType<NoticeUITopicItemEvent>().Any(e => e.selectedTopicNode.researchTopic == carTopic));
+        }
     }
 }
