@@ -261,6 +261,14 @@ namespace UnityEngine
                 if (c.gameObject.activeSelf) foreach (var g in Affected(c.gameObject)) yield return g;
         }
 
+        /// <summary>The player leaves the app (true) or comes back to it (false): as Unity does, OnApplicationPause(paused)
+        /// goes to every script that has woken up on an active object.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (var b in Live().Where(b => b.awoken && b.gameObject.activeInHierarchy))
+                Message(b, "OnApplicationPause", paused);
+        }
+
         internal static void EnabledChanged(MonoBehaviour b, bool enabled)
         {
             if (enabled) Activate(b);

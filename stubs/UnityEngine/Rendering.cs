@@ -413,5 +413,6 @@ namespace UnityEngine
         public void Unload(bool all) { }
         public Object Load(string name) { return null; }
         public T LoadAsset<T>(string name) where T : Object { return null; }
+        public Object LoadAsset(string name, Type type) { return null; }
     }
 }
