@@ -11,8 +11,35 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public class Server : IDisposable
+    public partial class Server : IDisposable
     {
+        /// <summary>A request as the routes see it: the path's {named} parts, the query, the body.</summary>
+        public class Request
+        {
+            public Dictionary<string, string> parts = new Dictionary<string, string>();
+            public System.Collections.Specialized.NameValueCollection query;
+            public string body;
+            public System.Collections.Specialized.NameValueCollection headers;
+            public string this[string name] { get { return parts[name]; } }
+        }
+        readonly List<(string method, string[] pattern, Func<Request, string> handler)> routes = new List<(string, string[], Func<Request, string>)>();
+
+        /// <summary>Answers METHOD requests whose path matches the pattern ("/api/user/{id}"; a {name} part matches one
+        /// segment, a last {*name} part the rest). The handler returns the body, or null for 404.</summary>
+        void Map(string method, string pattern, Func<Request, string> handler)
+        {
+            routes.Add((method, pattern.Trim('/').Split('/'), handler));
+        }
+
+        // The routes of each part of the game's servers, one file each.
+        partial void MapWebApi();
+        partial void MapUsers();
+        partial void MapClans();
+        partial void MapMessages();
+        partial void MapChat();
+        partial void MapRaces();
+        partial void MapStorage();
+
         readonly HttpListener listener = new HttpListener();
         readonly object gate = new object();
         readonly Dictionary<string, JObject> players = new Dictionary<string, JObject>();
@@ -27,6 +54,10 @@ namespace GameServer
         {
             Port = port;
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            Map("POST", "/api/user/auth", r => Auth(JObject.Parse(r.body)).ToString());
+            Map("POST", "/api/user", r => UpdatePlayer(JObject.Parse(r.body)).ToString());
+            Map("POST", "/api/user/fblink", r => LinkFacebook(JObject.Parse(r.body)).ToString());
+            MapWebApi(); MapUsers(); MapClans(); MapMessages(); MapChat(); MapRaces(); MapStorage();
         }
 
         public void Start()
@@ -49,14 +80,23 @@ namespace GameServer
 
         void Handle(HttpListenerContext ctx)
         {
-            string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            var req = new Request
+            {
+                body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd(),
+                query = ctx.Request.QueryString,
+                headers = ctx.Request.Headers
+            };
             string path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
             int status = 200;
-            string answer;
+            string answer = null;
             lock (gate)
             {
                 requests.Add(ctx.Request.HttpMethod + " " + path);
-                try { answer = Route(ctx.Request.HttpMethod, path, body); }
+                try
+                {
+                    var route = routes.FirstOrDefault(r => r.method == ctx.Request.HttpMethod && Match(r.pattern, path, req.parts));
+                    if (route.handler != null) answer = route.handler(req);
+                }
                 catch (Exception e) { status = 400; answer = "{\"error\":\"" + e.Message.Replace("\"", "'") + "\"}"; }
                 if (answer == null) { status = 404; answer = "{\"error\":\"not found\"}"; }
             }
@@ -67,15 +107,19 @@ namespace GameServer
             ctx.Response.Close();
         }
 
-        string Route(string method, string path, string body)
+        static bool Match(string[] pattern, string path, Dictionary<string, string> parts)
         {
-            switch (method + " " + path)
+            parts.Clear();
+            var segs = path.Trim('/').Split('/');
+            for (int i = 0; i < pattern.Length; i++)
             {
-                case "POST /api/user/auth": return Auth(JObject.Parse(body)).ToString();
-                case "POST /api/user": return UpdatePlayer(JObject.Parse(body)).ToString();
-                case "POST /api/user/fblink": return LinkFacebook(JObject.Parse(body)).ToString();
+                var p = pattern[i];
+                if (p.StartsWith("{*")) { parts[p.Substring(2, p.Length - 3)] = Uri.UnescapeDataString(string.Join("/", segs.Skip(i))); return true; }
+                if (i >= segs.Length) return false;
+                if (p.StartsWith("{")) parts[p.Substring(1, p.Length - 2)] = Uri.UnescapeDataString(segs[i]);
+                else if (!string.Equals(p, segs[i], StringComparison.OrdinalIgnoreCase)) return false;
             }
-            return null;
+            return segs.Length == pattern.Length;
         }
 
         // user/auth: the player with this device's unique identifier, made on its first sign-in.
