@@ -235,7 +235,7 @@ namespace UnityEngine
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
-            foreach (var g in go.SelfAndDescendants().Where(g => g.activeSelf).ToList())
+            foreach (var g in go.SelfAndDescendants().Where(g => g == go || g.activeSelf).ToList())
                 foreach (var b in g.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (b.destroyed) continue;

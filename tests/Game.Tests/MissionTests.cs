@@ -1,0 +1,202 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The mission levels: the scripted flows (MISSION-1..4) and their result screen (MISSION-5).
+    public class MissionTests : GameTest
+    {
+        const string Id = "BankRobbery_default";
+
+        static void ShowResult(MissionScene s, MissionResultUI.Result result)
+        {
+            s.result.result = result;
+            NGUITools.SetActive(s.result.gameObject, true);
+            s.result.RefreshUI();
+        }
+
+        // MISSION-5: a won mission with full health inside the gold time gives 4 stars: star cash, 1000 per new star,
+        // +20% from the full cash pool, star gold, a rank-up with its gold; Continue goes on to TheRival.
+        [Fact]
+        public void WonMissionPaysTheRewardRanksUpAndContinuesToTheRival()
+        {
+            var s = MissionScene.Build("BankRobbery", "Bank Robbery");
+            EngineDriver.RunFor(30f);
+            ShowResult(s, MissionResultUI.Result.Success);
+
+            Assert.True(s.result.ui.successTime.container.activeSelf);
+            Assert.Equal("00:00:30", s.result.ui.successTime.timeLabel.text);
+            Assert.Equal("100%", s.result.ui.successTime.damageLabel.text);
+            Assert.Equal(4, ObscuredPrefs.GetInt("Player_Mission_Stars_" + Id));
+            Assert.Equal(5280, GameManager.Player.cash);
+            Assert.Equal(4 + 1, GameManager.Player.gold);
+            Assert.Equal(10000 - 5280, ObscuredPrefs.GetInt(Id + "_Cash_Pool"));
+            Assert.Equal(30f, ObscuredPrefs.GetFloat(Id + "_Mission_Time"), 1);
+            Assert.Equal(1, ObscuredPrefs.GetInt(Id + "_Completed"));
+            Assert.Equal(1, ObscuredPrefs.GetInt(Id + "_TimesPlayed"));
+            Assert.Equal(Id, ObscuredPrefs.GetString("Last_Completed_LevelID"));
+            Assert.True(s.rankUp.panel.gameObject.activeSelf);
+            Assert.Equal("STREET RACER", s.rankUp.uiTitle.text);
+            Assert.Equal("[+][G]1", s.rankUp.uiReward.text);
+
+            Assert.True(EngineDriver.RunUntil(() => s.result.ui.confirmButton.activeSelf));
+            Assert.Equal("5280", s.result.ui.payoutCash.text);
+            Assert.Equal("+20%", s.result.ui.cashPoollabel.text);
+            Assert.True(s.result.ui.bonusStars[3].gameObject.activeSelf);
+            Assert.Empty(s.exceptions);
+
+            UICamera.Click(s.result.ui.confirmButton);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "TheRival"));
+        }
+
+        // MISSION-5: gold only while below 5 stars, 1000 cash only per new star, the cash-pool bonus only while the pool is over half full.
+        [Theory]
+        [InlineData(5, 10000, 480, 0)]
+        [InlineData(2, 10000, 2880, 4 + 1)]
+        [InlineData(5, 3000, 400, 0)]
+        public void ReplayPaysOnlyWhatIsStillToEarn(int starsBefore, int poolLeft, int cash, int gold)
+        {
+            ObscuredPrefs.SetInt("Player_Mission_Stars_" + Id, starsBefore);
+            ObscuredPrefs.SetInt(Id + "_Cash_Pool", poolLeft);
+            var s = MissionScene.Build("BankRobbery", "Bank Robbery");
+            EngineDriver.RunFor(30f);
+            ShowResult(s, MissionResultUI.Result.Success);
+
+            Assert.Equal(cash, GameManager.Player.cash);
+            Assert.Equal(gold, GameManager.Player.gold);
+            Assert.Equal(System.Math.Max(starsBefore, 4), ObscuredPrefs.GetInt("Player_Mission_Stars_" + Id));
+            Assert.Empty(s.exceptions);
+        }
+
+        // MISSION-5: a lost mission pays nothing, shows the failure screen, and Restart loads the same scene again.
+        [Fact]
+        public void LostMissionPaysNothingAndRestartReloadsTheScene()
+        {
+            LevelManager.LastCompletedLevelID = "Tutorial_default";
+            var s = MissionScene.Build("BankRobbery", "Bank Robbery");
+            EngineDriver.RunFor(5f);
+            ShowResult(s, MissionResultUI.Result.FailByTime);
+
+            Assert.True(s.result.ui.failTime.container.activeSelf);
+            Assert.False(s.result.ui.successTime.container.activeSelf);
+            Assert.Equal(0, GameManager.Player.cash);
+            Assert.Equal(0, ObscuredPrefs.GetInt("Player_Mission_Stars_" + Id));
+            Assert.Equal(-1, ObscuredPrefs.GetInt(Id + "_Completed", -1));
+
+            Assert.True(EngineDriver.RunUntil(() => s.result.ui.restartButton.activeSelf));
+            UICamera.Click(s.result.ui.restartButton);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "switcher"));
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "BankRobbery"));
+            Assert.Empty(s.exceptions);
+        }
+
+        // MISSION-3: drive the route to the bank, pick up the cash (slow motion), escape: chasers stopped, success screen.
+        [Fact]
+        public void BankRobberyGoesFromTheRouteToThePickupsToTheEscapeAndSucceeds()
+        {
+            var s = MissionScene.Build("BankRobbery", "Bank Robbery");
+            var flow = MissionScene.Make<BankRobberyFlow>("BankRobberyFlow", f =>
+            {
+                f.bankRoute = MissionScene.Route("Bank", 2);
+                f.cashPickups = MissionScene.Route("Cash", 2);
+                f.escapeRoute = MissionScene.Route("Escape", 1);
+                f.skipPickups = false;
+            });
+            EngineDriver.Frame();
+            Assert.Equal(BankRobberyFlow.State.Started, flow.state);
+            Assert.True(flow.bankRoute[0].gameObject.activeSelf);
+            Assert.False(flow.bankRoute[1].gameObject.activeSelf);
+            Assert.False(s.chase.switchSceneOnCrash);
+
+            MissionScene.Enter(flow.bankRoute[0], s.CarCollider);
+            Assert.True(flow.bankRoute[1].gameObject.activeSelf);
+            MissionScene.Enter(flow.bankRoute[1], s.CarCollider);
+            Assert.Equal(BankRobberyFlow.State.BankSmashed, flow.state);
+            Assert.True(flow.cashPickups.TrueForAll(p => p.gameObject.activeSelf));
+            Assert.Equal("Pickup all the money", s.missionText.label.text);
+            Assert.Equal(0.6f, Time.timeScale);
+            EngineDriver.RunFor(2f);
+            Assert.Equal(1f, Time.timeScale);
+
+            MissionScene.Enter(flow.cashPickups[0], s.CarCollider);
+            Assert.Equal(BankRobberyFlow.State.PickupStart, flow.state);
+            Assert.True(s.chaseSpawn.forceSpawn);
+            MissionScene.Enter(flow.cashPickups[1], s.CarCollider);
+            Assert.Equal(BankRobberyFlow.State.PickupDone, flow.state);
+            Assert.True(flow.escapeRoute[0].gameObject.activeSelf);
+            Assert.Equal("Escape form the cops", s.missionText.label.text);
+
+            MissionScene.Enter(flow.escapeRoute[0], s.CarCollider);
+            Assert.False(s.chaseSpawn.forceSpawn);
+            Assert.True(EngineDriver.RunUntil(() => s.result.gameObject.activeSelf));
+            Assert.NotEqual(MissionResultUI.Result.FailByTime, s.result.result);
+            Assert.True(GameManager.Player.cash > 0);
+            Assert.Empty(s.exceptions);
+        }
+
+        // MISSION-3: the route timer running out, or the car wrecked, ends the robbery with the matching failure screen.
+        [Theory]
+        [InlineData(false, MissionResultUI.Result.FailByTime)]
+        [InlineData(true, MissionResultUI.Result.FailByDamage)]
+        public void BankRobberyFailsByTimeOrByWreck(bool wreck, MissionResultUI.Result expected)
+        {
+            LevelManager.LastCompletedLevelID = "Tutorial_default";
+            var s = MissionScene.Build("BankRobbery", "Bank Robbery");
+            MissionScene.Make<BankRobberyFlow>("BankRobberyFlow", f =>
+            {
+                f.bankRoute = MissionScene.Route("Bank", 1);
+                f.cashPickups = MissionScene.Route("Cash", 1);
+                f.escapeRoute = MissionScene.Route("Escape", 1);
+            });
+            EngineDriver.RunFor(10f);
+            Assert.False(s.result.gameObject.activeSelf);
+            if (wreck) s.health.onHitByBlast(1000f);
+
+            Assert.True(EngineDriver.RunUntil(() => s.result.gameObject.activeSelf, 40 * 30));
+            Assert.Equal(expected, s.result.result);
+            Assert.True((expected == MissionResultUI.Result.FailByTime ? s.result.ui.failTime : s.result.ui.failDamage).container.activeSelf);
+            Assert.True(GameManager.levelFailed);
+            Assert.Equal(0, GameManager.Player.cash);
+            Assert.Empty(s.exceptions);
+        }
+
+        // MISSION-4: the prison route counts only its waypoints in order, the gate, then the escape; the first play shows the
+        // tutorial, marks the scene completed, and Continue goes on to TheRival.
+        [Fact]
+        public void PrisonEscapeCompletesTheSceneAndContinuesToTheRival()
+        {
+            var s = MissionScene.Build("PrisonEscape", "Prison Escape");
+            var flow = MissionScene.Make<PrisonEscapeFlow>("PrisonEscapeFlow", f =>
+            {
+                f.tutorialUI = s.tutorialUI;
+                f.parkingRoute = MissionScene.Route("Parking", 2);
+                f.gate = MissionScene.Route("Gate", 1);
+                f.escapeRoute = MissionScene.Route("Escape", 1);
+            });
+            EngineDriver.Frame();
+            Assert.True(s.tutorialUI.activeSelf);
+            Assert.Equal(PrisonEscapeFlow.State.Started, flow.state);
+
+            MissionScene.Enter(flow.parkingRoute[1], s.CarCollider);
+            Assert.False(flow.parkingRoute[1].gameObject.activeSelf);
+            MissionScene.Enter(flow.parkingRoute[0], s.CarCollider);
+            Assert.False(flow.parkingRoute[0].gameObject.activeSelf);
+            MissionScene.Enter(flow.parkingRoute[1], s.CarCollider);
+            Assert.Equal(PrisonEscapeFlow.State.ParkingPassed, flow.state);
+            Assert.Equal("Smash the gate", s.missionText.label.text);
+
+            MissionScene.Enter(flow.gate[0], s.CarCollider);
+            Assert.Equal(PrisonEscapeFlow.State.GateSmashed, flow.state);
+            MissionScene.Enter(flow.escapeRoute[0], s.CarCollider);
+            Assert.Equal(PrisonEscapeFlow.State.Escaped, flow.state);
+            Assert.Equal(1, ObscuredPrefs.GetInt("PrisonEscape_Completed"));
+
+            Assert.True(EngineDriver.RunUntil(() => s.result.ui.confirmButton.activeSelf));
+            Assert.True(GameManager.Player.cash > 0);
+            UICamera.Click(s.result.ui.confirmButton);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "TheRival"));
+            Assert.Empty(s.exceptions);
+        }
+    }
+}
