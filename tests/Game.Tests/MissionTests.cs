@@ -198,5 +198,82 @@ namespace Game.Tests
             Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "TheRival"));
             Assert.Empty(s.exceptions);
         }
+
+        static MissionPreviewUI PreviewPanel()
+        {
+            var go = new GameObject("MissionPreviewUI");
+            go.SetActive(false);
+            var p = go.AddComponent<MissionPreviewUI>();
+            Transform panel = new GameObject("Panel").transform;
+            panel.parent = go.transform;
+            panel.gameObject.AddComponent<UIPanel>();
+            UILabel Label(string n) { var l = new GameObject(n).AddComponent<UILabel>(); l.transform.parent = panel; return l; }
+            p.ui = new MissionPreviewUI.UI
+            {
+                missionName = Label("Name"), description = Label("Description"), personalTime = Label("PersonalTime"),
+                timeToBeat = Label("TimeToBeat"), prize = Label("Prize"), cashPoolLavel = Label("CashPool"), starsCompleted = Label("StarsCompleted"),
+                preview = new GameObject("Preview").AddComponent<UISprite>(), raceButton = new GameObject("RaceButton"),
+                stars = new System.Collections.Generic.List<UISprite>(),
+            };
+            p.ui.raceButton.transform.parent = panel;
+            for (int i = 0; i < 5; i++) p.ui.stars.Add(new GameObject("Star" + i).AddComponent<UISprite>());
+            p.missions = new System.Collections.Generic.List<MissionPreviewUI.MissionInfo>();
+            return p;
+        }
+
+        // MISSION-1: the level's event player shows the intro panel (stars, best time, prize, cash-pool bonus) and pauses,
+        // starts the timer with the time from the game config, waits for the player's car at the finish trigger, then shows the result.
+        [Fact]
+        public void ScriptedMissionShowsTheIntroStartsTheConfiguredTimerAndEndsAtTheFinish()
+        {
+            ObscuredPrefs.SetInt("Player_Mission_Stars_" + Id, 2);
+            ObscuredPrefs.SetFloat(Id + "_Mission_Time", 75f);
+            var s = MissionScene.Build("BankRobbery", "Bank Robbery");
+            MissionScene.Make<ConfigDataManager>("ConfigDataManager", c => c.configXML = new TextAsset(
+                "<config><EventPlayerManager><" + Id + "><TimerStartEvent><time>45</time><criticalThreshold>10</criticalThreshold></TimerStartEvent></" + Id + "></EventPlayerManager></config>"));
+            var preview = PreviewPanel();
+            var finish = MissionScene.Make<OnTriggerEnterSender>("Finish");
+            var intro = new EventPlayer { jumpTo = 2 };
+            var showPreview = new TriggerEvents { triggerOn = TriggerEvents.TriggerOn.Start, TriggerEventType = "MissionPreviewUIEvent" };
+            showPreview.missionPreviewUIEvent.missionPreviewUI = preview;
+            showPreview.missionPreviewUIEvent.payout = 2500;
+            showPreview.missionPreviewUIEvent.missionInfo.sceneName = "BankRobbery";
+            showPreview.missionPreviewUIEvent.missionInfo.name = "The Bank Job";
+            intro.triggerEvents.Add(showPreview);
+            intro.triggerEvents.Add(new TriggerEvents { triggerOn = TriggerEvents.TriggerOn.Start, TriggerEventType = "TimerStartEvent" });
+            var reachFinish = new CheckEvents { CheckEventType = "CheckOnTriggerEnterEvent" };
+            reachFinish.checkOnTriggerEnterEvent.type = CheckOnTriggerEnterEvent.Type.Player;
+            reachFinish.checkOnTriggerEnterEvent.targetTrigger = finish.gameObject;
+            intro.checkEvents.Add(reachFinish);
+            var end = new EventPlayer();
+            var showResult = new TriggerEvents { triggerOn = TriggerEvents.TriggerOn.Start, TriggerEventType = "MissionResultUIEvent" };
+            end.triggerEvents.Add(showResult);
+            MissionScene.Make<EventPlayerManager>("EventPlayerManager", m => { m.players.Add(intro); m.players.Add(end); });
+
+            for (int i = 0; i < 60; i++) EngineDriver.Frame();
+            Assert.True(preview.gameObject.activeSelf);
+            Assert.Equal("The Bank Job", preview.ui.missionName.text);
+            Assert.Equal("00:01:15", preview.ui.personalTime.text);
+            Assert.Equal("[$] 2500", preview.ui.prize.text);
+            Assert.Equal("+20% REWARD", preview.ui.cashPoolLavel.text);
+            Assert.True(preview.ui.stars[1].gameObject.activeSelf);
+            Assert.False(preview.ui.stars[2].gameObject.activeSelf);
+            Assert.True(GameManager.Pause.getState());
+            Assert.Equal(0f, Time.timeScale);
+
+            UICamera.Click(preview.ui.raceButton);
+            for (int i = 0; i < 60; i++) EngineDriver.Frame();
+            Assert.False(GameManager.Pause.getState());
+            Assert.InRange(TimerUI.CurrentTime, 40f, 45f);
+
+            MissionScene.Enter(finish, new GameObject("Civilian").AddComponent<BoxCollider>());
+            Assert.True(finish.gameObject.activeSelf);
+            MissionScene.Enter(finish, s.CarCollider);
+            Assert.False(finish.gameObject.activeSelf);
+            Assert.True(EngineDriver.RunUntil(() => s.result.gameObject.activeSelf && GameManager.levelEnding));
+            Assert.False(GameManager.Player.isControleOn);
+            Assert.True(GameManager.Player.cash > 0);
+            Assert.Empty(s.exceptions);
+        }
     }
 }
