@@ -205,11 +205,11 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Runs frames for the given seconds of game time.</summary>
+        /// <summary>Runs frames for the given seconds of game time (of the frames' own time while the game is paused).</summary>
         public static void RunFor(float seconds, float deltaTime = -1f)
         {
-            float end = Time.time + seconds;
-            while (Time.time < end) Frame(deltaTime < 0f ? defaultDeltaTime : deltaTime);
+            float end = Time.time + seconds, unscaledEnd = Time.unscaledTime + seconds;
+            while (Time.time < end && (Time.timeScale > 0f || Time.unscaledTime < unscaledEnd)) Frame(deltaTime < 0f ? defaultDeltaTime : deltaTime);
         }
 
         static List<MonoBehaviour> Live() { behaviours.RemoveAll(b => b.destroyed); return behaviours.ToList(); }
