@@ -85,7 +85,8 @@ namespace UnityEngine
         public AssetBundle assetBundle { get { return null; } }
         public void LoadImageIntoTexture(Texture2D t) { t.LoadImage(bytes); }
         public void Dispose() { }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
+        // As Unity escapes: '+' for a space, lowercase hex for the rest.
+        public static string EscapeURL(string s) { return System.Web.HttpUtility.UrlEncode(s); }
+        public static string UnEscapeURL(string s) { return System.Web.HttpUtility.UrlDecode(s); }
     }
 }
