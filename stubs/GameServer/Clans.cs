@@ -19,6 +19,12 @@ namespace GameServer
         readonly Dictionary<int, JObject> clans = new Dictionary<int, JObject>();
         int nextClanId = 1;
 
+        // The gang of a user, for the users' and chat's answers.
+        partial void GangOf(JObject user, ref string name, ref int symbol)
+        {
+            if (clans.TryGetValue((int)user["clanId"], out var c)) { name = (string)c["name"]; symbol = (int?)c["symbolId"] ?? 0; }
+        }
+
         partial void MapClans()
         {
             Map("GET", "/unityws/clan/get/{key}", r => MyClan(GameUser(r["key"])));

@@ -18,6 +18,12 @@ namespace GameServer
         readonly List<JObject> raceReports = new List<JObject>();
         int nextRaceReportId = 1;
 
+        // The newest message that reached a user, for chat's notifications.
+        partial void NewestMessageTo(JObject user, ref int messageId)
+        {
+            messageId = messages.Where(m => (int)m["receiverId"] == (int)user["id"]).Select(m => (int)m["id"]).DefaultIfEmpty(0).Max();
+        }
+
         partial void MapMessages()
         {
             Map("GET", "/unityws/msg/list/{key}", r => MessageList(GameUser(r["key"])));

@@ -90,7 +90,6 @@ namespace Game.Tests
     // CHAT-1 (global and gang channels, unread badges), CHAT-2 (nitro shared in the gang).
     public class ChatTests : ChatAndUsersServiceTest
     {
-        const string NeedsClans = "needs the clans part of the server stand-in (clan/create, clan/join, GangOf): runs once srv-clans is merged";
 
         class Channel
         {
@@ -269,7 +268,7 @@ namespace Game.Tests
             Assert.False(scene.messageBadge.activeSelf);
         }
 
-        [Fact(Skip = NeedsClans)]
+        [Fact]
         public void MessageBadgeLightsAndThePlayerIsReloadedWhenAGangMessageCame()
         {
             string mate = Account("Mate");
@@ -284,7 +283,7 @@ namespace Game.Tests
             Assert.True(EngineDriver.RunUntil(() => Requested("users/get/" + me)));
         }
 
-        [Fact(Skip = NeedsClans)]
+        [Fact]
         public void GangChatShowsTheGangsLinesWithRankAndGangOnly()
         {
             string mate = Account("Mate"), outsider = Account("Outsider");
@@ -306,7 +305,7 @@ namespace Game.Tests
 
         // ---- CHAT-2 ----
 
-        [Fact(Skip = NeedsClans)]
+        [Fact]
         public void MyNitroRequestFillsAsTheGangDonatesAndEachGiftIsAnnounced()
         {
             string mate = Account("Mate");
@@ -328,7 +327,7 @@ namespace Game.Tests
 
         public enum Request { Open, IGaveTwice, Filled, Mine }
 
-        [Theory(Skip = NeedsClans)]
+        [Theory]
         [InlineData(Request.Open, "0/3", true)]
         [InlineData(Request.IGaveTwice, "2/3", false)]
         [InlineData(Request.Filled, "3/3", false)]
@@ -350,7 +349,7 @@ namespace Game.Tests
             Assert.Equal(donate, scene.gang.Rows[0].ui.donateButton.gameObject.activeSelf);
         }
 
-        [Fact(Skip = NeedsClans)]
+        [Fact]
         public void RequestRowGoesWhenItsAskerLeftTheGang()
         {
             string mate = Account("Mate");
