@@ -69,8 +69,11 @@ namespace UnityEngine
         {
             if (typeof(GameObject).IsAssignableFrom(type))
                 return GameObject.all.Where(g => !g.destroyed && g.activeInHierarchy).ToArray();
-            return GameObject.all.Where(g => !g.destroyed && g.activeInHierarchy)
+            var found = GameObject.all.Where(g => !g.destroyed && g.activeInHierarchy)
                 .SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+            var typed = Array.CreateInstance(type, found.Length);  // an array of the type asked for, as Unity's: (T[])FindObjectsOfType(typeof(T)) works
+            Array.Copy(found, typed, found.Length);
+            return (Object[])typed;
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }

@@ -236,4 +236,273 @@ namespace Game.Tests
             Assert.Equal("create_profile", DialogStackManager.Singleton.stackList[0].ID);
         }
     }
+
+    /// <summary>The first race's scene: the player's car, the HUD (nitro bar and button, stunt text, fader, joystick),
+    /// the tutorial bubble, the red-arrow waypoint, the steering tutorials behind their switch and the opponent tutorial.</summary>
+    public class FirstRaceTutorialTests : GameTest
+    {
+        Car car;
+        TopPanel top;
+        TargetPoint waypoint;
+        Transform arrowSpot, nextArrowSpot;
+        UIPanel nitroButton;
+        GameObject nitroBar, breakables, destruction;
+        SteeringJoystickTutorialManager steering;
+        OpponentTutorialManager opponents;
+        AITutorial opponent;
+        readonly System.Collections.Generic.List<string> missionTexts = new System.Collections.Generic.List<string>();
+
+        static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+        static T Widget<T>(string name, Transform parent = null) where T : Component { return Scene.Object(name, parent).AddComponent<T>(); }
+        static Transform Spot(string name, Vector3 position) { var t = Scene.Object(name).transform; t.position = position; return t; }
+
+        void BuildFirstRace()
+        {
+            Scene.Player(Player.Tutorials.OpponentTakedown);
+            Scene.Add<GameManager>("GameManager", g => { g._interfaceSettings = new GameManager.InterfaceSettings(); g.fakeProfileImages = new Texture2D[0]; });
+            Scene.Add<LevelManager>("LevelManager");
+            Scene.Add<CameraManager>("CameraManager");
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+
+            var go = new GameObject("PlayerCar") { tag = "Player" };
+            go.SetActive(false);
+            Add<Rigidbody>(go);
+            Add<BoxCollider>(go);
+            var vehicle = Add<EVP.VehicleController>(go);
+            vehicle.maxSpeed = 20f; vehicle.motorMax = 10f;
+            car = Add<Car>(go);
+            car.pattern = ScriptableObject.CreateInstance<PlayerCarPattern>();
+            car.pattern.model = "Tutorial";
+            car.pattern.carSkins = new CarSkin[0];
+            Add<Nitro>(go).properties = new NitroProperties();
+            Add<CruiseCamera>(go);
+            Add<CBController>(go);
+            Add<CruiseChaseController>(go);
+            Add<DamageFeedbackController>(go).carPartsFeedback = new CarPartFeedback[0];
+            var hyper = Add<HyperMode>(go);
+            hyper.renderers = new MeshRenderer[0];
+            hyper.particleSystem = new ParticleSystem[0];
+            GameManager.Player.car = car;
+            GameManager.Player.ignoreCarPattern = true;
+            go.SetActive(true);
+
+            Scene.Bubble();
+            Scene.Add<UIFader>("Fader", f =>
+            {
+                f.panel = Add<UIPanel>(f.gameObject);
+                f.fadeInCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                f.fadeOutCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            });
+            top = Scene.Add<TopPanel>("TopPanel", t =>
+            {
+                t.settings.ui.level = new TopPanel.UILevel { label = Widget<UILabel>("Level"), progressBar = Widget<UISprite>("NitroBar") };
+                t.settings.ui.trackingTargetParent = Scene.Object("TrackingTargets");
+            });
+            Scene.Add<StuntXp>("StuntXp", x => { x.label = Widget<UILabel>("Stunt"); x.xpLabel = Widget<UILabel>("StuntXpLabel"); });
+            Scene.Add<XpPowerups>("XpPowerups", x => { x.label = Widget<UILabel>("Message"); x.scaling = Widget<UIPanel>("Scaling"); });
+            destruction = Scene.Add<DestructionBar>("DestructionBar", d => { d.bar = Widget<UISprite>("Bar"); d.hyper = Widget<UISprite>("Hyper"); }).gameObject;
+            Scene.Add<Joystick>("Joystick", j =>
+            {
+                Add<UIPanel>(j.gameObject);
+                j.sliderSettings.area = Scene.Object("SliderArea", j.transform);
+                j.sliderSettings.handle = Scene.Object("SliderHandle", j.transform);
+                j.stickSettings.area = Scene.Object("StickArea", j.transform);
+                j.stickSettings.handle = Scene.Object("StickHandle", j.transform);
+            });
+
+            // The nitro button: pressing it fires the car's nitro.
+            var button = Scene.Object("NitroButton");
+            button.SetActive(false);
+            nitroButton = Add<UIPanel>(button);
+            Add<UIButton>(button);
+            Add<UISprite>(button);
+            Add<NGUIButtonAction>(button).onReleaseActions = new global::Action[] { Add<StartNitroAction>(button) };
+            button.SetActive(true);
+            nitroBar = Scene.Object("NitroProgressBar");
+            var gauge = Widget<UISprite>("NitroGauge").gameObject;
+            gauge.SetActive(false);
+            Add<NitroRadialProgressbarAction>(gauge);
+            gauge.SetActive(true);
+            var arrowForNitro = Scene.Object("NitroArrow", Scene.Object("NitroArrowHolder").transform, false);
+
+            // The red arrow: a route target with its screen-edge arrow, telling the tutorials when the car drives in.
+            var prefabs = Scene.Object("Prefabs", null, false);
+            var arrowPrefab = Scene.Object("TrackingTarget", prefabs.transform);
+            var tracking = Add<TrackingTarget>(arrowPrefab);
+            tracking.arrow = Widget<UISprite>("Arrow", arrowPrefab.transform).gameObject;
+            tracking.texture = Scene.Object("Texture", arrowPrefab.transform).transform;
+            Add<UIPanel>(tracking.texture.gameObject);
+            Add<UISprite>(tracking.texture.gameObject);
+            var uiCamera = Scene.Object("UICamera").AddComponent<Camera>();
+            uiCamera.enabled = false;
+            var target = Scene.Object("Waypoint");
+            target.SetActive(false);
+            waypoint = Add<TargetPoint>(target);
+            waypoint._UICamera = uiCamera;
+            waypoint.hideArrow = TrackingTarget.HideType.InRadius;
+            waypoint.trackingTargetPrefab = arrowPrefab;
+            Add<SphereCollider>(target);
+            Add<OnTriggerEnterSender>(target);
+            target.SetActive(true);
+            arrowSpot = Spot("ArrowAfterSteering", new Vector3(0f, 0f, 200f));
+            nextArrowSpot = Spot("NextArrow", new Vector3(0f, 0f, 600f));
+
+            // The steering tutorials: joystick or tap steering, as the player chose.
+            var steerRight = Widget<UISprite>("SteerRight");
+            steerRight.transform.rotation = Quaternion.Euler(0f, 0f, -90f) * Quaternion.Euler(0f, 90f, 0f);
+            var dialogs = Scene.Dialogs("Hold the stick", "Steer right", "Head to the arrow", "", "", "", "Become a street racer");
+            steering = Scene.Add<SteeringJoystickTutorialManager>("SteeringJoystickTutorial", t =>
+            {
+                t.steerRight = steerRight; t.steerRight2 = Widget<UISprite>("SteerRight2"); t.steerLeft = Widget<UISprite>("SteerLeft");
+                t.waypoint = waypoint;
+                t.waypointSpawnPoints = new[] { nextArrowSpot };
+                t.waypointSpawnPointAfterSteering = arrowSpot;
+                t.nitroButton = nitroButton;
+                t.arrowForNitro = arrowForNitro;
+                t.nitroprogressbar = nitroBar;
+                t.dialogs = dialogs;
+            });
+            steering.gameObject.SetActive(false);
+            var tap = Scene.Add<SteeringTutorialManager>("SteeringTutorial");
+            tap.gameObject.SetActive(false);
+            Scene.Add<InputJoystickCBSwitcher>("InputSwitcher", s => { s.steeringJoystickTutorialManager = steering; s.steeringTutorialManager = tap; });
+
+            // The opponent tutorial and what it brings in: breakables, the destruction bar, the opponent, the chasers.
+            breakables = Scene.Object("Breakables");
+            var rival = new GameObject("Opponent");
+            rival.SetActive(false);
+            Add<Rigidbody>(rival);
+            Add<EVP.VehicleController>(rival);
+            Add<HealthController>(rival);
+            Add<DamageFeedbackController>(rival).carPartsFeedback = new CarPartFeedback[0];
+            opponent = Add<AITutorial>(rival);
+            opponent.carDoors = new System.Collections.Generic.List<CarDoorLock>();
+            opponent.lossOfControl = new AITutorial.LossOfControl();
+            opponent.brake = new AITutorial.BrakeControl();
+            opponent.speedBasedOnDistance = new AITutorial.SpeedBasedOnDistance();
+            opponents = Scene.Add<OpponentTutorialManager>("OpponentTutorial", o =>
+            {
+                o.destructionbar = destruction;
+                o.opponent = opponent;
+                o.breakables = breakables;
+                o.start = Scene.Object("StartHint").transform;
+                o.waypoint = waypoint;
+                o.waypointSpawnPoints = new[] { nextArrowSpot };
+                o.dialogs = Scene.Dialogs("Smash things", "", "Take down the opponent", "Heads up: cops", "Well done");
+            });
+            var road = Scene.Add<StraightPoints>("Road", w => w.points = new System.Collections.Generic.List<Vector3> { new Vector3(0f, 0f, 100f), new Vector3(0f, 0f, 300f) });
+            Scene.Add<SpawnPointManager>("SpawnPoints", m => m.spawnPoints = new System.Collections.Generic.List<SpawnPointManager.SpawnPoint>
+            {
+                new SpawnPointManager.SpawnPoint { position = new Vector3(0f, 0f, 100f), direction = Vector3.forward, parent = road },
+            });
+            Scene.Add<ChaseSpawnManager>("ChaseSpawnManager", c => c.prefabs = new System.Collections.Generic.List<GameObject>());
+            Events.instance.AddListener<MissionTextEvent>(e => missionTexts.Add(e.text));
+        }
+
+        void DriveTo(Vector3 position, float yaw)
+        {
+            car.transform.position = position;
+            car.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+            EngineDriver.Frame();
+        }
+
+        // TUT-1: the welcome bubble, then the joystick lesson: drive off, steer right, left and straight, drive into the
+        // red arrow, fill the nitro, reach the next arrow in slow motion, fire the nitro; then the screen fades and the
+        // opponent tutorial takes over.
+        [Fact]
+        public void FirstRaceTeachesSteeringTheArrowAndNitro()
+        {
+            BuildFirstRace();
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.True(steering.gameObject.activeSelf);
+            Assert.False(nitroButton.enabled);
+            Assert.False(nitroBar.activeSelf);
+            Assert.Equal("Become a street racer", TutorialDialogV2.Singleton.label.text);
+
+            Scene.TapBubble();
+            EngineDriver.Frame();
+            Assert.Equal("Hold the stick", TutorialDialogV2.Singleton.label.text);
+            DriveTo(new Vector3(0f, 0f, 70f), 0f);
+            EngineDriver.Frame();
+            Assert.Equal("Steer right", TutorialDialogV2.Singleton.label.text);
+            DriveTo(car.transform.position, 85f);
+            DriveTo(car.transform.position, 265f);
+            DriveTo(car.transform.position, 0f);
+            EngineDriver.Frame();
+            Assert.Equal("Head towards the red arrow.", missionTexts.Last());
+            Assert.True(waypoint.gameObject.activeSelf);
+            Assert.Equal(arrowSpot.position, waypoint.transform.position);
+
+            waypoint.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+            EngineDriver.RunFor(0.5f);
+            Assert.True(nitroBar.activeSelf);
+            Assert.Equal(1f, top.nitroProgressBar);
+            Assert.Equal("Get to the next red arrow.", missionTexts.Last());
+            Assert.Equal(nextArrowSpot.position, waypoint.transform.position);
+
+            DriveTo(nextArrowSpot.position - new Vector3(0f, 0f, 50f), 0f);
+            EngineDriver.RunFor(0.3f);
+            Assert.Equal("Press the nitro button", missionTexts.Last());
+            Assert.True(nitroButton.enabled);
+            Assert.True(Time.timeScale < 1f);
+
+            UICamera.Click(nitroButton.gameObject);
+            Assert.True(car.nitro.isOn);
+            Assert.True(EngineDriver.RunUntil(() => Time.timeScale == 1f, 100));
+            Assert.True(EngineDriver.RunUntil(() => opponents.stepIndex == 13, 2000));
+            Assert.Equal(Vector3.zero, car.transform.position);
+            Assert.False(GameManager.Player.isControleOn);
+        }
+
+        // TUT-1: after the steering lesson the screen fades back in on the streets: smash things to fill the
+        // destruction bar (hyper mode held), an opponent appears ahead; once it is wrecked the cops are let loose,
+        // and the mission result's last bubble moves the tutorial on to Prison Escape.
+        [Fact]
+        public void AfterTheLessonAnOpponentIsTakenDownAndTheTutorialMovesToPrisonEscape()
+        {
+            BuildFirstRace();
+            EngineDriver.Frame();
+            steering.gameObject.SetActive(false);  // the lesson is over: it hands over at step 13
+            opponents.stepIndex = 13;
+            Assert.True(EngineDriver.RunUntil(() => TutorialDialogV2.Singleton.enabled, 300));
+            Assert.Equal("Smash things", TutorialDialogV2.Singleton.label.text);
+            Assert.True(breakables.activeSelf);
+            Assert.True(destruction.activeSelf);
+            Assert.True(GameManager.Player.isControleOn);
+
+            Scene.TapBubble();
+            Joystick.Singleton._tapDown = true;  // a finger on the stick: the car drives
+            EngineDriver.Frame();
+            Joystick.Singleton._tapDown = false;
+            top.DestructionPointsDisplay = 100;
+            EngineDriver.Frame();
+            Assert.True(car.hyperMode.holdTimer);
+            Assert.False(opponent.gameObject.activeSelf);
+
+            EngineDriver.RunFor(3.2f);
+            Assert.Equal("Take down the opponent", TutorialDialogV2.Singleton.label.text);
+            Assert.True(opponent.gameObject.activeSelf);
+            Assert.Equal(new Vector3(0f, 0f, 100f), opponent.transform.position);
+            Assert.Same(opponent.transform, waypoint.trackingTarget.target);
+            Assert.False(ChaseSpawnManager.Singleton.forceSpawn);
+
+            Scene.TapBubble();
+            opponent.GetComponent<DamageFeedbackController>().OnDeath();  // the opponent is wrecked
+            Assert.False(car.hyperMode.holdTimer);
+            EngineDriver.RunFor(3.2f);
+            Assert.Equal("Heads up: cops", TutorialDialogV2.Singleton.label.text);
+            Assert.True(ChaseSpawnManager.Singleton.forceSpawn);
+
+            Scene.TapBubble();
+            Events.instance.Raise(new MissionResultUIShownEvent(true));
+            Events.instance.Raise(new MissionResultUIAnimationFinishedEvent());
+            EngineDriver.Frame();
+            Assert.Equal("Well done", TutorialDialogV2.Singleton.label.text);
+            Assert.Equal(Player.Tutorials.OpponentTakedown, GameManager.Player.CurrentTutorial);
+            Scene.TapBubble();
+            EngineDriver.Frame();
+            Assert.Equal((int)Player.Tutorials.PrisonEscape, ObscuredPrefs.GetInt("current_tutorial_state", 0));
+        }
+    }
 }
