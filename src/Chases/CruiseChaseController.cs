@@ -3,7 +3,7 @@ using UnityEngine;
 
 // On the player car in the chase scenes: knows the police cars chasing it (AIChase adds itself), reads the
 // car's health, and when the car is wrecked ends the chase (StopChasersEvent) and, unless a mission flow
-// handles the crash itself (switchSceneOnCrash = false, or RivalFlow in the scene), fades to crashScene.
+// handles the crash itself (switchSceneOnCrash = false: set by the flows, or by the scene), fades to crashScene.
 public class CruiseChaseController : MonoBehaviour
 {
 	public List<AIChase> chasers = new List<AIChase>();
@@ -35,8 +35,7 @@ public class CruiseChaseController : MonoBehaviour
 
 		Events.instance.Raise(new StopChasersEvent());
 
-		// RivalFlow shows its own failure screen for a wrecked car (it does not switch this off as the other flows do)
-		if (switchSceneOnCrash && SceneFadeInOut.Singleton != null && RivalFlow.Singleton == null)
+		if (switchSceneOnCrash && SceneFadeInOut.Singleton != null)
 		{
 			SceneFadeInOut.Singleton.toScene = crashScene;
 			SceneFadeInOut.Singleton.setState(SceneFadeInOut.State.SceneEnding);

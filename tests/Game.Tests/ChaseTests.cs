@@ -162,6 +162,7 @@ namespace Game.Tests
         static (MissionScene, RivalFlow, AIEscaperManuallyPlaceable, TheRivalPlaceableTrigger) TheRival(float missionTime = 180f)
         {
             var s = MissionScene.Build("TheRival", "The Rival");
+            s.chase.switchSceneOnCrash = false; // the rival's scene shows RivalFlow's own failure screen for a wreck
             var flow = MissionScene.Make<RivalFlow>("RivalFlow", f => { f.missionTime = missionTime; f.tutorialUI = s.tutorialUI; });
             var rival = Rival(new Vector3(0f, 0f, 60f));
             var trigger = MissionScene.Make<TheRivalPlaceableTrigger>("RivalTrigger", t => t.placeableEscaper = new[] { rival });
