@@ -20,6 +20,9 @@ namespace GameServer
             public System.Collections.Specialized.NameValueCollection query;
             public string body;
             public System.Collections.Specialized.NameValueCollection headers;
+            /// <summary>Set by a handler that answers with a file rather than text (its bytes and type).</summary>
+            public byte[] file;
+            public string fileType;
             public string this[string name] { get { return parts[name]; } }
         }
         readonly List<(string method, string[] pattern, Func<Request, string> handler)> routes = new List<(string, string[], Func<Request, string>)>();
@@ -100,9 +103,9 @@ namespace GameServer
                 catch (Exception e) { status = 400; answer = "{\"error\":\"" + e.Message.Replace("\"", "'") + "\"}"; }
                 if (answer == null) { status = 404; answer = "{\"error\":\"not found\"}"; }
             }
-            var bytes = Encoding.UTF8.GetBytes(answer);
+            var bytes = status == 200 && req.file != null ? req.file : Encoding.UTF8.GetBytes(answer);
             ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json";
+            ctx.Response.ContentType = status == 200 && req.fileType != null ? req.fileType : "application/json";
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             ctx.Response.Close();
         }

@@ -12,6 +12,8 @@ public class ConfigDataManager : MonoBehaviour
 
 	public TextAsset configXML;
 
+	public string dataContainerUrl = "https://storage.example/datacontainer/";
+
     void Awake()
     {
         Singleton = this;
@@ -56,7 +58,7 @@ public class ConfigDataManager : MonoBehaviour
                 }
                     
                 
-            }, "config.xml"));
+            }, "config.xml", dataContainerUrl));
     }
 
     public string LocalXMLDATA

@@ -9,7 +9,7 @@ public class ImageDataHelper
     {
         if (fileName != null && fileName.Length > 0 && fileName.Contains(".png"))
         {
-            WWW www = new WWW("https://storage.example/imagecontainer/" + fileName);
+            WWW www = new WWW(GameManager.Singleton.imageContainerUrl + fileName);
             yield return www;
             while (!www.isDone) yield return null;
             if (www.error == string.Empty || www.error == null)

@@ -39,6 +39,8 @@ public class GameManager : MonoBehaviour {
 
 	public Texture2D[] fakeProfileImages;
 
+	public string imageContainerUrl = "https://storage.example/imagecontainer/";
+
 	public string jsontest;
 
 	public static void LoadLevel(string _scene) {

@@ -1,0 +1,211 @@
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>SceneTest with the other players of the web API: their games sign in and post their races as the
+    /// game does (user/auth, leaderboard/, racedata/).</summary>
+    public abstract class PvpTest : SceneTest
+    {
+        static readonly HttpClient http = new HttpClient();
+
+        protected static JObject Post(GameServer.Server server, string path, object body)
+        {
+            var answer = http.PostAsync(server.ApiBaseUrl + path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "text/json")).Result;
+            return JObject.Parse(answer.Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>A player signed in to the web API with a score on the leaderboard (a level's best race).</summary>
+        protected static void Racer(GameServer.Server server, string uniqueId, string name, int score, string picture = null, string facebookId = null)
+        {
+            Post(server, "/api/user/auth", new WAUserAuthDetails { uniqueIdentifier = uniqueId, name = name, profileImage = picture, facebookId = facebookId });
+            if (score > 0)
+                Post(server, "/api/leaderboard", new WALeaderboardData { uniqueIdentifier = uniqueId, levelID = "pvp_1", score = score, carName = "Audi A1", carTier = "T1" });
+        }
+
+        protected static void OtherRacer(GameServer.Server server, string uniqueId, string name, int score, string picture = null, string facebookId = null)
+        {
+            Racer(server, uniqueId, name, score, picture, facebookId);
+        }
+
+        /// <summary>The web API manager pointed at an address (a port nothing listens on: no answer).</summary>
+        protected static AzureWebAppApiManager Api(string baseUrl)
+        {
+            var go = new GameObject("AzureWebAppApiManager");
+            go.SetActive(false);
+            var api = go.AddComponent<AzureWebAppApiManager>();
+            Host.FirstScene.SetField(api, "apiBaseUrl", baseUrl);
+            go.SetActive(true);
+            return api;
+        }
+
+        /// <summary>The header of a PNG image of that size (what the engine reads of a picture).</summary>
+        protected static byte[] Png(int width, int height)
+        {
+            var png = new byte[33];
+            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(png, 0);
+            png[16] = (byte)(width >> 24); png[17] = (byte)(width >> 16); png[18] = (byte)(width >> 8); png[19] = (byte)width;
+            png[20] = (byte)(height >> 24); png[21] = (byte)(height >> 16); png[22] = (byte)(height >> 8); png[23] = (byte)height;
+            return png;
+        }
+
+        /// <summary>The game signs the player in (user/auth) as it does at start.</summary>
+        protected static void SignIn()
+        {
+            var auth = Object.FindObjectOfType<AzureUserAuthentication>() ?? new GameObject("AzureUserAuthentication").AddComponent<AzureUserAuthentication>();
+            auth.isAuthenticationSucceed = false;
+            auth.Authenticate();
+            Assert.True(EngineDriver.RunUntil(() => auth.isAuthenticationSucceed));
+        }
+    }
+
+    // PVP-1..PVP-7: multiplayer races against recorded players, results, the prize wheel and seasons; and the server
+    // parts other jobs wait for: the ban on the web API (CHEAT-1), the remote config (BOOT-3), profile pictures from
+    // the image container (PROFILE-1) and the drag race upload (DRAG-1).
+    public class PvpTests : PvpTest
+    {
+        // ---- CHEAT-1: the ban reaches the web API ----
+
+        [Fact]
+        public void BannedPlayerStaysBannedOnTheServerAfterTheLocalFlagIsCleared()
+        {
+            var server = StartServer();
+            Api(server);
+            Session();
+            SignIn();
+            var antiCheat = Make<AntiCheatManager>("AntiCheatManager", a => a.speedHackDialog = new UIShowDialogEvent("hack_detected", "ACCOUNT SUSPENDED", string.Empty, string.Empty, string.Empty, true, "OK"));
+            EngineDriver.Frame();
+
+            antiCheat.OnObscuredTypeCheatingDetected();
+            Assert.True(EngineDriver.RunUntil(() => (bool)server.PlayerOf(PlayerLocalData.UniqueIdentifier)["blocked"]));
+
+            PlayerLocalData.isPlayerBlocked = false; // the saved flag wiped
+            SignIn();
+            Assert.True(PlayerLocalData.isPlayerBlocked);
+        }
+
+        // ---- BOOT-3: the developer uploads the config; the game downloads it on the next scene load ----
+
+        [Fact]
+        public void UploadedConfigIsDownloadedWhenTheFirstSceneLoads()
+        {
+            var server = StartServer();
+            Api(server);
+            const string uploaded = "<config><EditProfile><price>250</price></EditProfile></config>";
+            var config = Make<ConfigDataManager>("ConfigDataManager", c =>
+            {
+                c.configXML = new TextAsset(uploaded);
+                c.dataContainerUrl = server.StorageUrl + "datacontainer/";
+            });
+            Object.DontDestroyOnLoad(config.gameObject);
+            config.uploadConfigToServer();
+            Assert.True(EngineDriver.RunUntil(() => server.requests.Contains("POST /api/data/config")));
+            config.configXML = new TextAsset("<config><EditProfile><price>100</price></EditProfile></config>"); // the build's own
+            Assert.Contains("100", config.LocalXMLDATA);
+
+            Application.LoadLevel(1);
+            Assert.True(EngineDriver.RunUntil(() => server.requests.Contains("GET /storage/datacontainer/config.xml")));
+            EngineDriver.Frame();
+            Assert.Equal(uploaded, ObscuredPrefs.GetString("ConfigDataManager_LocalXMLDATA"));
+            Make<EditProfile>("EditProfile", e =>
+            {
+                e.canvas = Child<Canvas>(e, "Canvas");
+                e.nicknameInputField = Child<UnityEngine.UI.InputField>(e, "Nickname");
+            });
+            Assert.Equal(250, EditProfile.price);
+        }
+
+        // ---- PROFILE-1: a .png profile picture comes from the image container; a missing one falls back ----
+
+        [Theory]
+        [InlineData(true, 128)]
+        [InlineData(false, 50)]
+        public void PngProfilePictureIsLoadedFromTheImageContainer(bool stored, int width)
+        {
+            var server = StartServer();
+            if (stored) server.PutFile("imagecontainer", "face_7.png", Png(128, 96));
+            Session().imageContainerUrl = server.StorageUrl + "imagecontainer/";
+            GameManager.Singleton.defaultProfileImage = new Texture2D(50, 50);
+            var item = Make<UIProfilePictureItem>("Picture", p =>
+            {
+                p.index = 7;
+                p.uitProfileImage = Child<UITexture>(p, "Texture");
+                p.profileSprite = Child<UISprite>(p, "Sprite");
+                p.gameObject.AddComponent<UIShowDialogButton>().dialog = new UIShowDialogEvent("edit_profile", "Choose profile picture", string.Empty, string.Empty, string.Empty);
+            });
+
+            item.SetTexture("face_7.png");
+            Assert.True(EngineDriver.RunUntil(() => item.uitProfileImage.mainTexture != null));
+            Assert.Equal(width, item.uitProfileImage.mainTexture.width);
+            Assert.True(item.uitProfileImage.gameObject.activeSelf);
+            Assert.False(item.profileSprite.gameObject.activeSelf);
+        }
+
+        // ---- DRAG-1: a drag race record is added and its result against the opponent's record comes back ----
+
+        [Fact]
+        public void DragRaceRecordIsAddedAndItsResultAgainstTheOpponentComesBack()
+        {
+            var server = StartServer();
+            Session();
+            var handler = Make<RaceServerHandler>("RaceServerHandler", h =>
+            {
+                h.serverType = ServerBehaviour.ServerType.Localhost;
+                h.localhost = server.ApiBaseUrl + "/unityws/";
+            });
+            ServerRaceData result = null;
+            handler.RaceResultLoaded += (data, error) => result = data;
+            ServerRaceDataPackage Race(float time, int opponentRaceId) => new ServerRaceDataPackage
+            {
+                raceData = new RaceDataSummary { userTime = time },
+                userRaceData = new ServerRaceData { carName = "Nissan_Skyline", carEngine = 2, gears = new System.Collections.Generic.List<ServerIntKeyValue> { new ServerIntKeyValue(1.5f, 2) } },
+                opponentRaceId = opponentRaceId,
+            };
+
+            ObscuredPrefs.SetString("ServerUserKey", "rival-key");
+            handler.RecordRace(Race(12.5f, 0));
+            Assert.True(EngineDriver.RunUntil(() => result != null));
+            int rivalRace = result.id;
+
+            result = null;
+            ObscuredPrefs.SetString("ServerUserKey", "my-key");
+            handler.RecordRace(Race(11.8f, rivalRace));
+            Assert.True(EngineDriver.RunUntil(() => result != null));
+            Assert.Equal(11.8f, result.userTime);
+            Assert.Equal(12.5f, result.opponentTime);
+            Assert.Equal("1", result.win);
+            Assert.Equal("Nissan_Skyline", result.carName);
+            Assert.Equal(1.5f, result.gears.Single().key);
+            Assert.Equal(2, server.DragRaces.Count);
+        }
+
+        // DRAG-1: a record kept from an earlier failed upload goes out when the server answers, then is cleared.
+        [Fact]
+        public void KeptDragRaceRecordIsSentOnceTheServerAnswersAndThenCleared()
+        {
+            var server = StartServer();
+            MGData.setCell("RDP_Table", 0, "rdp", LitJson.JsonMapper.ToJson(new ServerRaceDataPackage
+            {
+                raceData = new RaceDataSummary { userTime = -1f, type = 1 },
+                userRaceData = new ServerRaceData { carName = "Nissan_Skyline" },
+            }));
+            Make<RaceServerHandler>("RaceServerHandler", h =>
+            {
+                h.serverType = ServerBehaviour.ServerType.Localhost;
+                h.localhost = server.ApiBaseUrl + "/unityws/";
+            });
+            Make<ServerReplicator>("ServerReplicator");
+
+            Assert.True(EngineDriver.RunUntil(() => MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value == string.Empty));
+            Assert.Equal("Nissan_Skyline", (string)server.DragRaces.Single()["carName"]);
+            EngineDriver.RunFor(1f);
+            Assert.Single(server.DragRaces);
+        }
+    }
+}
