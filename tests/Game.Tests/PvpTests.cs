@@ -70,6 +70,77 @@ namespace Game.Tests
     // the image container (PROFILE-1) and the drag race upload (DRAG-1).
     public class PvpTests : PvpTest
     {
+        // ---- PVP-5: the prize wheel ----
+
+        static WheelOfFortuneUI Wheel(WheelOfFortuneUI.PrizeData prize)
+        {
+            var wheel = Make<WheelOfFortuneUI>("Wheel", w =>
+            {
+                w.transform.localRotation = Quaternion.Euler(0, 0, 10);
+                w.sectorTemplate = Make<WheelSektor>("Sektor", k =>
+                {
+                    k.sektorSprite = Child<UISprite>(k, "Sprite");
+                    k.tokenPlaceHolder = new GameObject("TokenPlace");
+                    k.tokenIcon = Child<UISprite>(k, "Icon");
+                    k.tokenIdLabel = Child<UILabel>(k, "Amount");
+                }, w.transform);
+                w.spinButton = Child<UIButton>(w, "Spin").gameObject;
+                w.spinPriceLbl = Child<UILabel>(w, "SpinPrice");
+                w.initialSpinPrice = new Price { gold = 10 };
+                w.maxSpinPrice = new Price { gold = 30 };
+                w.prizeDataList.Add(prize);
+                w.startingSpeed = 360; w.deceleration = 2; w.freeRotationMaxTime = 0.5f;
+            });
+            EngineDriver.Frame();
+            wheel.Refresh(); // as the result screen does when it starts (BossResultUI.Start)
+            return wheel;
+        }
+
+        // PVP-5: the first spin is free; each prize is paid once the wheel stops; spinning again costs 10, 20, then at
+        // most 30 gold; without the gold the shop is asked for instead.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WheelPaysItsPrizeAndEachSpinAgainCostsMoreUpToTheMaximum(bool goldPrize)
+        {
+            Session();
+            Token Upgrade(string id) { var t = ScriptableObject.CreateInstance<Token>(); t.id = id; t.tokenType = Token.TokenType.Upgrade; return t; }
+            // two upgrade tokens: after the first spin the wheel offers one other than the first it showed
+            Make<TokenManager>("TokenManager", t => t.tokenDataList.AddRange(new[] { Upgrade("token_turbo"), Upgrade("token_tyres") }));
+            var wheel = Wheel(new WheelOfFortuneUI.PrizeData { gold = goldPrize, goldAmount = 25, tokenType = Token.TokenType.Upgrade, chance = 1f });
+            var completed = Heard<WheelOfFortuneSpinFinishedEvent>();
+            var outOfGold = Heard<OutOfResourceEvent>();
+            PlayerLocalData.Gold = 65;
+            Assert.Equal("[G] 0", wheel.spinPriceLbl.text);
+
+            void Spin(string priceAfter, bool first = false)
+            {
+                int spins = completed.Count;
+                if (first) wheel.Spin(); // the result screen's free spin (BossResultUI.SpinWof)
+                else UICamera.Click(wheel.spinButton);
+                Assert.False(wheel.spinButton.activeSelf);
+                Assert.True(EngineDriver.RunUntil(() => completed.Count > spins));
+                Assert.True(wheel.spinButton.activeSelf);
+                Assert.Equal(priceAfter, wheel.spinPriceLbl.text);
+            }
+            Assert.False(wheel.spinButton.activeSelf);
+            Spin("[G] 10", first: true);
+            Spin("[G] 20");
+            Spin("[G] 30");
+            Spin("[G] 30");
+
+            int won = goldPrize ? 4 * 25 : 0;
+            Assert.Equal(65 - 10 - 20 - 30 + won, PlayerLocalData.Gold);
+            Assert.Equal(goldPrize ? 0 : 4, ObscuredPrefs.GetInt("token_turbo", 0) + ObscuredPrefs.GetInt("token_tyres", 0));
+            Assert.Empty(outOfGold);
+
+            PlayerLocalData.Gold = 29;
+            UICamera.Click(wheel.spinButton);
+            Assert.Equal(Currency.Gold, outOfGold.Single().currency);
+            Assert.Equal(WheelOfFortuneUI.State.Idle, wheel.currentState);
+            Assert.Equal(29, PlayerLocalData.Gold);
+        }
+
         // ---- CHEAT-1: the ban reaches the web API ----
 
         [Fact]
