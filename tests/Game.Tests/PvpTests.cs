@@ -141,6 +141,67 @@ namespace Game.Tests
             Assert.Equal(29, PlayerLocalData.Gold);
         }
 
+        // ---- PVP-7: the season-end reward ----
+
+        // PVP-7: back in the garage after the season's time ran out, the reward of the rank reached is offered once;
+        // confirming it pays cash, gold and research points and resets the matchmaking range. A running season pays nothing.
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void SeasonEndRewardIsPaidOnceInTheGarage(bool seasonRunning, bool paid)
+        {
+            Application.LoadLevel("garage_Zenroza_Test");
+            EngineDriver.Frame();
+            Session();
+            var timer = new UnbiasedTimer("pvp_season_timer", 7 * 86400);
+            UnbiasedTimerManager.Singleton.timers.Add(timer);
+            if (seasonRunning) timer.start();
+            Dialogs("season_reward");
+            var stack = Make<DialogStackManager>("DialogStackManager");
+            Make<ResearchManager>("ResearchManager");
+            Make<RedirectUIManager>("RedirectUIManager");
+            PVPLocalData.Season_CanGetReward = true;
+            PVPLocalData.Season_SelectedCarTier = Car.Tier.T2;
+            PVPLocalData.Season_Selected_PVPSeasonRank_Index = 1;
+            PVPLocalData.Season_MaxSpeedRangePosition = 0.6f;
+            PlayerLocalData.Cash = 1000; PlayerLocalData.Gold = 10;
+            int research = ResearchManager.Singleton.points;
+            Make<PVPSeasonManager>("PVPSeasonManager", m =>
+            {
+                m.endRewardDialog = new UIShowDialogEvent("season_reward", "SEASON OVER", string.Empty, string.Empty, string.Empty, true, "COLLECT", false, "Cancel", string.Empty);
+                m.seasonRanks = new PVPSeasonManager.PVPSeasonRanks
+                {
+                    ranks = new[] { "Legend", "Pro", "Rookie" }.Select(n => new PVPSeasonManager.PVPSeasonRank { name = n }).ToList(),
+                    rewadGroups = new System.Collections.Generic.List<PVPSeasonManager.PVPSeasonRankRewards>
+                    {
+                        new PVPSeasonManager.PVPSeasonRankRewards { tier = Car.Tier.T2, rewads = new System.Collections.Generic.List<PVPSeasonManager.PVPSeasonRankReward>
+                        {
+                            new PVPSeasonManager.PVPSeasonRankReward { name = "Top", fromRank = 0, toRank = 0, price = new Price { cash = 9000, gold = 90, researchPoints = 900 } },
+                            new PVPSeasonManager.PVPSeasonRankReward { name = "Mid", fromRank = 1, toRank = 1, price = new Price { cash = 5000, gold = 50, researchPoints = 500 } },
+                            new PVPSeasonManager.PVPSeasonRankReward { name = "Low", fromRank = 2, toRank = 2, price = new Price { cash = 1000, gold = 10, researchPoints = 100 } },
+                        } },
+                    },
+                };
+            });
+
+            Assert.Equal(paid, EngineDriver.RunUntil(() => Shown("season_reward") != null, 200));
+            if (paid)
+            {
+                var shown = Shown("season_reward");
+                Assert.Equal("Pro", shown.data["season_rank"]);
+                Assert.Equal(5000, shown.data["season_reward_cash"]);
+                UICamera.Click(shown.buttonGo);
+            }
+            EngineDriver.RunFor(2f);
+
+            Assert.Equal(paid ? 6000 : 1000, PlayerLocalData.Cash);
+            Assert.Equal(paid ? 60 : 10, PlayerLocalData.Gold);
+            Assert.Equal(research + (paid ? 500 : 0), ResearchManager.Singleton.points);
+            Assert.Equal(paid ? -1f : 0.6f, PVPLocalData.Season_MaxSpeedRangePosition);
+            Assert.Equal(!paid, PVPLocalData.Season_CanGetReward);
+            Assert.True(stack.stackList.Count(d => d.ID == "season_reward") == 0);
+        }
+
         // ---- CHEAT-1: the ban reaches the web API ----
 
         [Fact]
