@@ -11,7 +11,6 @@ namespace GameServer
     public partial class Server
     {
         readonly List<JObject> dragRaces = new List<JObject>();
-        readonly Dictionary<string, int> raceUserIds = new Dictionary<string, int>();
         readonly Random raceRandom = new Random();
 
         partial void MapRaces()
@@ -24,11 +23,7 @@ namespace GameServer
 
         static string Json(JObject o) { return o == null ? "null" : o.ToString(); }
 
-        int RaceUserId(string key)
-        {
-            if (!raceUserIds.TryGetValue(key, out int id)) raceUserIds[key] = id = raceUserIds.Count + 1;
-            return id;
-        }
+        int RaceUserId(string key) { return (int)GameUser(key)["id"]; }
 
         static float Time(JObject race) { return (float)(race["userTime"] ?? -1f); }
 
@@ -56,6 +51,10 @@ namespace GameServer
                 race["win"] = won ? "1" : "0";
             }
             dragRaces.Add(race);
+            // the race's summary is also the report of msg/races, for both players
+            var report = (JObject)summary.DeepClone();
+            report["opponentId"] = race["opponentId"];
+            AddRaceReport(key, report);
             return (int)race["id"];
         }
 
