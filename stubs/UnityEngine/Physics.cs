@@ -52,8 +52,6 @@ namespace UnityEngine
         public void AddExplosionForce(float force, Vector3 position, float radius) { }
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwards) { }
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwards, ForceMode mode) { }
-        public Vector3 GetPointVelocity(Vector3 p) { return velocity + Vector3.Cross(angularVelocity, p - worldCenterOfMass); }
-        public Vector3 GetRelativePointVelocity(Vector3 p) { return GetPointVelocity(transform.TransformPoint(p)); }
         public void Sleep() { velocity = angularVelocity = Vector3.zero; }
         public void WakeUp() { }
         public bool IsSleeping() { return false; }
@@ -86,7 +84,6 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
     }
-    public partial class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
     public partial class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
 
     public partial struct WheelHit { public Vector3 point, normal, forwardDir, sidewaysDir; public float force, forwardSlip, sidewaysSlip; public Collider collider; }

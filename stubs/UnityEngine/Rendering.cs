@@ -60,22 +60,6 @@ namespace UnityEngine
         public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale); } }
     }
     public partial class MeshRenderer : Renderer { }
-    public partial class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-    public partial class LineRenderer : Renderer
-    {
-        Vector3[] points = new Vector3[0];
-        public bool useWorldSpace = true;
-        public float startWidth, endWidth;
-        public Color startColor, endColor;
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
-        public void SetVertexCount(int n) { positionCount = n; }
-        public void SetPosition(int i, Vector3 p) { points[i] = p; }
-        public Vector3 GetPosition(int i) { return points[i]; }
-        public void SetPositions(Vector3[] p) { points = (Vector3[])p.Clone(); }
-        public void SetWidth(float a, float b) { startWidth = a; endWidth = b; }
-        public void SetColors(Color a, Color b) { startColor = a; endColor = b; }
-    }
-    public partial class TrailRenderer : Renderer { public float time = 5f, startWidth, endWidth; public void Clear() { } }
 
     public partial class Mesh : Object
     {
@@ -123,7 +107,6 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int w, int h)
@@ -134,8 +117,6 @@ namespace UnityEngine
         }
         public void SetPixels(Color[] c) { pixels = (Color[])c.Clone(); }
         public void SetPixels(int x, int y, int w, int h, Color[] c) { for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, c[j * w + i]); }
-        public Color32[] GetPixels32() { return pixels.Select(c => (Color32)c).ToArray(); }
-        public void SetPixels32(Color32[] c) { pixels = c.Select(p => (Color)p).ToArray(); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
@@ -153,16 +134,6 @@ namespace UnityEngine
             return false;
         }
         public byte[] EncodeToPNG() { return encoded ?? new byte[0]; }
-        public byte[] EncodeToJPG() { return encoded ?? new byte[0]; }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-        public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
-    }
-    public partial class RenderTexture : Texture
-    {
-        public RenderTexture(int w, int h, int depth) { width = w; height = h; }
-        public static RenderTexture active;
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public partial class Sprite : Object
@@ -175,7 +146,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name }; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
     }
-    public partial class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; public bool flipX, flipY; }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public partial class Camera : Behaviour
@@ -189,7 +159,6 @@ namespace UnityEngine
         public Color backgroundColor;
         public CameraClearFlags clearFlags;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public RenderTexture targetTexture;
         public float pixelWidth { get { return Screen.width; } }
         public float pixelHeight { get { return Screen.height; } }
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
@@ -216,17 +185,18 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
         public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
         public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-        public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-        public Ray ViewportPointToRay(Vector3 v) { var p = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)); return new Ray(transform.position, p - transform.position); }
+        public Ray ScreenPointToRay(Vector3 s)
+        {
+            var p = ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, 1f));
+            return new Ray(transform.position, p - transform.position);
+        }
         public void Render() { }
     }
 
     public enum LightType { Spot, Directional, Point }
     public partial class Light : Behaviour { public Color color = Color.white; public float intensity = 1f, range = 10f, spotAngle = 30f; public LightType type; }
     public partial class LensFlare : Behaviour { public float brightness = 1f, fadeSpeed; public Color color = Color.white; }
-    public partial class Projector : Behaviour { public Material material; public float fieldOfView, orthographicSize; }
 
-    public static partial class RenderSettings { public static bool fog; public static Color fogColor, ambientLight; public static float fogDensity, fogStartDistance, fogEndDistance; public static Material skybox; }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextAlignment { Left, Center, Right }
@@ -298,22 +268,6 @@ namespace UnityEngine
         public bool IsAlive(bool withChildren) { return IsAlive(); }
         public void Simulate(float t) { }
         public void Simulate(float t, bool withChildren, bool restart) { if (restart) particleCount = 0; }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
-        public MainModule main { get { return new MainModule(this); } }
-        public partial struct EmissionModule
-        {
-            readonly ParticleSystem ps;
-            internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get { return ps.enableEmission; } set { ps.enableEmission = value; } }
-            public float rateOverTimeMultiplier { get { return ps.emissionRate; } set { ps.emissionRate = value; } }
-        }
-        public partial struct MainModule
-        {
-            readonly ParticleSystem ps;
-            internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public bool loop { get { return ps.loop; } set { ps.loop = value; } }
-            public float duration { get { return ps.duration; } }
-        }
     }
 
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -335,8 +289,6 @@ namespace UnityEngine
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
         public void UnPause() { playing = true; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p, float volume) { }
     }
     public partial class AudioListener : Behaviour
     {
@@ -384,27 +336,6 @@ namespace UnityEngine
         public AnimationClip GetClip(string name) { return states.TryGetValue(name, out var s) ? s.clip : null; }
         public int GetClipCount() { return states.Count; }
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
-    }
-    /// <summary>Animator: keeps its parameters and the state it was told to play.</summary>
-    public partial class Animator : Behaviour
-    {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed = 1f;
-        public bool applyRootMotion;
-        public string playing;
-        public void SetBool(string n, bool v) { parameters[n] = v; }
-        public bool GetBool(string n) { return parameters.TryGetValue(n, out var v) && (bool)v; }
-        public void SetFloat(string n, float v) { parameters[n] = v; }
-        public float GetFloat(string n) { return parameters.TryGetValue(n, out var v) ? (float)v : 0f; }
-        public void SetInteger(string n, int v) { parameters[n] = v; }
-        public int GetInteger(string n) { return parameters.TryGetValue(n, out var v) ? (int)v : 0; }
-        public void SetTrigger(string n) { parameters[n] = true; }
-        public void ResetTrigger(string n) { parameters.Remove(n); }
-        public void Play(string state) { playing = state; }
-        public void Play(string state, int layer) { playing = state; }
-        public void Play(string state, int layer, float normalizedTime) { playing = state; }
-        public void CrossFade(string state, float t) { playing = state; }
-        public void Rebind() { }
     }
 
     public partial class AssetBundle : Object

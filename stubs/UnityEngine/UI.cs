@@ -19,7 +19,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f), offsetMin, offsetMax;
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
-    public partial class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true, blocksRaycasts = true; }
 
     public enum ConnectionTesterStatus { Error = -2, Undetermined = -1, PrivateIPNoNATPunchthrough = 0, PrivateIPHasNATPunchThrough = 1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4, LimitedNATPunchthroughPortRestricted = 5, LimitedNATPunchthroughSymmetric = 6, NATpunchthroughFullCone = 7, NATpunchthroughAddressRestrictedCone = 8 }
 
@@ -44,8 +43,6 @@ namespace UnityEngine.UI
         public Material material;
         public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) { color = c; }
         public virtual void SetAllDirty() { }
     }
     public partial class MaskableGraphic : Graphic { }
@@ -68,7 +65,6 @@ namespace UnityEngine.UI
         public FillMethod fillMethod;
         public void SetNativeSize() { }
     }
-    public partial class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
 
     public partial class Selectable : UIBehaviour
     {
@@ -88,12 +84,10 @@ namespace UnityEngine.UI
     {
         public partial class ToggleEvent : UnityEvent<bool> { }
         bool on;
-        public ToggleGroup group;
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
     }
-    public partial class ToggleGroup : UIBehaviour { public bool allowSwitchOff; }
     public partial class Slider : Selectable
     {
         public partial class SliderEvent : UnityEvent<float> { }
@@ -114,18 +108,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-    }
-    public partial class Scrollbar : Selectable
-    {
-        public partial class ScrollEvent : UnityEvent<float> { }
-        public float value, size;
-        public ScrollEvent onValueChanged = new ScrollEvent();
-    }
-    public partial class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
-        public Vector2 normalizedPosition;
-        public float horizontalNormalizedPosition, verticalNormalizedPosition;
     }
     public partial class InputField : Selectable
     {
@@ -181,8 +163,6 @@ namespace UnityEngine.UI
         public void ClearOptions() { options.Clear(); current = 0; }
         public void RefreshShownValue() { if (captionText != null && current < options.Count) captionText.text = options[current].text; }
     }
-    public partial class LayoutElement : UIBehaviour { public float minWidth, minHeight, preferredWidth, preferredHeight, flexibleWidth, flexibleHeight; }
-    public partial class CanvasScaler : UIBehaviour { public Vector2 referenceResolution; }
 }
 
 namespace UnityEngine
