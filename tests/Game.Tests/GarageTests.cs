@@ -36,13 +36,13 @@ namespace Game.Tests
             return t;
         }
 
-        protected static CarComponent Part(int cash, float maxSpeed = 0f, ResearchTopic topic = null, bool upgraded = false)
+        protected internal static CarComponent Part(int cash, float maxSpeed = 0f, ResearchTopic topic = null, bool upgraded = false)
         {
             return new CarComponent { cash = cash, maxSpeed = maxSpeed, researchTopic = topic, isUpgraded = upgraded, description = "part " + cash, price = new Price() };
         }
 
         /// <summary>A car as the designers set it up: five upgrade groups (Engine has the given parts).</summary>
-        protected static PlayerCarPattern Pattern(string merk, string model, Car.Tier tier, int cash = 1200, int gold = 20, ResearchTopic topic = null, params CarComponent[] engine)
+        protected internal static PlayerCarPattern Pattern(string merk, string model, Car.Tier tier, int cash = 1200, int gold = 20, ResearchTopic topic = null, params CarComponent[] engine)
         {
             var p = ScriptableObject.CreateInstance<PlayerCarPattern>();
             p.merk = merk; p.model = model; p.tier = tier; p.mass = 1300;

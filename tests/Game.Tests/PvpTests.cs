@@ -65,11 +65,218 @@ namespace Game.Tests
         }
     }
 
+    /// <summary>The multiplayer race scene: the player's cars (an Audi, a BMW bought too) with their race models, the player's
+    /// car spawned on the start, the level raced, the race path, the fader, the connection warning, the cups, and the
+    /// AsyncManager that loads the recorded races of the other players and runs them as AIBoss cars.</summary>
+    public abstract class PvpRaceTest : PvpTest
+    {
+        protected LevelData level;
+        protected AsyncManager async;
+
+        /// <summary>A car whose engine has a stock part (top speed 20, the car's default) and a tuned one (30), both installed.</summary>
+        protected static PlayerCarPattern RaceCar(string merk, string model, Car.Tier tier)
+        {
+            var stock = GarageTest.Part(0, 20f, upgraded: true);
+            stock.isDefault = true;
+            return GarageTest.Pattern(merk, model, tier, engine: new[] { stock, GarageTest.Part(500, 30f, upgraded: true) });
+        }
+
+        /// <summary>A car's race model (lowPolyPrefab) as the art sets it up; it sits under an inactive holder, so that
+        /// the prefab stays asleep and its copies come alive.</summary>
+        protected static GameObject RaceModel(PlayerCarPattern p)
+        {
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var prefab = new GameObject(p.fullName);
+            prefab.transform.SetParent(holder.transform, false);
+            prefab.AddComponent<Rigidbody>();
+            prefab.AddComponent<EVP.VehicleController>();
+            prefab.AddComponent<Car>();
+            prefab.AddComponent<CrashHandler>();
+            prefab.AddComponent<HealthController>();
+            prefab.AddComponent<TimerBarController>();
+            prefab.AddComponent<CruiseChaseController>();
+            var hyper = prefab.AddComponent<HyperMode>();
+            hyper.renderers = new MeshRenderer[0];
+            hyper.particleSystem = new ParticleSystem[0];
+            prefab.AddComponent<AISensor>().enabled = false;
+            prefab.AddComponent<Nitro>().properties = new NitroProperties();
+            var audio = new GameObject("Audio");
+            audio.transform.SetParent(prefab.transform, false);
+            new GameObject("Engine").transform.SetParent(audio.transform, false);
+            return prefab;
+        }
+
+        /// <summary>The player's collection: the Audi (the free car) and the BMW, both owned; the Audi is driven.</summary>
+        protected static void Garage(Player p)
+        {
+            p.carCollection = ScriptableObject.CreateInstance<PlayerCarCollection>();
+            foreach (var car in new[] { RaceCar("Audi", "A1", Car.Tier.T1), RaceCar("BMW", "M3", Car.Tier.T2) })
+                p.carCollection.holders.Add(new PlayerCarHolder { pattern = car, lowPolyPrefab = RaceModel(car) });
+        }
+
+        /// <summary>The race scene up to the AsyncManager (made by Race()).</summary>
+        protected void RaceScene(GameServer.Server server, string apiUrl = null)
+        {
+            GameManager.Pause = new Pause();
+            Time.timeScale = 1f;
+            Application.LoadLevel("RaceTrack");
+            EngineDriver.Frame();
+            if (server != null) Api(server); else Api(apiUrl);
+            var bar = RaceTests.HealthBarPrefab();
+            GameObject BarPart(string name) { var g = new GameObject(name); g.transform.SetParent(bar.transform, false); return g; }
+            bar.agressionClean = BarPart("Clean"); bar.agressionNormal = BarPart("Normal"); bar.agressionHunting = BarPart("Hunting");
+            bar.atlas = bar.gameObject.AddComponent<ProfileImageAtlas>(); // the racers' pictures, copied into places of one atlas
+            bar.atlas.atlas = new Texture2D(1800, 200);
+            bar.atlas.sprites = Enumerable.Range(0, 9).Select(i =>
+            {
+                var place = Sprite.Create(bar.atlas.atlas, new Rect(200 * i, 0, 200, 200), new Vector2(0.5f, 0.5f));
+                place.name = i < 8 ? "profile_images_" + (i + 1) : "default";
+                return place;
+            }).ToArray();
+            new GameObject("Start").AddComponent<PlayerSpawnPoint>();
+            Session(Garage);
+            GameManager.Player.carCollectionInstance.getFreeCar("BMW_M3");
+            GameManager.Player.CurrentTutorial = Player.Tutorials.Completed;
+            level = new LevelData { toScene = "RaceTrack", sceneOption = "1", isPVP = true, PVPRewards = new System.Collections.Generic.List<Price>
+            {
+                new Price { cash = 3000, gold = 3, researchPoints = 30 }, new Price { cash = 2000 }, new Price { cash = 1000 }, new Price { cash = 500 },
+            } };
+            LevelManager.Singleton.levels.Add(level);
+            LevelManager.CurrentLevelData = level;
+            Make<EventTrackingManager>("EventTrackingManager");
+            Make<RaceProgressIndicatorPath>("RacePath", r =>
+            {
+                foreach (var x in new[] { 0f, 100f, 200f }) { var wp = new GameObject("WP"); wp.transform.position = new Vector3(x, 0, 0); r.waypoints.Add(wp.transform); }
+                r.pathLength = 200f;
+            });
+            Fader();
+            Make<BadConnectionWarning>("BadConnectionWarning", w => w.warning = new GameObject("Warning"));
+            Make<DialogStackManager>("DialogStackManager");
+            Dialogs("internet_reachability");
+            Make<CupManager>("CupManager", c => c.data = RankTests.Cups());
+        }
+
+        /// <summary>The AsyncManager as the race scene holds it: a step of 0.1 on the range of 0..1, filter sheets for
+        /// top speeds 20, 30 and 40, nine start places.</summary>
+        protected AsyncManager Race(bool enabled = true)
+        {
+            async = Make<AsyncManager>("AsyncManager", a =>
+            {
+                a.enabled = enabled;
+                a.gameObject.AddComponent<AsyncManagerHelper>();
+                a.maxSpeedFilterOptions = new MaxSpeedFilterOptions { minAmplifier = 0f, maxAmplifier = 1f, steps = 0.1f, higherCarPowerThreshold = 0.5f };
+                a.filterSheets = new[] { 20f, 30f, 40f }.Select(v => new FilterSheet { maxSpeed = v, maxSpeedMaxRange = 10f, MaxSpeedFilterRange = 10f }).ToArray();
+                a.spawnPoints = Enumerable.Range(0, 9).Select(i =>
+                {
+                    var point = new GameObject("Spawn" + i);
+                    point.transform.position = new Vector3(0, 0, -5 * i);
+                    return new AsyncSpawnPoint { spawnPoint = point.transform };
+                }).ToArray();
+                a.agressionSettings = new AsyncManager.AgressionSettings
+                {
+                    agressionTypeMaper = new AsyncManager.AgressionTypeMaper(),
+                    cleanRange = new AsyncManager.AgressionTypeRange(), normalRange = new AsyncManager.AgressionTypeRange(), huntingRange = new AsyncManager.AgressionTypeRange(),
+                };
+            });
+            return async;
+        }
+
+        /// <summary>Another player's recorded race on the level (racedata/), as that player's game posts it.</summary>
+        protected void Recorded(GameServer.Server server, string uniqueId, string name, string car = "BMW_M3", float maxSpeed = 30f, float averageSpeed = 20f, string picture = null)
+        {
+            Racer(server, uniqueId, name, 0, picture);
+            Post(server, "/api/racedata", new WARaceRecordData
+            {
+                uniqueIdentifier = uniqueId, levelID = level.ID, carName = car, carTier = "T2", carPower = 150, maxSpeed = maxSpeed, averageSpeed = averageSpeed,
+                finishTime = 60f, mass = 1300f, carSkinId = string.Empty, nitroJosonData = "[]",
+            });
+        }
+    }
+
     // PVP-1..PVP-7: multiplayer races against recorded players, results, the prize wheel and seasons; and the server
     // parts other jobs wait for: the ban on the web API (CHEAT-1), the remote config (BOOT-3), profile pictures from
     // the image container (PROFILE-1) and the drag race upload (DRAG-1).
-    public class PvpTests : PvpTest
+    public class PvpTests : PvpRaceTest
     {
+        // ---- PVP-2: racing recorded players ----
+
+        // PVP-2: the recorded races of the others on this level within the car's speed range come back from racedata/pvp
+        // and each starts as an AIBoss car with the racer's name and picture; the player's own race is not raced, and of
+        // eight races seven are kept. A racer too fast for the player is not matched.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void RecordedRacesOfOtherPlayersLineUpAsOpponents(bool mineAmongThem)
+        {
+            var server = StartServer();
+            server.PutFile("imagecontainer", "cid.png", Png(64, 64));
+            RaceScene(server);
+            GameManager.Singleton.imageContainerUrl = server.StorageUrl + "imagecontainer/";
+            var others = mineAmongThem ? new[] { "Ann", "Ben", "Cid" } : new[] { "Ann", "Ben", "Cid", "Dan", "Eve", "Fay", "Gus", "Hal" };
+            foreach (var name in others) Recorded(server, "racer-" + name, name, picture: name == "Cid" ? "cid.png" : null);
+            Recorded(server, "racer-fast", "Speedy", averageSpeed: 25f);
+            if (mineAmongThem) Recorded(server, PlayerLocalData.UniqueIdentifier, PlayerLocalData.Name);
+            Race();
+
+            Assert.True(EngineDriver.RunUntil(() => AIBoss.Singleton != null && !UILoading.IsActive, 600));
+            var bosses = AIBoss.Singleton.bosses;
+            Assert.Equal(mineAmongThem ? 3 : 7, bosses.Count);
+            Assert.DoesNotContain("Speedy", bosses.Select(b => b.playerName));
+            Assert.DoesNotContain(PlayerLocalData.Name, bosses.Select(b => b.playerName));
+            Assert.All(bosses, b => Assert.Equal("BMW_M3", b.playerCarName));
+            Assert.All(bosses, b => Assert.Equal(30f, b.vehicleController.maxSpeed));
+            EngineDriver.Frame();
+            var bars = Object.FindObjectsOfType<UIHealthBar>().Where(b => b.target != null && b.target.GetComponent<AIBoss>() != null).ToList();
+            Assert.Equal(bosses.Select(b => b.playerName).OrderBy(n => n), bars.Select(b => b.lb_name.text).OrderBy(n => n));
+            var cid = bosses.Single(b => b.playerName == "Cid");
+            Assert.True(EngineDriver.RunUntil(() => cid.profileImage != null));  // Cid's picture, from the image container
+            Assert.Equal("profile_images_" + cid.profileImageIndex, bars.Single(b => b.lb_name.text == "Cid").profileImage.sprite.name);
+            var search = JObject.Parse(log.First(l => l.StartsWith("WARaceDataSearchParams ")).Substring(23)); // as AsyncManager logs it
+            Assert.Equal(20f, (float)search["averageSpeedMax"]); // the car's stock top speed at the bottom of the range
+            Assert.Equal(30f, (float)search["maxSpeed"]);
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        }
+        // PVP-2: after a win the next opponents are picked higher in the speed range, by one step more for each win in a row
+        // (at most five steps); after a loss one step lower.
+        [Theory]
+        [InlineData(true, 0, 0.4f)]
+        [InlineData(true, 5, 0.7f)]
+        [InlineData(false, 3, 0.1f)]
+        public void MatchmakingRangeFollowsWinAndLossStreaks(bool won, int streak, float position)
+        {
+            var server = StartServer();
+            RaceScene(server);
+            Race();
+            Assert.True(EngineDriver.RunUntil(() => async.requestSuccesfull && !UILoading.IsActive, 600));
+            PVPLocalData.Casual_MaxSpeedRangePosition = 0.2f;
+            if (won) EventTrackingManager.Singleton.inGameTotalWinInARowCount = streak;
+            else EventTrackingManager.Singleton.inGameTotalLoseInARowCount = streak;
+
+            if (won) Events.instance.Raise(new WinEvent(level.toScene, level.sceneOption));
+            else Events.instance.Raise(new LoseEvent(level.toScene, level.sceneOption, 3));
+
+            Assert.Equal(position, PVPLocalData.Casual_MaxSpeedRangePosition, 3);
+        }
+
+        // PVP-2: when the server stops answering while the opponents load, the game asks again 20 times, then says
+        // "CONNECTION LOST." and goes back to the garage.
+        [Fact]
+        public void LostConnectionWhileOpponentsLoadTakesThePlayerBackToTheGarage()
+        {
+            var server = StartServer();
+            RaceScene(server);
+            Race();
+            Assert.True(EngineDriver.RunUntil(() => CupManager.Singleton.requestSuccesfull));
+            server.Dispose();
+
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "garage", 3000));
+            Assert.True(async.requestFailed);
+            Assert.Contains("RETRY TO GET PVP QUERY TABLE - 20", log);
+            Assert.DoesNotContain("RETRY TO GET PVP QUERY TABLE - 21", log);
+            Assert.Equal("CONNECTION LOST.", DialogStackManager.Singleton.stackList.Single().text);
+        }
+
         // ---- PVP-5: the prize wheel ----
 
         static WheelOfFortuneUI Wheel(WheelOfFortuneUI.PrizeData prize)

@@ -365,7 +365,7 @@ namespace Game.Tests
 
         // RACE-7: the health bar prefab (Resources "UIHealth_Bar") as the art sets it up: the bar image with its
         // colours from green (full) to red (empty), the name and power texts, the profile picture.
-        static UIHealthBar HealthBarPrefab()
+        internal static UIHealthBar HealthBarPrefab()
         {
             var prefab = (GameObject)Resources.Load("UIHealth_Bar");  // as TimerBarController loads it
             GameObject Part(string name) { var g = new GameObject(name); g.transform.parent = prefab.transform; return g; }

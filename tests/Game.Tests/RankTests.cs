@@ -8,7 +8,7 @@ namespace Game.Tests
     // players' games posted.
     public class RankTests : PvpTest
     {
-        static CupPositionData Cups()
+        internal static CupPositionData Cups()
         {
             var cups = ScriptableObject.CreateInstance<CupPositionData>();
             cups.cupList.Add(new Cup { name = "Bronze", position = 1f, smallIconSpriteName = "bronze_small", bigIconSpriteName = "bronze_big" });

@@ -571,11 +571,11 @@ namespace Game.Tests
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
         }
 
-        /// <summary>The player, the level list (with the last completed level the analytics name), fuel, the timers and
-        /// the game manager.</summary>
-        protected static GameManager Session()
+        /// <summary>The player (its fields set by the caller, if any), the level list (with the last completed level the
+        /// analytics name), fuel, the timers and the game manager.</summary>
+        protected static GameManager Session(System.Action<Player> player = null)
         {
-            Make<Player>("Player");
+            Make<Player>("Player", player);
             Make<FuelManager>("FuelManager");
             Make<UnbiasedTimerManager>("UnbiasedTimerManager", m =>
             {
