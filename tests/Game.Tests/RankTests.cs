@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     // RANK-1, RANK-2: the player's cup and rank, the leaderboards; the web API's leaderboard holds the scores the
     // players' games posted.
-    public class RankTests : PvpTest
+    public class RankTests : PvpRaceTest
     {
         internal static CupPositionData Cups()
         {
@@ -105,6 +105,29 @@ namespace Game.Tests
             Assert.Single(loginAsked);
             Assert.Equal(new[] { "Dora" }, board.facebookFriends.Select(f => f.name));
             Assert.Equal("Alice", ui.rows[0].labelPlayerName.text); // the tab stays until the player logs in
+        }
+
+        // RANK-1: in the multiplayer race scene, when the ranking stops answering (the result screen asks for the new
+        // rank after the race) the game asks 20 times, each after a 6 s wait, then shows the offline warning, says
+        // "CONNECTION LOST." and goes back to the garage.
+        [Fact]
+        public void RankingThatStopsAnsweringTakesTheRaceBackToTheGarageAfterTwentyTries()
+        {
+            var server = StartServer();
+            RaceScene(server);
+            var warning = BadConnectionWarning.Singleton.warning;
+            Race();
+            Assert.True(EngineDriver.RunUntil(() => async.requestSuccesfull && !UILoading.IsActive, 600));
+            server.Dispose();
+
+            CupManager.Singleton.playerPositionRequest();
+            Assert.False(EngineDriver.RunUntil(() => CupManager.Singleton.requestFailed, 1000, 0.1f)); // 100 s: still asking
+            Assert.True(EngineDriver.RunUntil(() => CupManager.Singleton.requestFailed, 600, 0.1f));
+            Assert.Contains("RETRY TO GET RANKING DATA - 20", log);
+            Assert.DoesNotContain("RETRY TO GET RANKING DATA - 21", log);
+            Assert.True(warning.activeSelf);
+            Assert.Equal("CONNECTION LOST.", DialogStackManager.Singleton.stackList.Single().text);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "garage"));
         }
     }
 }
