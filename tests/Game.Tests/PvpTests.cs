@@ -199,6 +199,69 @@ namespace Game.Tests
     // the image container (PROFILE-1) and the drag race upload (DRAG-1).
     public class PvpTests : PvpRaceTest
     {
+        // ---- PVP-1: starting a multiplayer race ----
+
+        /// <summary>The city with the player's car, three multiplayer levels (two for cars of 15..25 top speed, one for
+        /// 40..60) and the multiplayer button.</summary>
+        PVPLevelLoader CityWithMultiplayerButton()
+        {
+            Application.LoadLevel("City");
+            EngineDriver.Frame();
+            new GameObject("Start").AddComponent<PlayerSpawnPoint>();
+            RaceTests.HealthBarPrefab();
+            Session(Garage);
+            foreach (var (option, min, max) in new[] { ("1", 15f, 25f), ("2", 15f, 25f), ("3", 40f, 60f) })
+                LevelManager.Singleton.levels.Add(new LevelData { toScene = "RaceTrack", sceneOption = option, isPVP = true, pvpMinSpeed = min, pvpMaxSpeed = max });
+            Make<EventTrackingManager>("EventTrackingManager");
+            Fader();
+            Dialogs("internet_reachability");
+            return Make<PVPLevelLoader>("MultiplayerButton");
+        }
+
+        // PVP-1: the button takes the race's fuel and loads a multiplayer level made for the car's stock top speed, picked
+        // at random; the next race is on another of those levels.
+        [Fact]
+        public void MultiplayerButtonTakesFuelAndLoadsALevelForTheCarsSpeed()
+        {
+            ForgetStatic(typeof(LevelManager), "lastRandomPVPLevelData"); // a fresh start of the app
+            var button = CityWithMultiplayerButton();
+            Assert.Equal(100f, FuelManager.Singleton.fuel);
+
+            UICamera.Click(button.gameObject);
+            Assert.Equal(80f, FuelManager.Singleton.fuel);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "RaceTrack"));
+            string first = LevelManager.CurrentLevelData.ID;
+            Assert.Contains(first, new[] { "RaceTrack_1", "RaceTrack_2" });
+            string other = first == "RaceTrack_1" ? "RaceTrack_2" : "RaceTrack_1";
+            Assert.Equal("[\"" + other + "\"]", ObscuredPrefs.GetString("RANDOM_PVP_LEVEL_IDS", ""));
+
+            button = CityWithMultiplayerButton();
+            UICamera.Click(button.gameObject);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "RaceTrack"));
+            Assert.Equal(other, LevelManager.CurrentLevelData.ID);
+            Assert.Equal(60f, FuelManager.Singleton.fuel);
+        }
+
+        // PVP-1: offline the button only says so; without the fuel for a race nothing starts.
+        [Theory]
+        [InlineData(false, 100f)]
+        [InlineData(true, 10f)]
+        public void MultiplayerRaceDoesNotStartOfflineOrWithoutFuel(bool online, float fuel)
+        {
+            var button = CityWithMultiplayerButton();
+            PlayerLocalData.setFuel(fuel, 0, 100);
+            var modalHidden = Heard<HideUIModalEvent>();
+            if (!online) Application.internetReachability = NetworkReachability.NotReachable;
+
+            UICamera.Click(button.gameObject);
+            EngineDriver.RunFor(3f);
+
+            Assert.Equal("City", Application.loadedLevelName);
+            Assert.Equal(fuel, FuelManager.Singleton.fuel);
+            Assert.Equal(online ? null : "YOU ARE NOT CONNECTED TO THE INTERNET. RECONNECT TO PLAY PVP RACES OR PLAY CAMPAIGN MISSIONS OFFLINE.", Shown("internet_reachability")?.text.text);
+            Assert.Equal(online ? 1 : 0, modalHidden.Count);
+        }
+
         // ---- PVP-2: racing recorded players ----
 
         // PVP-2: the recorded races of the others on this level within the car's speed range come back from racedata/pvp
