@@ -13,7 +13,7 @@ namespace Game.Tests
     /// game does (user/auth, leaderboard/, racedata/).</summary>
     public abstract class PvpTest : SceneTest
     {
-        static readonly HttpClient http = new HttpClient();
+        protected static readonly HttpClient http = new HttpClient();
 
         protected static JObject Post(GameServer.Server server, string path, object body)
         {
@@ -338,6 +338,40 @@ namespace Game.Tests
             Assert.Contains("RETRY TO GET PVP QUERY TABLE - 20", log);
             Assert.DoesNotContain("RETRY TO GET PVP QUERY TABLE - 21", log);
             Assert.Equal("CONNECTION LOST.", DialogStackManager.Singleton.stackList.Single().text);
+        }
+
+        // ---- PVP-3: sharing my race ----
+
+        // PVP-3: the race driven is recorded from its start; at its end it goes to the web API (racedata/, leaderboard/,
+        // cardata/), where another player's search for opponents on that level finds it, and the car takes the score.
+        [Fact]
+        public void MyRaceIsSharedForOthersToRaceAgainst()
+        {
+            var server = StartServer();
+            RaceScene(server);
+            Race(enabled: false); // the scene's manager, not loading opponents
+            Make<PlayerRaceRecorder>("PlayerRaceRecorder");
+            var car = GameManager.Player.car;
+            EngineDriver.Frame();
+
+            Events.instance.Raise(new StartRaceEvent());
+            car.m_rigidbody.velocity = new Vector3(0, 0, 12f);
+            EngineDriver.RunFor(1f);
+            Events.instance.Raise(new OnRaceEndEvent(OnRaceEndEvent.State.OnWin));
+            Assert.True(EngineDriver.RunUntil(() => server.requests.Contains("POST /api/racedata") && server.requests.Contains("POST /api/leaderboard") && server.requests.Contains("POST /api/cardata")));
+            EngineDriver.Frame();
+
+            var search = new HttpRequestMessage(HttpMethod.Get, server.ApiBaseUrl + "/api/racedata/pvp");
+            search.Headers.Add("param", JsonConvert.SerializeObject(new WARaceDataSearchParams { levelID = level.ID, minSpeed = 0, maxSpeed = 40, averageSpeedMin = 0, averageSpeedMax = 40 }));
+            var found = JArray.Parse(http.SendAsync(search).Result.Content.ReadAsStringAsync().Result).Single();
+            Assert.Equal(PlayerLocalData.UniqueIdentifier, (string)found["uniqueIdentifier"]);
+            Assert.Equal("Audi_A1", (string)found["carName"]);
+            Assert.Equal(30f, (float)found["maxSpeed"]);
+            Assert.Equal(12f, (float)found["averageSpeed"], 3);
+            Assert.Equal("T1", (string)server.BestCarOf(PlayerLocalData.UniqueIdentifier)["carTier"]); // the fastest car owned (first of equals)
+            var rank = JObject.Parse(http.GetStringAsync(server.ApiBaseUrl + "/api/leaderboard/playerpos/" + PlayerLocalData.UniqueIdentifier).Result);
+            Assert.Equal((int)rank["score"], car.racePoints);
+            Assert.True(car.racePoints > 0);
         }
 
         // ---- PVP-5: the prize wheel ----
