@@ -142,6 +142,9 @@ namespace GameServer
                 var view = (JObject)r.DeepClone();
                 view.Remove("recordedAt");
                 view["type"] = type;
+                // the row says "You won"/"You lost" to its reader: a defence is won when the attacker lost
+                if (type == 1 && r["win"] != null && r["win"].Type == JTokenType.String)
+                    view["win"] = (string)r["win"] == "Y" ? "N" : (string)r["win"] == "N" ? "Y" : r["win"];
                 view["raceTs"] = AgeStamp((DateTime)r["recordedAt"]);
                 Describe(view, "player", GameUserById((int)r["userId"]));
                 Describe(view, "opponent", GameUserById((int?)r["opponentId"] ?? 0));

@@ -54,6 +54,16 @@ namespace GameServer
             // the race's summary is also the report of msg/races, for both players
             var report = (JObject)summary.DeepClone();
             report["opponentId"] = race["opponentId"];
+            if (opponent != null)
+            {
+                // what the game's summary leaves out and the report rows read (RaceDataDefinition): the opponent's time,
+                // the cars, and the result as "Y"/"N" for the player who raced
+                report["userTime"] = race["userTime"];
+                report["opponentTime"] = opponent["userTime"];
+                report["playerCar"] = race["carName"];
+                report["opponentCar"] = opponent["carName"];
+                report["win"] = (string)race["win"] == "1" ? "Y" : "N";
+            }
             AddRaceReport(key, report);
             return (int)race["id"];
         }

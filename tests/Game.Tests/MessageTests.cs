@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // MSG-1: read, answer and send messages (and CLAN-5's invite from a message's player menu).
+    // MSG-1: read, answer and send messages (and CLAN-5's invite from a message's player menu); MSG-2: race reports.
     public class MessageTests : GangTest
     {
         MessageServerHandler messages;
@@ -170,6 +170,104 @@ namespace Game.Tests
             Settle();
             Assert.False(playerMenu.gameObject.activeSelf);
             Assert.Equal(new[] { "2 Join my gang! Night Riders" }, InboxOf("rookie").Select(x => x.type + " " + x.text + " " + x.playerGang));
+        }
+
+        // ---------- MSG-2: race reports ----------
+
+        /// <summary>A player races (a drag race record sent by the game's race handler), against another's race when given;
+        /// the id of the race the service kept.</summary>
+        int Race(string key, string car, float time, int againstRace = 0)
+        {
+            SignIn(key);
+            var races = Service<RaceServerHandler>(key + "'s races");
+            ServerRaceData result = null;
+            races.RaceResultLoaded += (data, error) => result = data;
+            races.RecordRace(new ServerRaceDataPackage
+            {
+                raceData = new RaceDataSummary { userTime = time },
+                userRaceData = new ServerRaceData { carName = car, gears = new List<ServerIntKeyValue>() },
+                opponentRaceId = againstRace,
+            });
+            Assert.True(EngineDriver.RunUntil(() => result != null));
+            Object.Destroy(races.gameObject);
+            SignIn(Me);
+            return result.id;
+        }
+
+        static RaceDataDefinition.Player Side(Component row, string name)
+        {
+            var side = new RaceDataDefinition.Player
+            {
+                nameLabel = Child<UILabel>(row, name + "Name"), gangLabel = Child<UILabel>(row, name + "Gang"),
+                respectLabel = Child<UILabel>(row, name + "Respect"), gangIco = Child<UISprite>(row, name + "GangIcon"),
+                pbSprite = Child<UISprite>(row, name + "TimeBar"), pbLabel = Child<UILabel>(row, name + "Time"),
+                timePb = Child<ProgressBar>(row, name + "Progress"),
+            };
+            side.timePb.background = Holder(row, name + "Back").transform;
+            side.timePb.foreground = Holder(row, name + "Front").transform;
+            return side;
+        }
+
+        /// <summary>The race reports tab (attacks or defences): its load button, the list and its row prefab.</summary>
+        (RaceDataManagerLoadAction load, RaceDataMessageManager list) Reports(RaceDataMessageManager.Types type)
+        {
+            messages = messages ?? Service<MessageServerHandler>("MessageServerHandler", m => m.clanServerHandler = Service<ClanServerHandler>("ClanServerHandler"));
+            var row = new GameObject("RaceRow");
+            var def = row.AddComponent<RaceDataDefinition>();
+            var ui = def.settings.ui;
+            ui.resultBg = Child<UISprite>(def, "ResultBg"); ui.resultLabel = Child<UILabel>(def, "Result");
+            ui.respectLabel = Child<UILabel>(def, "Respect"); ui.cashLabel = Child<UILabel>(def, "Cash"); ui.tsLabel = Child<UILabel>(def, "Time");
+            ui.player1 = Side(def, "Left"); ui.player2 = Side(def, "Right");
+            Child<MessagePlayerMenuCaller>(def, "Player");
+            var menu = Make<MessagePlayerMenu>("PlayerMenu", m => { m.ui.inviteButton = Child<UIButton>(m, "Invite"); m.ui.viewGangButton = Child<UIButton>(m, "ViewGang"); });
+            var manager = Make<RaceDataMessageManager>(type + "Races", m =>
+            {
+                m.serverHandler = messages; m.raceDataType = type;
+                m.grid = Child<UIGrid>(m, "Grid").gameObject; m.raceDataPrefab = row; m.playerMenuPrefab = menu;
+            });
+            var load = Make<RaceDataManagerLoadAction>("Load" + type, a => a.manager = manager);
+            Settle();
+            return (load, manager);
+        }
+
+        static List<RaceDataDefinition> RaceRows(RaceDataMessageManager list)
+        {
+            return list.grid.GetComponentsInChildren<RaceDataDefinition>().ToList();
+        }
+
+        // MSG-2: a race the player ran against another's record shows under attacks (the player on the right) and, for the
+        // other player, under defences (the attacker on the left): names, gangs, both times, the result for the one who
+        // reads it, the age.
+        [Theory]
+        [InlineData(RaceDataMessageManager.Types.Offensive)]
+        [InlineData(RaceDataMessageManager.Types.Defensive)]
+        public void RaceReportShowsBothPlayersTimesAndTheResult(RaceDataMessageManager.Types type)
+        {
+            Found("rival", "Night Riders", symbolId: 1);                  // rival: id 1, Player1
+            int rivalsRace = Race("rival", "Audi_A1", 12.5f);
+            Race(Me, "Nissan_Skyline", 11.8f, rivalsRace);                 // me: id 2, Player2; faster: I won
+            if (type == RaceDataMessageManager.Types.Defensive) SignIn("rival");
+
+            var (load, list) = Reports(type);
+            Assert.Empty(RaceRows(list));
+            UICamera.Click(load.gameObject);
+            Settle();
+            var row = RaceRows(list).Single();
+            var ui = row.settings.ui;
+            var attacker = type == RaceDataMessageManager.Types.Offensive ? ui.player2 : ui.player1;
+            var defender = type == RaceDataMessageManager.Types.Offensive ? ui.player1 : ui.player2;
+            Assert.Equal("Player2", attacker.nameLabel.text);
+            Assert.Equal("", attacker.gangLabel.text);
+            Assert.False(attacker.gangIco.gameObject.activeSelf);
+            Assert.Equal("11.80", attacker.pbLabel.text);
+            Assert.Equal("Player1", defender.nameLabel.text);
+            Assert.Equal("Night Riders", defender.gangLabel.text);
+            Assert.Equal("insignia2", defender.gangIco.spriteName);
+            Assert.Equal("12.50", defender.pbLabel.text);
+            Assert.Equal(type == RaceDataMessageManager.Types.Offensive ? "You won" : "You lost", ui.resultLabel.text);
+            Assert.Equal("0h 0m ago", ui.tsLabel.text);
+            Assert.Equal(1, row.raceData.opponentId);
+            Assert.Equal(2, row.raceData.userId);
         }
     }
 }

@@ -32,6 +32,8 @@ public class TraffickingManager : MonoBehaviour
 	private void Awake()
 	{
 		currentManager = this;
+		// the objective controllers beside this component read the UI camera in their own Start
+		if (_UICamera == null) _UICamera = FindObjectOfType(typeof(UICamera)) as UICamera;
 	}
 
 	private void OnDestroy()
@@ -42,7 +44,6 @@ public class TraffickingManager : MonoBehaviour
 	private void Start()
 	{
 		if (timerUI == null) timerUI = TimerUI.Singleton;
-		if (_UICamera == null) _UICamera = FindObjectOfType(typeof(UICamera)) as UICamera;
 		if (dealUI != null && dealUI.manager == null) dealUI.manager = this;
 		if (missionCompleteUI != null && missionCompleteUI.manager == null) missionCompleteUI.manager = this;
 	}
