@@ -18,7 +18,7 @@ namespace GameServer
             Map("GET", "/unityws/raceData/add/{key}/{*json}", r => AddDragRace(r["key"], JObject.Parse(r["json"])).ToString());
             Map("GET", "/unityws/raceData/result/{id}", r => Json(dragRaces.FirstOrDefault(x => (int)x["id"] == int.Parse(r["id"]))));
             Map("GET", "/unityws/raceData/best/{key}/{count}", r => Json(BestOfOthers(r["key"], int.Parse(r["count"]))));
-            Map("GET", "/unityws/raceData/match/{key}", r => Json(MatchFor(r["key"])));
+            Map("GET", "/unityws/raceData/match/{key}", r => Json(AsOpponent(MatchFor(r["key"]))));
         }
 
         static string Json(JObject o) { return o == null ? "null" : o.ToString(); }
@@ -82,6 +82,25 @@ namespace GameServer
             int me = RaceUserId(key);
             var mine = dragRaces.Where(x => (int)x["userId"] == me && Time(x) > 0).Select(Time).DefaultIfEmpty(0f).Min();
             return dragRaces.Where(x => (int)x["userId"] != me && Time(x) > 0).OrderBy(x => Math.Abs(Time(x) - mine)).FirstOrDefault();
+        }
+
+        /// <summary>A race answered to a challenger (EscapeSpawnManager, RaceChallengeUI): its racer as the opponent, by name,
+        /// gang (symbol -1 for none: no decal) and car.</summary>
+        JObject AsOpponent(JObject race)
+        {
+            if (race == null) return null;
+            var view = (JObject)race.DeepClone();
+            var racer = GameUserById((int)race["userId"]);
+            string gang = null;
+            int symbol = -1;
+            if (racer != null) GangOf(racer, ref gang, ref symbol);
+            view["opponentId"] = race["userId"];
+            view["opponentName"] = racer?["name"] ?? string.Empty;
+            view["opponentGang"] = gang ?? string.Empty;
+            view["opponentGangSymbol"] = gang == null ? -1 : symbol;
+            view["opponentGangId"] = racer?["clanId"] ?? 0;
+            view["opponentCar"] = race["carName"];
+            return view;
         }
 
         /// <summary>The drag races the service keeps, in the order they were added.</summary>

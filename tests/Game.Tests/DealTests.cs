@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // Trafficking deals: offered at a deal point, shown, started, closed (MISSION-6); their objectives (MISSION-7).
+    // Trafficking deals: offered at a deal point, shown, started, closed (MISSION-6); their objectives (MISSION-7);
+    // the street challenge of a city drive (CHASE-2).
     public class DealTests : GameTest, IDisposable
     {
         /// <summary>A city scene with deals: the mission scene's objects, the deal screens, the trafficking manager with its
@@ -309,7 +311,7 @@ namespace Game.Tests
         public void DealLeftRunningIsFinedInTheGarageFromTheServersCash()
         {
             var server = StartServer();
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("ServerUserKey", "me");
+            ObscuredPrefs.SetString("ServerUserKey", "me");
             var c = Build(Deal(d => d.pickUp.count = 1), parts: m => PickUps(m, 1));
             DriveToThePoint(c);
             Accept(c);
@@ -459,7 +461,7 @@ namespace Game.Tests
             escapers[0].healthController.currentHealth = 0f;
             Assert.True(EngineDriver.RunUntil(() => !escapers[0].gameObject.activeSelf, 10));
             Assert.Equal(1, TraffickingManager.Deal.chase.count);
-            Assert.True(EngineDriver.RunUntil(() => points.text == "50", 150), points.text + " " + Time.timeScale);
+            Assert.True(EngineDriver.RunUntil(() => points.text == "50", 150));   // the game slows down at a wreck
             Assert.False(c.complete.gameObject.activeSelf);
 
             escapers[1].healthController.currentHealth = 0f;
@@ -496,6 +498,142 @@ namespace Game.Tests
             Assert.False(panel.objectiveLabel.gameObject.activeSelf);
             Assert.Null(TraffickingManager.Deal);
             Assert.Empty(c.s.exceptions);
+        }
+
+        // ---------- CHASE-2: street challenge ----------
+
+        /// <summary>Another player's drag race on the server (recorded by the game's race handler), in a gang of theirs.</summary>
+        static void RivalRace(GameServer.Server server, string gang, int symbol)
+        {
+            ObscuredPrefs.SetString("ServerUserKey", "rival");
+            var phone = new GameObject("rival's phone");
+            phone.SetActive(false);
+            var gangs = phone.AddComponent<ClanServerHandler>();
+            var races = phone.AddComponent<RaceServerHandler>();
+            foreach (var h in new ServerBehaviour[] { gangs, races }) { h.serverType = ServerBehaviour.ServerType.Localhost; h.localhost = server.ApiBaseUrl + "/unityws/"; }
+            phone.SetActive(true);
+            EngineDriver.RunFor(0.2f);
+            gangs.createClan(new SrvClan { name = gang, description = "", symbolId = symbol });
+            EngineDriver.RunFor(0.2f);
+            ServerRaceData result = null;
+            races.RaceResultLoaded += (data, error) => result = data;
+            races.RecordRace(new ServerRaceDataPackage
+            {
+                raceData = new RaceDataSummary { userTime = 12.5f },
+                userRaceData = new ServerRaceData { carName = "Nissan_Skyline", gears = new List<ServerIntKeyValue>() },
+            });
+            Assert.True(EngineDriver.RunUntil(() => result != null));
+            Object.Destroy(phone);
+            ObscuredPrefs.SetString("ServerUserKey", "me");
+        }
+
+        /// <summary>The street racer's car: a city car whose escape AI the switcher turns on, with its gang decal and the
+        /// trigger that raises the challenge once it is wrecked.</summary>
+        static GameObject StreetRacerPrefab()
+        {
+            return Traffic.CarPrefab("Nissan_Skyline", car =>
+            {
+                var ai = car.AddComponent<AIEscape>();
+                ai.followTraceController = new FollowTraceController();
+                ai.speedBasedOnDistance = new AIEscape.SpeedBasedOnDistance();
+                ai.carDoors = new List<CarDoorLock>();
+                ai.enabled = false;
+                car.AddComponent<TransitionTrigger>();
+                var decal = new GameObject("Decal");
+                decal.transform.parent = car.transform;
+                decal.AddComponent<Edelweiss.DecalSystem.DS_Decals>();
+                decal.AddComponent<DecalSelector>();
+                car.AddComponent<ComponentSwitcher>().componentCollections = new[]
+                {
+                    new ComponentSwitcher.componentCollection { name = "Traffic", components = new MonoBehaviour[0] },
+                    new ComponentSwitcher.componentCollection { name = "Escaper", components = new MonoBehaviour[] { ai } },
+                };
+            });
+        }
+
+        /// <summary>The challenge popup prefab: the opponent's name, gang and car, and its accept and decline buttons.</summary>
+        static GameObject ChallengePopupPrefab()
+        {
+            var go = Traffic.Asset("RaceChallengeUI");
+            var ui = go.AddComponent<RaceChallengeUI>();
+            ui.ui.opponentName = Label(ui, "Name"); ui.ui.opponentGang = Label(ui, "Gang"); ui.ui.opponentCar = Label(ui, "Car");
+            ui.ui.winCash = Label(ui, "Win"); ui.ui.loseCash = Label(ui, "Lose");
+            foreach (var action in new[] { ChallengeUIAction.Actions.Accept, ChallengeUIAction.Actions.Cancel })
+            {
+                var button = Child(ui, action.ToString()).AddComponent<ChallengeUIAction>();
+                button.action = action;
+                button.challengeUI = ui;
+            }
+            return go;
+        }
+
+        // CHASE-2: while the player drives, a street racer matched by the server (another player's race) comes in behind the
+        // car with that player's gang decal; wrecking it pauses the game on the challenge popup; accepting loads the first
+        // race scene and keeps where the player was, declining clears the racer away and the drive goes on.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WreckedStreetRacerChallengesThePlayerToARace(bool accept)
+        {
+            var server = StartServer();
+            RivalRace(server, "Night Riders", symbol: 2);
+            TransitionTrigger.NextSceneIndex = 0;
+            var decals = Enumerable.Range(0, 4).Select(i => new Material(Shader.Find("Decal")) { name = "Gang" + i }).ToArray();
+            var s = MissionScene.Build("Cruise", "Free Ride", before: m =>
+            {
+                m.carObject.AddComponent<CarTrace>();
+                var road = Traffic.Road("Road", Vector3.zero, Vector3.forward, 400f);
+                MissionScene.Make<SpawnPointManager>("SpawnPointManager", p => { p.spawnPoints = new List<SpawnPointManager.SpawnPoint>(); p.wayPoints = new List<WayPoints> { road }; });
+            });
+            var model = ScriptableObject.CreateInstance<PlayerCarPattern>();
+            model.model = "Nissan_Skyline"; model.carSkins = new CarSkin[0];
+            GameManager.Player.carCollectionInstance.holders.Add(new PlayerCarHolder { pattern = model, lowPolyPrefab = StreetRacerPrefab() });
+            foreach (var h in new ServerBehaviour[] { MissionScene.Make<ClanServerHandler>("ClanServerHandler", c => c.GangDecalMaterials = decals), MissionScene.Make<RaceServerHandler>("RaceServerHandler") })
+            { h.serverType = ServerBehaviour.ServerType.Localhost; h.localhost = server.ApiBaseUrl + "/unityws/"; }
+            var uiCamera = new GameObject("UICamera").AddComponent<Camera>();
+            MissionScene.Make<EscapeSpawnManager>("EscapeSpawnManager", m =>
+            {
+                m._UICamera = uiCamera; m.challengeUIPrefab = ChallengePopupPrefab(); m.minSpawnDelay = 1f; m.maxSpawnDelay = 1f;
+            });
+            Traffic.TopDownCamera(Vector3.zero);
+            EngineDriver.Frame();
+            var popup = EscapeSpawnManager.ChallengeUI;
+            Assert.False(popup.gameObject.activeSelf);
+
+            Traffic.Drive(s, 150f);
+            Assert.True(EngineDriver.RunUntil(() => Object.FindObjectOfType<AIEscape>() != null, 100));
+            var racer = Object.FindObjectOfType<AIEscape>();
+            EngineDriver.Frame();
+            Assert.True(racer.enabled);
+            Assert.Contains(racer.transform.position, s.carObject.GetComponent<CarTrace>().traces);
+            Assert.True(racer.transform.position.z < s.carObject.transform.position.z);
+            Assert.Same(decals[2], racer.GetComponentInChildren<Edelweiss.DecalSystem.DS_Decals>().CurrentMaterial);
+
+            racer.healthController.currentHealth = 0f;
+            Assert.True(EngineDriver.RunUntil(() => popup.gameObject.activeSelf, 10));
+            Assert.True(GameManager.Pause.getState());
+            Assert.Equal("Player1", popup.ui.opponentName.text);
+            Assert.Equal("Night Riders", popup.ui.opponentGang.text);
+            Assert.Equal("Nissan_Skyline", popup.ui.opponentCar.text);
+            EngineDriver.Frame();
+
+            UICamera.Click(popup.GetComponentsInChildren<ChallengeUIAction>().Single(a => a.action == (accept ? ChallengeUIAction.Actions.Accept : ChallengeUIAction.Actions.Cancel)).gameObject);
+            Assert.False(GameManager.Pause.getState());
+            if (accept)
+            {
+                Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "Alleys&Roadworks"), Application.loadedLevelName);
+                Assert.Equal("Cruise", GameManager.previewSceneData.SceneName);
+                Assert.Equal(GameManager.PreviewSceneData.Challengers.Escaper, GameManager.previewSceneData.challengers);
+            }
+            else
+            {
+                Assert.False(popup.gameObject.activeSelf);
+                EngineDriver.Frame();
+                Assert.False(racer);
+                EngineDriver.RunFor(2f);
+                Assert.Equal("Cruise", Application.loadedLevelName);
+            }
+            Assert.Empty(s.exceptions);
         }
     }
 }
