@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -140,7 +141,7 @@ namespace Game.Tests
             GameManager.Player.CurrentTutorial = Player.Tutorials.Completed;
             level = new LevelData { toScene = "RaceTrack", sceneOption = "1", isPVP = true, PVPRewards = new System.Collections.Generic.List<Price>
             {
-                new Price { cash = 3000, gold = 3, researchPoints = 30 }, new Price { cash = 2000 }, new Price { cash = 1000 }, new Price { cash = 500 },
+                new Price { cash = 3000, gold = 3, researchPoints = 30, currency = Currency.All }, new Price { cash = 2000 }, new Price { cash = 1000 }, new Price { cash = 500 },
             } };
             LevelManager.Singleton.levels.Add(level);
             LevelManager.CurrentLevelData = level;
@@ -372,6 +373,185 @@ namespace Game.Tests
             var rank = JObject.Parse(http.GetStringAsync(server.ApiBaseUrl + "/api/leaderboard/playerpos/" + PlayerLocalData.UniqueIdentifier).Result);
             Assert.Equal((int)rank["score"], car.racePoints);
             Assert.True(car.racePoints > 0);
+        }
+
+        // ---- PVP-4: the multiplayer result ----
+
+        /// <summary>The result screen of the race scene: the big finish panel (a number per place, my name, time, best
+        /// time, race points, rewards), the cup progress, the Next button and the standings list with its row template.</summary>
+        static BossResultUI ResultScreen()
+        {
+            return Make<BossResultUI>("BossResultUI", r =>
+            {
+                GameObject Part(string name, Component parent) { var g = new GameObject(name); g.transform.SetParent(parent.transform, false); return g; }
+                r.panel = r.gameObject.AddComponent<UIPanel>();
+                r.finishBig = Part("FinishBig", r);
+                r.finishBigNumbers = Enumerable.Range(1, 8).Select(i => Part("Place" + i, r.finishBig.transform)).ToArray();
+                r.finishBigPlayerName = Child<UILabel>(r, "Name");
+                r.finishBigTime = Child<UILabel>(r, "Time");
+                r.finishBigBestTime = Child<UILabel>(r, "BestTime");
+                r.racePointsNew = Child<UILabel>(r, "Points");
+                r.racePointsBest = Child<UILabel>(r, "BestPoints");
+                r.finishBigCash = Child<UILabel>(r, "Cash");
+                r.finishBigGold = Child<UILabel>(r, "Gold");
+                r.finishBigResearch = Child<UILabel>(r, "Research");
+                r.cashPoollabel = Child<UILabel>(r, "CashPool");
+                r.loadingIcon = Child<UISprite>(r, "Loading");
+                r.cupInfoUI = new BossResultUI.CupInfoUI
+                {
+                    currentCup = Child<UISprite>(r, "CurrentCup"), nextCup = Child<UISprite>(r, "NextCup"),
+                    progressBarBackground = Child<UISprite>(r, "BarBackground"), progressBarCurrent = Child<UISprite>(r, "BarCurrent"),
+                    progressBarNew = Child<UISprite>(r, "BarNew"), score = Child<UILabel>(r, "CupScore"), change = Child<UILabel>(r, "CupChange"),
+                };
+                r.nextButton = Part("Next", r);
+                r.overviewGameObject = Part("Overview", r);
+                r.rankGrid = Child<UIGrid>(r.overviewGameObject.transform, "Grid");
+                var row = Child<UIRaceRankListItem>(r.overviewGameObject.transform, "Row");
+                row.Nr = Child<UILabel>(row, "Nr"); row.playerName = Child<UILabel>(row, "Name"); row.playerCarName = Child<UILabel>(row, "Car");
+                row.playerCarPower = Child<UILabel>(row, "Power"); row.playerCarTier = Child<UILabel>(row, "Tier");
+                row.finishTime = Child<UILabel>(row, "Time"); row.racePoints = Child<UILabel>(row, "Points");
+                r.uiRaceRankListItemPrefab = row.gameObject;
+            });
+        }
+
+        /// <summary>The race HUD's clock, counting up from the start.</summary>
+        static TimerUI RaceClock()
+        {
+            return Make<TimerUI>("Timer", t =>
+            {
+                t.uiPanel = t.gameObject.AddComponent<UIPanel>();
+                t.time = Child<UILabel>(t, "Time");
+                t.fullScreenTime = Child<UILabel>(t, "FullScreenTime");
+                t.timeBg = Child<UISprite>(t, "TimeBg");
+                t.timeIcon = Child<UISprite>(t, "TimeIcon");
+            });
+        }
+
+        /// <summary>The car drives the three laps of the race path (0 -> 100 -> 200 and round), 10 s to each waypoint.</summary>
+        static void DriveThreeLaps(Transform car)
+        {
+            for (int lap = 0; lap < 3; lap++)
+                foreach (var x in new[] { 0.5f, 100.5f, 199.5f })
+                {
+                    car.position = new Vector3(x, 0, 0);
+                    EngineDriver.Frame(10f);
+                }
+        }
+
+        /// <summary>The race scene with the result screen, the finish line, the clock and a recorded opponent (Ann),
+        /// loaded and ready to start.</summary>
+        BossResultUI RaceWithResultScreen(GameServer.Server server)
+        {
+            DailyChallengeManager.currentChallenges.Clear(); // a fresh start of the app: no daily challenges picked
+            RaceScene(server);
+            Recorded(server, "racer-ann", "Ann");
+            var result = ResultScreen();
+            Make<ResearchManager>("ResearchManager", r => r.trees = new System.Collections.Generic.List<ResearchTopicTree>());
+            RaceClock();
+            Make<BossEndRaceTrigger>("Finish");
+            Race();
+            Assert.True(EngineDriver.RunUntil(() => AIBoss.Singleton != null && !UILoading.IsActive, 600));
+            Assert.True(EngineDriver.RunUntil(() => Time.timeScale == 1f)); // the game back to full speed after loading
+            return result;
+        }
+
+        static void StartTheRace()
+        {
+            Events.instance.Raise(new TimerStartEvent { countDown = false, criticalThreshold = 1000f });
+            Events.instance.Raise(new StartRaceEvent());
+        }
+
+        // PVP-4: crossing the finish after the last lap ends the race: the result screen shows my place, time and best
+        // time and pays the reward of first place; Next lists the standings. My race reaches the leaderboard, and when
+        // the ranking answers with my new score the cup bar fills past the Silver cup: "Next Cup Reached!".
+        [Fact]
+        public void WinningTheRaceShowsPlaceTimeRewardStandingsAndTheNextCupReached()
+        {
+            var server = StartServer();
+            OtherRacer(server, "racer-a", "Alice", 150000);
+            OtherRacer(server, "racer-b", "Bob", 60000);
+            OtherRacer(server, "racer-c", "Carl", 30000);
+            Racer(server, PlayerLocalData.UniqueIdentifier, PlayerLocalData.Name, 20000); // my earlier races: last, Bronze
+            var result = RaceWithResultScreen(server);
+            Make<PlayerRaceRecorder>("PlayerRaceRecorder");
+            var bigCup = Make<UINewCupReachedDialog>("NextCupReachedDialog", d => d.cupSprite = Child<UISprite>(d, "Cup"));
+            var fuse = Make<FuseManager>("FuseManager", f => { f.zones.Add(new FuseZone { name = "RACE_END" }); f.zones.Add(new FuseZone { name = "MULTIPLAYER_EXIT" }); });
+            Assert.True(EngineDriver.RunUntil(() => result.cupInfoUI.score.text == "20000")); // my cup before the race
+            Assert.Equal("bronze_small", result.cupInfoUI.currentCup.spriteName);
+            PlayerLocalData.Cash = 100; PlayerLocalData.Gold = 1;
+            int research = ResearchManager.Singleton.points;
+            var won = Heard<WinEvent>();
+            var dialogs = Heard<UIShowDialogEvent>();
+
+            StartTheRace();
+            DriveThreeLaps(GameManager.Player.car.transform);
+
+            Assert.True(result.finishBig.activeSelf);
+            Assert.Equal(new[] { true, false, false }, result.finishBigNumbers.Take(3).Select(n => n.activeSelf));
+            Assert.Equal("00:01:30", result.finishBigTime.text);
+            Assert.Equal("00:00:00", result.finishBigBestTime.text); // never raced this level before
+            Assert.Equal("62500", result.racePointsNew.text);
+            Assert.Equal(90f, ObscuredPrefs.GetFloat(level.ID + "_Mission_Time", 0));
+            Assert.Equal(("3000", "3", "30"), (result.finishBigCash.text, result.finishBigGold.text, result.finishBigResearch.text));
+            Assert.Equal((3100, 4, research + 30), (PlayerLocalData.Cash, PlayerLocalData.Gold, ResearchManager.Singleton.points));
+            Assert.Single(won);
+
+            Assert.True(EngineDriver.RunUntil(() => dialogs.Any(d => d.ID == "next_cup_reached"), 600));
+            var myRacePoints = GameManager.Player.car.racePoints;
+            Assert.Equal("+" + myRacePoints, result.cupInfoUI.change.text);
+            Assert.Equal("silver_small", result.cupInfoUI.currentCup.spriteName);
+            Assert.Equal("gold_small", result.cupInfoUI.nextCup.spriteName);
+            Assert.Equal("silver_big", bigCup.cupSprite.spriteName);
+            EngineDriver.Frame();
+            Assert.Equal((20000 + myRacePoints).ToString(), result.cupInfoUI.score.text);
+
+            UICamera.Click(result.nextButton);
+            Assert.True(result.overviewGameObject.activeSelf);
+            Assert.False(result.finishBig.activeSelf);
+            var rows = result.rankGrid.GetComponentsInChildren<UIRaceRankListItem>();
+            Assert.Equal(new[] { PlayerLocalData.Name, "Ann" }, rows.Select(r => r.playerName.text));
+            Assert.Equal(new[] { "00:01:30", "DNF" }, rows.Select(r => r.finishTime.text));
+            Assert.Equal("MULTIPLAYER_EXIT", fuse.currentZone.name);
+            fuse.currentZone.disable(); // a zone listens to the SDK for the app's life: the next test starts afresh
+        }
+
+        // PVP-4: the reward is that of my place: first pays 3000 cash, 3 gold and 30 research points and counts as a
+        // win; second behind a recorded racer who finished before me pays 2000 cash and is a loss. In a season the win
+        // earns the rank's step of points and the loss takes it back; the season's race result shows after the cup bar.
+        [Theory]
+        [InlineData(false, 0, 3000, 3, 1)]
+        [InlineData(true, 1, 2000, 0, -1)]
+        public void RewardAndSeasonPointsFollowMyPlace(bool opponentFinishesFirst, int place, int cash, int gold, int seasonPoints)
+        {
+            var server = StartServer();
+            PVPLocalData.PVPSelectedMode = PVPLocalData.PVPMode.SEASON;
+            PVPLocalData.Season_SelectedCarTier = Car.Tier.T2; // the season of Ann's tier
+            var result = RaceWithResultScreen(server);
+            var seasonTimer = new UnbiasedTimer("pvp_season_timer", 7 * 86400);
+            UnbiasedTimerManager.Singleton.timers.Add(seasonTimer);
+            seasonTimer.start();
+            var season = Make<PVPSeasonManager>("PVPSeasonManager", m =>
+            {
+                m.seasonRanks = new PVPSeasonManager.PVPSeasonRanks
+                {
+                    ranks = new[] { "Pro", "Rookie" }.Select(n => new PVPSeasonManager.PVPSeasonRank { name = n }).ToList(),
+                    rankupSteps = 1,
+                };
+                m.raceEndResultDialog = new UIShowDialogEvent("season_race_end", "SEASON", string.Empty, string.Empty, string.Empty);
+            });
+            PlayerLocalData.Cash = 0; PlayerLocalData.Gold = 0;
+            var lost = Heard<LoseEvent>();
+            var dialogs = Heard<UIShowDialogEvent>();
+
+            StartTheRace();
+            if (opponentFinishesFirst) DriveThreeLaps(AIBoss.Singleton.bosses.Single().transform);
+            DriveThreeLaps(GameManager.Player.car.transform);
+
+            Assert.True(result.finishBigNumbers[place].activeSelf);
+            Assert.Equal((cash, gold), (PlayerLocalData.Cash, PlayerLocalData.Gold));
+            Assert.Equal(opponentFinishesFirst ? new[] { place } : new int[0], lost.Select(l => l.position));
+            Assert.True(EngineDriver.RunUntil(() => dialogs.Any(d => d.ID == "season_race_end"), 600));
+            Assert.Equal(seasonPoints, season.raceEndResultDialog.data["points"]);
         }
 
         // ---- PVP-5: the prize wheel ----
@@ -642,6 +822,182 @@ namespace Game.Tests
             Assert.Equal("Nissan_Skyline", (string)server.DragRaces.Single()["carName"]);
             EngineDriver.RunFor(1f);
             Assert.Single(server.DragRaces);
+        }
+    }
+    // PVP-6: entering a season by car tier and seeing its rank and rewards, on the garage's multiplayer page.
+    public class PvpSeasonTests : GarageTest
+    {
+        PVPSeasonManager season;
+        PVPSeasonUIController seasonScreen;
+        PVPSeasonRankUI rankInfo;
+        CarDealerUI dealerPanel;
+
+        /// <summary>The garage with the Audi (T1, driven), the BMW (T2, owned too) and the Ford (T3, for sale); the season
+        /// manager with three ranks of 3 points and the rewards of tier T2; the dealer's panel; the season screen.</summary>
+        void SeasonGarage()
+        {
+            BuildGarage(CarDealerManager.Show.MyCars, Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2), Pattern("Ford", "GT", Car.Tier.T3));
+            player.carCollectionInstance.getFreeCar("BMW_M3");
+            UnbiasedTimerManager.Singleton.timers.Add(new UnbiasedTimer("pvp_season_timer", 7 * 86400));
+            Make<LevelManager>("LevelManager", l => { });
+            Make<EventTrackingManager>("EventTrackingManager", e => { });
+            dealerPanel = Make<CarDealerUI>("CarDealerUI", u => u.carNameLabel = Label("DealerCarName"));
+            season = Make<PVPSeasonManager>("PVPSeasonManager", m =>
+            {
+                m.seasonRanks = new PVPSeasonManager.PVPSeasonRanks
+                {
+                    ranks = new[] { "Legend", "Pro", "Rookie" }.Select(n => new PVPSeasonManager.PVPSeasonRank { name = n, points = 3 }).ToList(),
+                    rewadGroups = new List<PVPSeasonManager.PVPSeasonRankRewards>
+                    {
+                        new PVPSeasonManager.PVPSeasonRankRewards { tier = Car.Tier.T2, rewads = new List<PVPSeasonManager.PVPSeasonRankReward>
+                        {
+                            new PVPSeasonManager.PVPSeasonRankReward { name = "Top", fromRank = 0, toRank = 0, price = new Price { cash = 9000, gold = 90, researchPoints = 900 } },
+                            new PVPSeasonManager.PVPSeasonRankReward { name = "Rest", fromRank = 2, toRank = 1, price = new Price { cash = 5000, gold = 50, researchPoints = 500 } },
+                        } },
+                    },
+                };
+                m.tierSelectorDialog = new UIShowDialogEvent("season_tier", "CHANGE CAR", "Choose a car of this tier to enter its season", string.Empty, string.Empty);
+            });
+        }
+
+        /// <summary>The season screen of the multiplayer page: the tier choice (a button per tier, made from a template)
+        /// or, while a season runs, the rank info (name, win streak, tier, a point mark per rank point).</summary>
+        void OpenSeasonScreen()
+        {
+            seasonScreen = Make<PVPSeasonUIController>("Season", c =>
+            {
+                GameObject Part(string name) { var g = new GameObject(name); g.transform.SetParent(c.transform, false); return g; }
+                c.chooseATierLbl = Part("ChooseATier").AddComponent<UILabel>();
+                c.tierSelector = Part("Tiers").AddComponent<PVPTierSelector>();
+                c.tierSelector.pvpSeasonUIController = c;
+                c.tierSelector.grid = Part("TierGrid").AddComponent<UIGrid>();
+                var tier = Part("Tier").AddComponent<PVPTierSelectorItem>();
+                tier.button = tier.gameObject.AddComponent<UIButton>();
+                tier.label = tier.gameObject.AddComponent<UILabel>();
+                tier.buttonBackground = tier.gameObject.AddComponent<UISprite>();
+                c.tierSelector.clone = tier.gameObject;
+                c.info = Part("Info");
+                rankInfo = c.info.AddComponent<PVPSeasonRankUI>();
+                rankInfo.lbRank = Part("Rank").AddComponent<UILabel>();
+                rankInfo.lbWinStreak = Part("WinStreak").AddComponent<UILabel>();
+                rankInfo.lbSelectedTier = Part("SelectedTier").AddComponent<UILabel>();
+                rankInfo.grid = Part("PointGrid").AddComponent<UIGrid>();
+                var point = Part("Point").AddComponent<PVPSeasonRankUIPoint>();
+                point.spBG = point.gameObject.AddComponent<UISprite>();
+                point.spFG = new GameObject("Filled").AddComponent<UISprite>();
+                point.spFG.transform.SetParent(point.transform, false);
+                rankInfo.clone = point.gameObject;
+            });
+            EngineDriver.Frame();
+        }
+
+        PVPTierSelectorItem TierButton(Car.Tier tier)
+        {
+            return seasonScreen.tierSelector.grid.GetComponentsInChildren<PVPTierSelectorItem>().Single(i => i.carTier == tier);
+        }
+
+        bool[] RankPoints()
+        {
+            return rankInfo.grid.GetComponentsInChildren<PVPSeasonRankUIPoint>().Select(p => p.isFilled).ToArray();
+        }
+
+        // PVP-6: with no season running the screen asks for a tier (those above my best car are greyed out); choosing
+        // the tier of the car I drive starts the season's week: the screen turns to the rank info, at the last rank,
+        // with the win streak counted afresh.
+        [Fact]
+        public void ChoosingTheTierOfTheDrivenCarEntersTheSeasonAtTheLastRank()
+        {
+            SeasonGarage();
+            EventTrackingManager.Singleton.inGameTotalPVPSeasonWinInARowCount = 4; // from an earlier season
+            Record<PVPSeasonStartEvent>();
+            OpenSeasonScreen();
+            Assert.True(seasonScreen.tierSelector.isActive);
+            Assert.False(seasonScreen.info.activeSelf);
+            Assert.Equal(new[] { "T1", "T2", "T3", "T4" }, seasonScreen.tierSelector.grid.GetComponentsInChildren<PVPTierSelectorItem>().Select(i => i.label.text));
+            Assert.Equal(new[] { 1f, 1f, 0.5f, 0.5f }, seasonScreen.tierSelector.grid.GetComponentsInChildren<PVPTierSelectorItem>().Select(i => i.buttonBackground.alpha));
+
+            UICamera.Click(TierButton(Car.Tier.T1).gameObject);
+
+            Assert.Single(raised.OfType<PVPSeasonStartEvent>());
+            Assert.True(season.isSeasonActive);
+            Assert.True(UnbiasedTimerManager.Singleton.getTimerByKey("pvp_season_timer").remaining.TotalDays > 6.9);
+            Assert.Equal(1, EventTrackingManager.FuseEventTracking.TotalSeasonsEntered);
+            Assert.False(seasonScreen.tierSelector.isActive);
+            Assert.True(seasonScreen.info.activeSelf);
+            Assert.Equal(("Rookie", "0", "T1"), (rankInfo.lbRank.text, rankInfo.lbWinStreak.text, rankInfo.lbSelectedTier.text));
+            Assert.Equal(new[] { false, false, false }, RankPoints());
+        }
+
+        // PVP-6: choosing the tier of another car I own first asks to change car; confirming puts that car on show and
+        // makes it the one I drive, and choosing the tier again enters its season. A tier above my best car does nothing.
+        [Fact]
+        public void ChoosingAnotherTierFirstChangesToMyCarOfThatTier()
+        {
+            SeasonGarage();
+            Record<UIShowDialogEvent>();
+            OpenSeasonScreen();
+
+            UICamera.Click(TierButton(Car.Tier.T3).gameObject);
+            Assert.Empty(raised);
+
+            UICamera.Click(TierButton(Car.Tier.T2).gameObject);
+            var changeCar = Assert.IsType<UIShowDialogEvent>(Assert.Single(raised));
+            Assert.Equal("season_tier", changeCar.ID);
+            Assert.False(season.isSeasonActive);
+
+            changeCar.action(); // the dialog's Go button (Dialog.OnClickGo runs the action)
+            EngineDriver.Frame();
+            Assert.Equal("BMW M3", carNameLabel.text);
+            Assert.Equal("BMW M3", dealerPanel.carNameLabel.text);
+            Assert.Equal("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_SELECTED_CAR));
+
+            UICamera.Click(TierButton(Car.Tier.T2).gameObject);
+            Assert.True(season.isSeasonActive);
+            Assert.Equal(Car.Tier.T2, PVPLocalData.Season_SelectedCarTier);
+            Assert.Equal("T2", rankInfo.lbSelectedTier.text);
+        }
+
+        // PVP-6: while a season runs the screen shows the rank reached, its points and my win streak, and the reward of
+        // that rank for the season's tier; tapping another reward shows it for 2 s, then the screen returns to mine.
+        [Fact]
+        public void RunningSeasonShowsMyRankPointsAndRewardAndPreviewsAnother()
+        {
+            SeasonGarage();
+            UnbiasedTimerManager.Singleton.getTimerByKey("pvp_season_timer").start();
+            PVPLocalData.Season_SelectedCarTier = Car.Tier.T2;
+            PVPLocalData.Season_Selected_PVPSeasonRank_Index = 1;
+            PVPLocalData.Set_Season_PVPSeasonRank_Position("Pro", 2);
+            EventTrackingManager.Singleton.inGameTotalPVPSeasonWinInARowCount = 2;
+            OpenSeasonScreen();
+            var rewards = Make<PVPSeasonRewardUI>("SeasonRewards", r =>
+            {
+                r.lbCash = Label("RewardCash"); r.lbGold = Label("RewardGold"); r.lbResearch = Label("RewardResearch");
+                r.background = new GameObject("Background").AddComponent<UISprite>();
+                r.grid = new GameObject("RewardGrid").AddComponent<UIGrid>();
+                var tab = new GameObject("Reward").AddComponent<PVPSeasonRewardUITab>();
+                tab.lbTitle = Label("Title"); tab.lbDescription = Label("Ranks");
+                tab.lbTitle.transform.SetParent(tab.transform, false); tab.lbDescription.transform.SetParent(tab.transform, false);
+                tab.spBackground = tab.gameObject.AddComponent<UISprite>();
+                r.clone = tab.gameObject;
+            });
+            var tabs = rewards.grid.GetComponentsInChildren<PVPSeasonRewardUITab>();
+            string Shown() => rewards.lbCash.text + " / " + rewards.lbGold.text + " / " + rewards.lbResearch.text;
+
+            Assert.False(seasonScreen.tierSelector.isActive);
+            Assert.Equal(("Pro", "2", "T2"), (rankInfo.lbRank.text, rankInfo.lbWinStreak.text, rankInfo.lbSelectedTier.text));
+            Assert.Equal(new[] { true, true, false }, RankPoints());
+            Assert.Equal(new[] { "Top", "Rest" }, tabs.Select(t => t.lbTitle.text));
+            Assert.Equal(new[] { "", "2-1" }, tabs.Select(t => t.lbDescription.text));
+            Assert.Equal("5000 / 50 / 500", Shown());
+            Assert.Equal(tabs[1].currentRewardColor, rewards.background.color);
+
+            UICamera.Click(tabs[0].gameObject);
+            Assert.Equal("9000 / 90 / 900", Shown());
+            Assert.Equal(tabs[0].selectedColor, rewards.background.color);
+            EngineDriver.RunFor(1.5f);
+            Assert.Equal("9000 / 90 / 900", Shown());
+            EngineDriver.RunFor(1f);
+            Assert.Equal("5000 / 50 / 500", Shown());
         }
     }
 }
