@@ -535,7 +535,11 @@ namespace Game.Tests
                 EngineDriver.RunFor(1f);
                 Assert.True(action.isDone);
             }
-            finally { Events.instance.RemoveListener(onShow); }
+            finally
+            {
+                Events.instance.RemoveListener(onShow);
+                fuse.zones[0].disable(); // the SDK's events outlive this scene in the test process
+            }
 
             Assert.Equal(adLoaded ? new[] { true } : new bool[0], mutedWhileShown.ToArray());
             Assert.False(FMODManager.Mute);
