@@ -26,8 +26,6 @@ namespace UnityEngine
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
@@ -41,21 +39,10 @@ namespace UnityEngine
             }
         }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-        public void AddForceAtPosition(Vector3 f, Vector3 p) { AddForce(f); }
-        public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode mode) { AddForce(f, mode); }
-        public void AddTorque(Vector3 t) { }
-        public void AddTorque(Vector3 t, ForceMode mode) { }
-        public void AddRelativeTorque(Vector3 t) { }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode) { }
         public void AddExplosionForce(float force, Vector3 position, float radius) { }
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwards) { }
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwards, ForceMode mode) { }
         public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() { return false; }
-        public void ResetCenterOfMass() { centerOfMass = Vector3.zero; }
     }
 
     public partial class PhysicMaterial : Object
@@ -71,7 +58,6 @@ namespace UnityEngine
         public PhysicMaterial material, sharedMaterial;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public Vector3 ClosestPointOnBounds(Vector3 p) { return transform.position; }
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = new RaycastHit(); return false; }
     }
     public partial class BoxCollider : Collider
@@ -97,8 +83,6 @@ namespace UnityEngine
         public JointSpring suspensionSpring;
         public float rpm { get { return 0f; } }
         public bool isGrounded { get { return false; } }
-        public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return false; }
-        public void GetWorldPose(out Vector3 pos, out Quaternion quat) { pos = transform.TransformPoint(center); quat = transform.rotation; }
     }
 
     public partial struct JointLimits { public float min, max, bounciness, bounceMinVelocity, contactDistance; }
@@ -166,13 +150,11 @@ namespace UnityEngine
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) { hit = new RaycastHit(); return false; }
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) { hit = new RaycastHit(); return false; }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = new RaycastHit(); return false; }
         public static bool CheckSphere(Vector3 position, float radius) { return false; }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return false; }
         public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
         public static void IgnoreCollision(Collider a, Collider b) { }
         public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
     }
 }

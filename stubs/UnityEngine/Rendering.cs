@@ -10,7 +10,6 @@ namespace UnityEngine
     public partial class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public partial class Material : Object
@@ -22,25 +21,18 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale = Vector2.one;
-        public int renderQueue;
         T Get<T>(string n, T d) { return props.TryGetValue(n, out var v) && v is T t ? t : d; }
-        public bool HasProperty(string n) { return props.ContainsKey(n); }
         public void SetColor(string n, Color c) { props[n] = c; }
         public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetFloat(string n, float f) { props[n] = f; }
         public float GetFloat(string n) { return Get(n, 0f); }
         public void SetInt(string n, int i) { props[n] = i; }
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
         public void SetTexture(string n, Texture t) { props[n] = t; }
         public void SetTexture(int id, Texture t) { props["#" + id] = t; }
         public bool SetPass(int pass) { return true; }
         public Texture GetTexture(string n) { return Get<Texture>(n, null); }
         public void SetTextureOffset(string n, Vector2 o) { props[n + "_ST"] = o; }
         public Vector2 GetTextureOffset(string n) { return Get(n + "_ST", Vector2.zero); }
-        public void SetTextureScale(string n, Vector2 s) { props[n + "_Scale"] = s; }
-        public void EnableKeyword(string k) { props["kw:" + k] = true; }
-        public void DisableKeyword(string k) { props.Remove("kw:" + k); }
     }
 
     public partial class Renderer : Component
@@ -70,14 +62,6 @@ namespace UnityEngine
         public Bounds bounds;
         public int vertexCount { get { return vertices.Length; } }
         public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (var v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
     }
     public partial class MeshFilter : Component { public Mesh mesh = new Mesh(), sharedMesh; }
 
@@ -250,7 +234,6 @@ namespace UnityEngine
     {
         bool playing;
         public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
         public bool loop = true, playOnAwake = true, enableEmission = true;
         public float startSize = 1f, startSpeed = 5f, startLifetime = 5f, emissionRate = 10f, duration = 5f, startRotation, playbackSpeed = 1f, time;
         public Color startColor = Color.white;
@@ -263,9 +246,6 @@ namespace UnityEngine
         public void Pause() { playing = false; }
         public void Clear() { particleCount = 0; }
         public void Clear(bool withChildren) { particleCount = 0; }
-        public void Emit(int count) { particleCount = Mathf.Min(maxParticles, particleCount + count); }
-        public bool IsAlive() { return playing || particleCount > 0; }
-        public bool IsAlive(bool withChildren) { return IsAlive(); }
         public void Simulate(float t) { }
         public void Simulate(float t, bool withChildren, bool restart) { if (restart) particleCount = 0; }
     }
@@ -283,12 +263,8 @@ namespace UnityEngine
         public int priority = 128;
         public void Play() { playing = true; }
         public void Play(ulong delay) { playing = true; }
-        public void PlayDelayed(float delay) { playing = true; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = true; }
     }
     public partial class AudioListener : Behaviour
     {
@@ -328,13 +304,7 @@ namespace UnityEngine
         public void CrossFade(string name, float fade) { Play(name); }
         public void Stop() { playingName = null; }
         public void Stop(string name) { if (playingName == name) playingName = null; }
-        public void Rewind() { }
-        public void Rewind(string name) { this[name].time = 0f; }
         public void Sample() { }
-        public AnimationState PlayQueued(string name) { if (playingName == null) Play(name); return this[name]; }
-        public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
-        public AnimationClip GetClip(string name) { return states.TryGetValue(name, out var s) ? s.clip : null; }
-        public int GetClipCount() { return states.Count; }
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
     }
 

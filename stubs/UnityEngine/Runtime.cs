@@ -85,18 +85,14 @@ namespace UnityEngine
         public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
         public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
         public static bool isLoadingLevel { get { return SceneManagement.SceneManager.Loading; } }
-        public static int levelCount { get { return SceneManagement.SceneManager.sceneCountInBuildSettings; } }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static AsyncOperation LoadLevelAsync(int index) { return SceneManagement.SceneManager.LoadSceneAsync(index); }
         public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
-        public static void LoadLevelAdditive(string name) { SceneManagement.SceneManager.LoadScene(name, SceneManagement.LoadSceneMode.Additive); }
 
         public static readonly List<string> openedUrls = new List<string>();
         public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL " + url); }
-        public static bool quitRequested;
-        public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
-        public static void CaptureScreenshot(string file) { }
+        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static partial class Debug
@@ -110,22 +106,15 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write(message, LogType.Log, null); }
         public static void Log(object message, Object context) { Write(message, LogType.Log, context); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log, null); }
         public static void LogWarning(object message) { Write(message, LogType.Warning, null); }
         public static void LogWarning(object message, Object context) { Write(message, LogType.Warning, context); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Warning, null); }
         public static void LogError(object message) { Write(message, LogType.Error, null); }
         public static void LogError(object message, Object context) { Write(message, LogType.Error, context); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error, null); }
         public static void LogException(Exception e) { Write(e, LogType.Exception, null); }
         public static void LogException(Exception e, Object context) { Write(e, LogType.Exception, context); }
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void Break() { }
     }
 
     public partial struct Resolution { public int width, height, refreshRate; }
@@ -141,7 +130,6 @@ namespace UnityEngine
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -166,7 +154,6 @@ namespace UnityEngine
         public static readonly List<Touch> touches = new List<Touch>();
         public static Vector3 mousePosition;
         public static Vector3 acceleration;
-        public static bool multiTouchEnabled;
         static int pressedFrame = -1;
         // Called by the driver at the end of each frame: a press lasts the frame after it was made.
         internal static void EndFrame()
@@ -177,8 +164,6 @@ namespace UnityEngine
             pressedFrame = -1;
         }
         static KeyCode Key(string name) { return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None; }
-        public static bool anyKey { get { return keysHeld.Count > 0; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0; } }
         public static float GetAxis(string name) { return axes.TryGetValue(name, out var v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static bool GetButton(string name) { return buttonsHeld.Contains(name); }
@@ -190,7 +175,6 @@ namespace UnityEngine
         public static bool GetKeyDown(string k) { return keysDown.Contains(Key(k)); }
         public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
         public static bool GetKeyUp(string k) { return keysUp.Contains(Key(k)); }
-        public static bool GetMouseButton(int b) { return mouseHeld.Contains(b); }
         public static bool GetMouseButtonDown(int b) { return mouseDown.Contains(b); }
         public static bool GetMouseButtonUp(int b) { return mouseUp.Contains(b); }
         public static string[] GetJoystickNames() { return new string[0]; }
@@ -201,26 +185,15 @@ namespace UnityEngine
     public static partial class SystemInfo
     {
         public static string deviceUniqueIdentifier = "00000000-0000-0000-0000-000000000001";
-        public static string deviceModel = "Android device";
         public static string deviceName = "Android";
-        public static string operatingSystem = "Android OS 9 / API-28";
         public static DeviceType deviceType = DeviceType.Handheld;
         public static int systemMemorySize = 4096;
-        public static int graphicsMemorySize = 1024;
-        public static int processorCount = 4;
-        public static string graphicsDeviceName = "";
-        public static bool supportsImageEffects = true;
     }
 
     public static partial class QualitySettings
     {
         public static int masterTextureLimit;
-        public static int vSyncCount;
-        public static int antiAliasing;
         static int level = 2;
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
         public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
     }
 
@@ -311,14 +284,7 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var dir = Path.Combine(root, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(o => o != null).Distinct().ToArray();
-        }
         public static AsyncOperation UnloadUnusedAssets() { var a = new AsyncOperation(); a.Complete(); return a; }
-        public static void UnloadAsset(Object o) { }
     }
 
     public partial class TextAsset : Object
@@ -349,7 +315,6 @@ namespace UnityEngine
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
-        public static int GetMask(params string[] layers) { int m = 0; foreach (var l in layers) { int i = NameToLayer(l); if (i >= 0) m |= 1 << i; } return m; }
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
@@ -359,13 +324,10 @@ namespace UnityEngine
         public static Color color;
         public static Matrix4x4 matrix;
         public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
         public static void DrawSphere(Vector3 c, float r) { }
         public static void DrawWireSphere(Vector3 c, float r) { }
         public static void DrawCube(Vector3 c, Vector3 s) { }
         public static void DrawWireCube(Vector3 c, Vector3 s) { }
-        public static void DrawIcon(Vector3 c, string name) { }
-        public static void DrawIcon(Vector3 c, string name, bool allowScaling) { }
     }
 
     public partial struct Matrix4x4

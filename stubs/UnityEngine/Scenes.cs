@@ -103,7 +103,6 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.Assertions
 {
-    public partial class AssertionException : Exception { public AssertionException(string message) : base(message) { } }
 
     /// <summary>Unity's assertions: a failed one logs an assertion error and goes on, as in a device build.</summary>
     public static partial class Assert
@@ -111,15 +110,9 @@ namespace UnityEngine.Assertions
         static void Check(bool ok, string message) { if (!ok) Debug.LogError("Assertion failed. " + message); }
         public static void IsTrue(bool condition) { Check(condition, "Value was False"); }
         public static void IsTrue(bool condition, string message) { Check(condition, message); }
-        public static void IsFalse(bool condition) { Check(!condition, "Value was True"); }
-        public static void IsFalse(bool condition, string message) { Check(!condition, message); }
-        public static void IsNull(object value) { Check(value == null || value is Object o && !o, "Value was not Null"); }
-        public static void IsNull(object value, string message) { Check(value == null || value is Object o && !o, message); }
         public static void IsNotNull(object value) { Check(!(value == null || value is Object o && !o), "Value was Null"); }
         public static void IsNotNull(object value, string message) { Check(!(value == null || value is Object o && !o), message); }
         public static void AreEqual<T>(T expected, T actual) { Check(Equals(expected, actual), "Values are not equal. Expected: " + expected + " == " + actual); }
         public static void AreEqual<T>(T expected, T actual, string message) { Check(Equals(expected, actual), message); }
-        public static void AreNotEqual<T>(T expected, T actual) { Check(!Equals(expected, actual), "Values are equal."); }
-        public static void AreNotEqual<T>(T expected, T actual, string message) { Check(!Equals(expected, actual), message); }
     }
 }

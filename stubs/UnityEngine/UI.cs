@@ -58,12 +58,11 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public Sprite sprite, overrideSprite;
+        public Sprite sprite;
         public float fillAmount = 1f;
         public bool preserveAspect, fillClockwise = true;
         public Type type;
         public FillMethod fillMethod;
-        public void SetNativeSize() { }
     }
 
     public partial class Selectable : UIBehaviour
@@ -95,7 +94,6 @@ namespace UnityEngine.UI
         public float minValue, maxValue = 1f;
         public bool wholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
         public float value
         {
             get { return current; }
@@ -122,7 +120,6 @@ namespace UnityEngine.UI
         public bool isFocused { get; private set; }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public OnChangeEvent onValueChange { get { return onValueChanged; } }
         public string text
         {
             get { return current; }
@@ -136,7 +133,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public void ActivateInputField() { isFocused = true; }
         public void DeactivateInputField() { isFocused = false; onEndEdit.Invoke(current); }
     }
     public partial class Dropdown : Selectable
@@ -159,9 +155,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public void AddOptions(List<string> items) { foreach (var i in items) options.Add(new OptionData(i)); }
-        public void ClearOptions() { options.Clear(); current = 0; }
-        public void RefreshShownValue() { if (captionText != null && current < options.Count) captionText.text = options[current].text; }
     }
 }
 

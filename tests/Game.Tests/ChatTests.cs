@@ -62,24 +62,6 @@ namespace Game.Tests
             EngineDriver.Frame();
         }
 
-        protected static T Make<T>(string name, Action<T> setup = null, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            go.SetActive(false);
-            var c = go.AddComponent<T>();
-            setup?.Invoke(c);
-            go.SetActive(true);
-            return c;
-        }
-
-        protected static T Child<T>(Component parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         protected void PointAtService(ServerBehaviour s)
         {
             s.serverType = ServerBehaviour.ServerType.Localhost;

@@ -18,16 +18,6 @@ namespace Game.Tests
 
         protected static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
 
-        protected static T Make<T>(string name, System.Action<T> set) where T : Component
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            var c = go.AddComponent<T>();
-            set(c);
-            go.SetActive(true);
-            return c;
-        }
-
         protected static ResearchTopic Topic(string id, int points, ResearchTopic.TopicType type = ResearchTopic.TopicType.Upgrade, string category = "")
         {
             var t = ScriptableObject.CreateInstance<ResearchTopic>();

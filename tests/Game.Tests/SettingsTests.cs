@@ -536,25 +536,6 @@ namespace Game.Tests
             Dispose();
         }
 
-        /// <summary>A scene object: made inactive, its fields set, then switched on, so that Awake sees the fields.</summary>
-        protected static T Make<T>(string name, System.Action<T> set = null, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            if (parent != null) go.transform.SetParent(parent, false);
-            var c = go.AddComponent<T>();
-            set?.Invoke(c);
-            go.SetActive(true);
-            return c;
-        }
-
-        protected static T Child<T>(Component parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         /// <summary>The events of type T the game raises from now on.</summary>
         protected List<T> Heard<T>(System.Action<T> onEach = null) where T : GameEvent
         {
@@ -602,33 +583,6 @@ namespace Game.Tests
                 m.parent = m.transform;
                 foreach (var id in ids) m.templates.Add(new DialogTemplateHolder { dialogID = id, dialogPrefab = DialogPrefab(decorate) });
             });
-        }
-
-        static GameObject DialogPrefab(System.Action<Dialog> decorate)
-        {
-            // Prefabs sit under an inactive holder: they stay asleep, their copies come alive.
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var go = new GameObject("Dialog");
-            go.transform.SetParent(holder.transform, false);
-            var d = go.AddComponent<Dialog>();
-            d.panel = go.AddComponent<UIPanel>();
-            d.bg = Child<UISprite>(d, "Bg");
-            d.bg.gameObject.AddComponent<BoxCollider>();
-            d.title = Child<UILabel>(d, "Title");
-            d.text = Child<UILabel>(d, "Text");
-            d.buttonGo = new GameObject("ButtonGo");
-            d.buttonGo.transform.SetParent(go.transform, false);
-            d.buttonCancel = new GameObject("ButtonCancel");
-            d.buttonCancel.transform.SetParent(go.transform, false);
-            d.content = new DialogContentController { contents = new DialogContent[0] };
-            d.morePanels = new UIPanel[0];
-            d.moreButtons = new DialogButton[0];
-            d.colliders = new BoxCollider[0];
-            d.fadeInCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            d.fadeOutCurve = AnimationCurve.Linear(0, 1, 1, 0);
-            decorate?.Invoke(d);
-            return go;
         }
 
         /// <summary>The dialog of that id, shown or not.</summary>

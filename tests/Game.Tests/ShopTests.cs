@@ -11,26 +11,6 @@ namespace Game.Tests
     /// and events caught off the game's bus.</summary>
     public abstract class ShopTest : GameTest
     {
-        /// <summary>An object built inactive, its fields set, then switched on: Awake and OnEnable see the fields.</summary>
-        protected static T Make<T>(string name, System.Action<T> set = null, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            if (parent != null) go.transform.SetParent(parent, false);
-            var c = go.AddComponent<T>();
-            set?.Invoke(c);
-            go.SetActive(true);
-            return c;
-        }
-
-        protected static T Child<T>(Component parent, string name) where T : Component { return Child<T>(parent.transform, name); }
-
-        protected static T Child<T>(Transform parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go.AddComponent<T>();
-        }
 
         protected static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
 
@@ -46,26 +26,7 @@ namespace Game.Tests
         /// Cancel buttons), as the scene's template list holds them.</summary>
         protected static Dictionary<string, Dialog> Dialogs(params string[] ids)
         {
-            var prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-            var prefab = new GameObject("Dialog");
-            prefab.transform.SetParent(prefabs.transform, false);
-            var d = prefab.AddComponent<Dialog>();
-            d.panel = prefab.AddComponent<UIPanel>();
-            d.bg = Child<UISprite>(d, "Bg");
-            d.bg.gameObject.AddComponent<BoxCollider>();
-            d.title = Child<UILabel>(d, "Title");
-            d.text = Child<UILabel>(d, "Text");
-            d.buttonGo = new GameObject("Go");
-            d.buttonGo.transform.SetParent(prefab.transform, false);
-            d.buttonCancel = new GameObject("Cancel");
-            d.buttonCancel.transform.SetParent(prefab.transform, false);
-            d.content = new DialogContentController { contents = new DialogContent[0] };
-            d.morePanels = new UIPanel[0];
-            d.moreButtons = new DialogButton[0];
-            d.colliders = new BoxCollider[0];
-            d.fadeInCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            d.fadeOutCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            var prefab = DialogPrefab();
 
             var manager = Make<DialogManager>("DialogManager", m =>
             {
