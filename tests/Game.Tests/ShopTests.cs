@@ -125,12 +125,12 @@ namespace Game.Tests
             Assert.Equal(iaps, EventTrackingManager.FuseEventTracking.TotalIAPs);
         }
 
-        // SHOP-1: a pack priced in gold takes its gold (on the phone build that is all it does); short of gold, the
-        // out-of-gold dialog comes up and the gold stays.
+        // SHOP-1: a pack priced in gold takes its gold and hands out its cash; short of gold, the out-of-gold dialog
+        // comes up and the gold and cash stay.
         [Theory]
-        [InlineData(50, 20, false)]
-        [InlineData(10, 10, true)]
-        public void GoldPricedPackTakesGoldOrShowsOutOfGold(int gold, int goldAfter, bool outOfGold)
+        [InlineData(50, 20, 5100, false)]
+        [InlineData(10, 10, 100, true)]
+        public void GoldPricedPackTakesGoldOrShowsOutOfGold(int gold, int goldAfter, int cashAfter, bool outOfGold)
         {
             NewPlayer(cash: 100, gold: gold);
             var dialogs = Dialogs("out_of_resource");
@@ -141,7 +141,7 @@ namespace Game.Tests
             UICamera.Click(button.buyButton);
 
             Assert.Equal(goldAfter, PlayerLocalData.Gold);
-            Assert.Equal(100, PlayerLocalData.Cash);
+            Assert.Equal(cashAfter, PlayerLocalData.Cash);
             Assert.Equal(outOfGold, Shown(dialogs["out_of_resource"]));
             if (outOfGold) Assert.Equal("NOT ENOUGH GOLD", dialogs["out_of_resource"].title.text);
         }
@@ -187,8 +187,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "main" }, redirects.all.ConvertAll(e => e.page).ToArray());
         }
 
-        // SHOP-2: the offer's timer counts down from 48 hours; the offer dialog shows what the pack holds; a paid offer
-        // starts its free fuel and closes the offer (its timer stops showing), an unpaid one leaves all as it was.
+        // SHOP-2: the offer's timer counts down from 48 hours; the offer button opens the offer dialog, which shows what
+        // the pack holds; a paid offer gives its cash and gold, starts its free fuel and closes the offer (its timer
+        // stops showing), an unpaid one leaves all as it was.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -199,6 +200,7 @@ namespace Game.Tests
             var offerPack = new EconomyManager.Product
             {
                 IAPProductId = "com.rg.racingwars.offer",
+                payAmount = 4.99f,
                 buyInGameCurrency = new Price { currency = Currency.CashAndGold, cash = 20000, gold = 50, freeFuelTime = 86400 },
             };
             Make<EconomyManager>("EconomyManager", e => e.products = new EconomyManager.Products
@@ -221,15 +223,12 @@ namespace Game.Tests
                 c.lbFuel = Child<UILabel>(c, "Fuel");
                 c.btnLabel = Child<UILabel>(c, "Price");
             });
+            var button = Make<SpecialTimeOfferButton>("OfferButton", b => b.button = new GameObject("Button"));
             EngineDriver.Frame();
             Assert.Matches("^47:59:5[0-9]$", timer.lbTime.text);
 
-            var show = DialogEvent("limited_time_offer", "LIMITED OFFER");
-            show.data = new Dictionary<string, object>
-            {
-                { "iosProductId", "com.rg.racingwars.offer" }, { "price", "4.99" }, { "cash", 20000 }, { "gold", 50 }, { "freeFuelTime", 86400 },
-            };
-            Events.instance.Raise(show);
+            UICamera.Click(button.button);
+            Assert.Equal("LIMITED TIME OFFER", dialog.title.text);
             Assert.Equal("4.99", controller.btnLabel.text);
             Assert.Equal("[$] 20000", controller.lbCash.text);
             Assert.Equal("[G] 50", controller.lbGold.text);
@@ -246,6 +245,7 @@ namespace Game.Tests
             Assert.Equal(!paid, offer.canGetOffer());
             Assert.Matches(paid ? "^$" : "^47:59:5[0-9]$", timer.lbTime.text);
             Assert.Equal(paid ? 20000 : 0, PlayerLocalData.Cash);
+            Assert.Equal(paid ? 50 : 0, PlayerLocalData.Gold);
         }
 
         // SHOP-3: the exchange button turns gold into cash at its rate, less its cash fee; short of gold it asks for more.

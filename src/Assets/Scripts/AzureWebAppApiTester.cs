@@ -10,7 +10,7 @@ public class AzureWebAppApiTester : MonoBehaviour
 {
 
     private static AzureWebAppApi api;
-    private string apiBaseUrl = "https://raceapi.example/api/";
+    [SerializeField] private string apiBaseUrl = "https://raceapi.example/api/";
 
     public InputField idInput;
 
@@ -83,12 +83,12 @@ public class AzureWebAppApiTester : MonoBehaviour
             {
                 Debug.LogError("Leaderoard: " + jsonData);
             }
-        }, "https://raceapi.example/api/leaderboard"));
+        }, apiBaseUrl + "leaderboard"));
     }
 
     public void LeaderoardMyPos()
     {
-        var url = "https://raceapi.example/api/leaderboard/mypos/" + idInput.text;
+        var url = apiBaseUrl + "leaderboard/mypos/" + idInput.text;
         StartCoroutine(WebApiHelper.getData(delegate(string jsonData)
         {
             if (!string.IsNullOrEmpty(jsonData) && !jsonData.Contains("error"))
@@ -106,7 +106,7 @@ public class AzureWebAppApiTester : MonoBehaviour
 
     public void LeaderoardPlayerPos()
     {
-        var url = "https://raceapi.example/api/leaderboard/playerpos/" + idInput.text;
+        var url = apiBaseUrl + "leaderboard/playerpos/" + idInput.text;
         StartCoroutine(WebApiHelper.getData(delegate(string jsonData)
         {
             if (!string.IsNullOrEmpty(jsonData) && !jsonData.Contains("error"))
@@ -126,7 +126,7 @@ public class AzureWebAppApiTester : MonoBehaviour
         var jsonString = new List<string>();
         jsonString.AddRange(lbFbIds.text.Split(','));
 
-        var url = "https://raceapi.example/api/leaderboard/fb/";
+        var url = apiBaseUrl + "leaderboard/fb/";
         var requestData = new Dictionary<string, string>
         {
             {"param", JsonConvert.SerializeObject(jsonString)}
@@ -160,7 +160,7 @@ public class AzureWebAppApiTester : MonoBehaviour
 
         Debug.Log("WARaceDataSearchParams " + JsonConvert.SerializeObject(requestParams));
 
-        var url = "https://raceapi.example/api/racedata/pvp/";
+        var url = apiBaseUrl + "racedata/pvp/";
         var requestData = new Dictionary<string, string>
         {
             {"param", JsonConvert.SerializeObject(requestParams)}
@@ -183,7 +183,7 @@ public class AzureWebAppApiTester : MonoBehaviour
 
     public void Authenticate()
     {
-        var url = "https://raceapi.example/api/user/auth/";
+        var url = apiBaseUrl + "user/auth/";
         var requestData = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -211,7 +211,7 @@ public class AzureWebAppApiTester : MonoBehaviour
     {
         var data = getUserAuthDetails();
         
-        var url = "https://raceapi.example/api/user/fblink/";
+        var url = apiBaseUrl + "user/fblink/";
         var requestData = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -236,7 +236,7 @@ public class AzureWebAppApiTester : MonoBehaviour
 
     public void BlockUser()
     {
-        var url = "https://raceapi.example/api/user/block/" + idInput.text;
+        var url = apiBaseUrl + "user/block/" + idInput.text;
         
         StartCoroutine(WebApiHelper.getData(delegate(string jsonData)
         {
@@ -265,7 +265,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             facebookId = uFb.text,
         };
 
-        var url = "https://raceapi.example/api/user/";
+        var url = apiBaseUrl + "user/";
         var requestHeader = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -301,7 +301,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             uniqueIdentifier = idInput.text,
         };
 
-        var url = "https://raceapi.example/api/leaderboard/";
+        var url = apiBaseUrl + "leaderboard/";
         var requestHeader = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -347,7 +347,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             agressionLevel = !string.IsNullOrEmpty(rdAgressionLevel.text) ? int.Parse(rdAgressionLevel.text) : 0,
         };
         
-        var url = "https://raceapi.example/api/racedata/";
+        var url = apiBaseUrl + "racedata/";
         var requestHeader = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -380,7 +380,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             carName = cdCarName.text,
         };  
 
-        var url = "https://raceapi.example/api/cardata/";
+        var url = apiBaseUrl + "cardata/";
         var requestHeader = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -412,7 +412,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             profileImage = uProfileImg.text,
         };
 
-        var url = "https://raceapi.example/api/user/";
+        var url = apiBaseUrl + "user/";
         var requestHeader = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -444,7 +444,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             playerId = idInput.text
         };
 
-        var url = "https://raceapi.example/api/user/updateResource/";
+        var url = apiBaseUrl + "user/updateResource/";
         var requestHeader = new Dictionary<string, string>
         {
             {"Content-Type", "text/json"}
@@ -469,7 +469,7 @@ public class AzureWebAppApiTester : MonoBehaviour
 
     public void UploadConfig()
     {
-        var url = "https://raceapi.example/api/data/config/";
+        var url = apiBaseUrl + "data/config/";
 
         var postDataForm = new WWWForm();
         postDataForm.AddField("frameCount", Time.frameCount.ToString());

@@ -217,6 +217,10 @@ public class BuyResourcesButton : MonoBehaviour {
 
                 return;
             }
+            else if(resourceUsed == Resource.Gold)
+            {
+                GetFreeResources();
+            }
         }
     	else
     	{
