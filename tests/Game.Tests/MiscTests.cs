@@ -365,6 +365,35 @@ namespace Game.Tests
             Assert.Equal(1000, ObscuredPrefs.GetInt("Research_Manager_Points"));
         }
 
+        // The web API test panel, pointed at the server stand-in, signs a player in and logs the server's answer.
+        [Fact]
+        public void ApiTestPanelSignsInAtTheServerItIsPointedAt()
+        {
+            var server = StartServer();
+            var panel = Make<AzureWebAppApiTester>("ApiTester", t =>
+            {
+                Host.FirstScene.SetField(t, "apiBaseUrl", server.ApiBaseUrl + "/api/");
+                t.idInput = Child<UnityEngine.UI.InputField>(t, "Id");
+                t.uName = Child<UnityEngine.UI.InputField>(t, "Name");
+                t.uCash = Child<UnityEngine.UI.InputField>(t, "Cash");
+                t.uGold = Child<UnityEngine.UI.InputField>(t, "Gold");
+                t.uFuel = Child<UnityEngine.UI.InputField>(t, "Fuel");
+                t.uProfileImg = Child<UnityEngine.UI.InputField>(t, "ProfileImage");
+                t.uFb = Child<UnityEngine.UI.InputField>(t, "Facebook");
+            });
+            panel.idInput.text = "dev-device";
+            panel.uName.text = "Tester";
+            panel.uCash.text = "750";
+            EngineDriver.Frame();
+
+            panel.Authenticate();
+            Assert.True(EngineDriver.RunUntil(() => log.Any(l => l.StartsWith("Error: LeaderoardMyPos: {")), 200));
+            var answer = Newtonsoft.Json.Linq.JObject.Parse(log.First(l => l.StartsWith("Error: LeaderoardMyPos: {")).Substring(24));
+            Assert.Equal("Tester", (string)answer["name"]);
+            Assert.Equal(750, (int)answer["cash"]);
+            Assert.Contains("POST /api/user/auth", server.requests);
+        }
+
         [Theory]
         [InlineData(false, "TheRival_test")]
         [InlineData(true, "PrisonEscape_default")]
