@@ -134,6 +134,7 @@ public class ClanServerHandler : ServerBehaviour
     
     private void leftClan( WWW www )
     {
+        currentClan = null;
         if ( ClanLoaded != null )
             ClanLoaded( currentClan );
         

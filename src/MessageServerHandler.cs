@@ -37,6 +37,12 @@ public class MessageServerHandler : ServerBehaviour
         sendServerRequest( string.Format( "msg/delete/{0}/{1}", getUserKey(), id ), messageListLoader );
     }
     
+    public void openMessage( Message msg )
+    {
+        if ( MessageLoaded != null )
+            MessageLoaded( msg );
+    }
+    
     public void sendClanMessage( string text )
     {
         text = escapeString( text );

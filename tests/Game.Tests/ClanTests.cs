@@ -317,6 +317,9 @@ namespace Game.Tests
             UICamera.Click(Make<ClanLeaveAction>("Leave", l => l.clanServerHandler = gangs).gameObject);
             Settle();
             Assert.Equal(1, left);
+            Assert.Null(gangs.currentClan);
+            Assert.True(toggler.noClanPanel.activeSelf);
+            Assert.False(toggler.clanPanel.activeSelf);
             Assert.Equal(0, chat.clanChat.msgManager.parent.transform.childCount);
             Assert.Equal(1, Details(kings.id).memberCount);
 

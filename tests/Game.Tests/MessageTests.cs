@@ -147,7 +147,11 @@ namespace Game.Tests
                 d.textLbl = Child<UILabel>(d, "Text");
                 d.acceptBtn = new GameObject("Accept"); d.deleteBtn = new GameObject("Delete");
             });
-            details.id = Rows()[1].message.id;   // the message opened (what MessageLoaded would set)
+            EngineDriver.Frame();
+            UICamera.Click(Rows()[1].gameObject);
+            Assert.Equal("first", details.textLbl.text);
+            Assert.True(details.deleteBtn.activeSelf);
+            Assert.False(details.acceptBtn.activeSelf);
             UICamera.Click(Make<MessageDeleteAction>("Delete", a => a.messageDetails = details).gameObject);
             Settle();
             Assert.Equal(new[] { "second" }, Rows().Select(r => r.ui.messageLabel.text));

@@ -52,7 +52,7 @@ namespace Game.Tests
 
         // ---- SERVER-2 ----
 
-        const string CarName = "Tutorial";
+        const string CarName = "Tutorial", SecondCar = "Audi_A1";
 
         static CarData Upgrades(int engine, int grip)
         {
@@ -63,8 +63,8 @@ namespace Game.Tests
             return data;
         }
 
-        /// <summary>The player's only car row in MGData player_car, as CarType.saveData keeps it.</summary>
-        static void StoreLocally(CarData data)
+        /// <summary>The player's row of a car in MGData player_car, as CarType.saveData keeps it.</summary>
+        static void StoreLocally(CarData data, string carName = CarName)
         {
             var table = MGData.db.getTable("player_car");
             if (table == null)
@@ -72,12 +72,12 @@ namespace Game.Tests
                 table = new MGDataTable("player_car");
                 MGData.db.addTable(table);
             }
-            var row = table.getRow(new MGCell("player_car_player_id", PlayerLocalData.ID), new MGCell("player_car_car_name", CarName));
+            var row = table.getRow(new MGCell("player_car_player_id", PlayerLocalData.ID), new MGCell("player_car_car_name", carName));
             if (row == null)
             {
                 row = new MGRow();
                 row.addCell(new MGCell("player_car_player_id", PlayerLocalData.ID));
-                row.addCell(new MGCell("player_car_car_name", CarName));
+                row.addCell(new MGCell("player_car_car_name", carName));
                 row.addCell(new MGCell("player_car_car_data", string.Empty));
                 table.addRow(row);
             }
@@ -118,24 +118,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CarUpgradesSavedToTheServerReplaceTheLocalOnesOnLoad()
+        public void CarUpgradesOfTwoCarsSavedToTheServerReplaceTheLocalOnesOnLoad()
         {
             MyAccount("Ace");
             StoreLocally(Upgrades(engine: 2, grip: 1));
+            StoreLocally(Upgrades(engine: 0, grip: 3), SecondCar);
             var scene = SyncScene();
 
             scene.save.OnEnter();
             Answered("carData/update/");
             StoreLocally(Upgrades(engine: -1, grip: -1));
+            StoreLocally(Upgrades(engine: -1, grip: -1), SecondCar);
 
             scene.load.OnEnter();
             Assert.True(EngineDriver.RunUntil(() => scene.refreshed.activeSelf));
-            var rows = LocalRows();
-            Assert.Single(rows);
-            Assert.Equal(CarName, rows[0].getCell("player_car_car_name").value);
-            var data = JsonMapper.ToObject<CarData>(rows[0].getCell("player_car_car_data").value);
-            Assert.Equal(new[] { 2, 1 }, data.componentUpgrades.Take(2).Select(c => c.upgradedIndex));
-            Assert.Equal("red", data.carSkins.Single().id);
+            var cars = LocalRows().ToDictionary(r => r.getCell("player_car_car_name").value, r => JsonMapper.ToObject<CarData>(r.getCell("player_car_car_data").value));
+            Assert.Equal(new[] { SecondCar, CarName }, cars.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { 2, 1 }, cars[CarName].componentUpgrades.Take(2).Select(c => c.upgradedIndex));
+            Assert.Equal(new[] { 0, 3 }, cars[SecondCar].componentUpgrades.Take(2).Select(c => c.upgradedIndex));
+            Assert.Equal("red", cars[CarName].carSkins.Single().id);
         }
     }
 }

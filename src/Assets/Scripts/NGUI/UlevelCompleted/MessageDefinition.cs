@@ -61,6 +61,10 @@ public class MessageDefinition : MonoBehaviour {
 		this.serverHandler.acceptMessage(message.id);
 	}
 	
+	private void OnClick () {
+		this.serverHandler.openMessage(message);
+	}
+	
 	[Serializable]
 	public class UI {
 		public UILabel nameLabel;		

@@ -41,7 +41,9 @@ public class CarDataServerSync : ServerBehaviour {
 		
 		MGDataTable table = MGData.db.getTable("player_car");
 		string uId = PlayerLocalData.ID;
-		table.removeRow("player_car_player_id", uId);
+		foreach (MGRow row in table.getRows("player_car_player_id", uId)) {
+			table.removeRow(row.index);
+		}
 		
 		foreach (KeyValuePair<string, CarData> c in cardData) {
 			MGRow r = new MGRow();
