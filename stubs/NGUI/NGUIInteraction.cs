@@ -180,7 +180,8 @@ public class UIImageButton : MonoBehaviour
 	void OnPress(bool isPressed) { if (enabled && mEnabled) SetSprite(isPressed ? pressedSprite : normalSprite); }
 }
 
-/// <summary>A text field: keeps its text (shown on its label), checks typed characters, and sends OnSubmit.</summary>
+/// <summary>A text field: keeps its text (shown on its label), checks typed characters, and on submit sends its text
+/// to eventReceiver's functionName (NGUI 2.x: by default its own object's OnSubmit).</summary>
 public class UIInput : MonoBehaviour
 {
 	public delegate char Validator(string currentText, char nextChar);
@@ -188,6 +189,8 @@ public class UIInput : MonoBehaviour
 	public UILabel label;
 	public Validator validator;
 	public bool selected;
+	public GameObject eventReceiver;
+	public string functionName = "OnSubmit";
 	string mText = "";
 
 	public string text
@@ -208,10 +211,11 @@ public class UIInput : MonoBehaviour
 		text = s;
 	}
 
-	/// <summary>Enter pressed: the object's scripts get OnSubmit.</summary>
+	/// <summary>Enter pressed: eventReceiver (none set: the field's own object) gets functionName with the text.</summary>
 	public void Submit()
 	{
-		UICamera.Notify(gameObject, "OnSubmit", null);
+		if (eventReceiver == null) eventReceiver = gameObject;
+		eventReceiver.SendMessage(functionName, mText, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

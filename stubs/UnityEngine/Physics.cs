@@ -1,5 +1,6 @@
-// Stand-in for Unity: physics types. Plain holders of what the scripts set and read; nothing is simulated and
-// Physics.Raycast hits nothing. Where a job needs a trigger or a collision, the caller invokes the script's handler.
+// Stand-in for Unity: physics types. Plain holders of what the scripts set and read; nothing is simulated,
+// Physics.Raycast hits nothing, and Physics.OverlapSphere answers the active colliders whose object lies within
+// its radius. Where a job needs a trigger or a collision, the caller invokes the script's handler.
 using System;
 
 namespace UnityEngine
@@ -152,8 +153,11 @@ namespace UnityEngine
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) { hit = new RaycastHit(); return false; }
         public static bool CheckSphere(Vector3 position, float radius) { return false; }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return false; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        {
+            return Array.FindAll(Object.FindObjectsOfType<Collider>(), c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && (c.transform.position - position).magnitude <= radius);
+        }
         public static void IgnoreCollision(Collider a, Collider b) { }
         public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
     }

@@ -152,6 +152,7 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         public static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
         public static readonly List<Touch> touches = new List<Touch>();
+        public static readonly List<string> joystickNames = new List<string>();
         public static Vector3 mousePosition;
         public static Vector3 acceleration;
         static int pressedFrame = -1;
@@ -177,7 +178,7 @@ namespace UnityEngine
         public static bool GetKeyUp(string k) { return keysUp.Contains(Key(k)); }
         public static bool GetMouseButtonDown(int b) { return mouseDown.Contains(b); }
         public static bool GetMouseButtonUp(int b) { return mouseUp.Contains(b); }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return joystickNames.ToArray(); }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int i) { return touches[i]; }
     }

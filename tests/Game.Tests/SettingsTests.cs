@@ -295,6 +295,50 @@ namespace Game.Tests
             Assert.NotEmpty(moved);
         }
 
+        [Fact]
+        public void GamepadScreenSavesTheAxesAndButtonsMovedAtEachStepAndThePadsName()
+        {
+            var setup = Make<GamepadSetupUI>("GamepadSetup", g =>
+            {
+                g.panel = Child<UIPanel>(g, "Panel");
+                g.infoLabel = Child<UILabel>(g.panel, "Info");
+                g.steps = Enumerable.Range(0, 11).Select(i => new GamepadSetupUI.Step { info = "Step " + i, feedbackSprite = Child<UISprite>(g.panel, "Feedback" + i) }).ToArray();
+                g.feedbacks = g.steps.Select(s => s.feedbackSprite).ToArray();
+            });
+            EngineDriver.Frame();
+            Assert.False(setup.panel.gameObject.activeSelf);
+
+            Input.joystickNames.Add("Generic USB Gamepad");
+            try
+            {
+                EngineDriver.Frame();
+                Assert.True(setup.panel.gameObject.activeSelf);
+                Assert.Equal("Step 0", setup.infoLabel.text);
+                void Move(string name, float value) { Input.axes[name] = value; EngineDriver.Frame(); Input.axes.Clear(); EngineDriver.Frame(); }
+                void Press(int button) { Input.buttonsDown.Add("GAMEPAD_Joystick_Button_" + button); EngineDriver.Frame(); Input.buttonsDown.Clear(); }
+                Move("GAMEPAD_Joystick_Axis_7", 1);   // d-pad up
+                Move("GAMEPAD_Joystick_Axis_8", -1);  // d-pad right
+                Move("GAMEPAD_Joystick_Axis_3", -1);  // stick right
+                Move("GAMEPAD_Joystick_Axis_4", 1);   // stick up
+                foreach (int button in new[] { 1, 2, 3, 0, 4, 5, 7 }) Press(button);
+
+                Assert.Equal("GAMEPAD_Joystick_Axis_7", ObscuredPrefs.GetString("Gamepad_Map_Data_DPadVertical"));
+                Assert.Equal(-1, InputManager.gamepad.DPadVAxisDirection);
+                Assert.Equal("GAMEPAD_Joystick_Axis_8", ObscuredPrefs.GetString("Gamepad_Map_Data_DPadHorizontal"));
+                Assert.Equal("GAMEPAD_Joystick_Axis_3", ObscuredPrefs.GetString("Gamepad_Map_Data_Horizontal"));
+                Assert.Equal(-1, InputManager.gamepad.LSHAxisDirection);
+                Assert.Equal("GAMEPAD_Joystick_Axis_4", ObscuredPrefs.GetString("Gamepad_Map_Data_Vertical"));
+                Assert.Equal("GAMEPAD_Joystick_Button_1", ObscuredPrefs.GetString("Gamepad_Map_Data_Button_0"));
+                Assert.Equal("GAMEPAD_Joystick_Button_0", ObscuredPrefs.GetString("Gamepad_Map_Data_Button_3"));
+                Assert.Equal("GAMEPAD_Joystick_Button_5", ObscuredPrefs.GetString("Gamepad_Map_Data_Button_7"));
+                Assert.Equal("GAMEPAD_Joystick_Button_7", ObscuredPrefs.GetString("Gamepad_Map_Data_Button_9"));
+                Assert.Equal("Generic USB Gamepad", ObscuredPrefs.GetString("Gamepad_Name"));
+                EngineDriver.Frame();
+                Assert.False(setup.panel.gameObject.activeSelf);
+            }
+            finally { Input.joystickNames.Clear(); }
+        }
+
         // ---- SET-3: language ----
 
         [Fact]
