@@ -104,8 +104,20 @@ namespace Game.Tests
             return mine;
         }
 
-        // CITY-4: a mine driven over turns red, explodes after its delay and disappears; the field of mines comes back
-        // only once every mine has gone off, after the respawn time; a mine gone off does not trigger again.
+        /// <summary>A car's shield collider, on the layer given, two levels under the car as the mine looks for it.</summary>
+        static void Shield(GameObject car, int layer)
+        {
+            var body = new GameObject("Body");
+            body.transform.SetParent(car.transform, false);
+            var shield = new GameObject("Shield");
+            shield.layer = layer;
+            shield.transform.SetParent(body.transform, false);
+            shield.AddComponent<SphereCollider>();
+        }
+
+        // CITY-4: a mine driven over turns red, explodes after its delay and disappears; its blast hurts a car 4 m away by
+        // the distance, not one 30 m away; the field of mines comes back only once every mine has gone off, after the
+        // respawn time; a mine gone off does not trigger again.
         [Fact]
         public void MineExplodesAfterItsDelayAndTheFieldRespawnsOnceAllWentOff()
         {
@@ -116,6 +128,9 @@ namespace Game.Tests
             var b = Mine("MineB", field.transform);
             field.AddComponent<ProximityMineContainer>().respawnTime = 3f;
             field.SetActive(true);
+            a.transform.position = new Vector3(4, 0, 0);
+            Shield(s.carObject, 19);
+            var cop = Object.Instantiate(Traffic.CarPrefab("Cop", c => Shield(c, 11)), new Vector3(30, 0, 0), Quaternion.identity);
             EngineDriver.Frame();
             Assert.True(a.greenLight.isPlaying);
 
@@ -128,6 +143,8 @@ namespace Game.Tests
             EngineDriver.RunFor(0.6f);
             Assert.True(a.explosion.isPlaying);
             Assert.False(a.minePlaceholder.activeSelf);
+            Assert.Equal(100f - 50f * (1f - 4f / 10f), s.health.currentHealth, 3);
+            Assert.Equal(100f, cop.GetComponent<HealthController>().currentHealth);
 
             MissionScene.Enter(a, s.CarCollider);
             Assert.False(a.activated);

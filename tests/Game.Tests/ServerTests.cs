@@ -13,7 +13,8 @@ namespace Game.Tests
 
         public enum StoredKey { None, Unknown, Unnamed, Named }
 
-        /// <summary>The scene's account check: the name window (hidden by its Start, the player has a local name) and UserAuthentication.</summary>
+        /// <summary>The scene's account check: the name window (hidden by its Start, the player has a local name), whose
+        /// input submits to UserAuthentication.setUserName, and UserAuthentication.</summary>
         SetNameWindow Authenticate()
         {
             ServerBehaviour.isAuthenticated = false;
@@ -23,7 +24,8 @@ namespace Game.Tests
                 w.panel = w.gameObject.AddComponent<UIPanel>();
                 w.nameInput = Child<UIInput>(w, "NameInput");
             });
-            Make<UserAuthentication>("UserAuthentication", PointAtService);
+            window.nameInput.eventReceiver = Make<UserAuthentication>("UserAuthentication", PointAtService).gameObject;
+            window.nameInput.functionName = "setUserName";
             return window;
         }
 
@@ -48,6 +50,13 @@ namespace Game.Tests
             Assert.Equal(newKey, now != key);
             Assert.Equal(nameWindow, window.gameObject.activeSelf);
             Assert.Contains("GET /unityws/users/verify/Android/" + (key ?? "new"), server.requests);
+            if (!nameWindow) return;
+
+            window.nameInput.Insert("Ace");
+            window.nameInput.Submit();
+            Answered("users/name/" + now + "/Ace");
+            Assert.Equal("true", Send("users/verify/Android/" + now));
+            Assert.Equal("Ace", (string)Newtonsoft.Json.Linq.JObject.Parse(Send("users/get/" + now))["name"]);
         }
 
         // ---- SERVER-2 ----
