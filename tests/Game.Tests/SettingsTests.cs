@@ -520,13 +520,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FailedFacebookLoginGivesNoGoldAndAStaleSessionIsForgottenAtStart()
+        public void FacebookLoginFailsWithoutAccountElseGivesGoldOnceAndLinksItAndAStaleSessionIsForgottenAtStart()
         {
+            var server = StartServer();
             PlayerLocalData.FacebookID = "1234567890";
             PlayerLocalData.FacebookName = "Old Name";
             PlayerLocalData.Gold = 5;
             Session();
-            Dialogs("login_info_dialog");
+            Dialogs("login_info_dialog", "logout_info_dialog");
+            Api(server);
+            Make<AzureUserAuthentication>("AzureUserAuthentication");
+            Make<FBHelper>("FBHelper", f => f.pictureUrlFormat = server.ApiBaseUrl + "/storage/facebook/{0}.png");
             Make<DialogStackManager>("DialogStackManager");
             Make<FacebookDialogManager>("FacebookDialogManager", f =>
             {
@@ -549,6 +553,33 @@ namespace Game.Tests
             Assert.Equal(5, PlayerLocalData.Gold);
             Assert.Equal(1, PlayerPrefs.GetInt("Facebook_User_Can_Earn_Free_Gold", 1));
             Assert.Contains(log, l => l.Contains("Facebook login failed"));
+
+            void Confirm(string dialog)
+            {
+                UICamera.Click(button.gameObject);
+                Assert.True(EngineDriver.RunUntil(() => Shown(dialog) != null));
+                UICamera.Click(Shown(dialog).buttonGo);
+            }
+            Prime31.FacebookAndroid.SetTestUser("1234567890", "Ace Racer", "111", "222");
+            try
+            {
+                Confirm("login_info_dialog");
+                Assert.Equal(15, PlayerLocalData.Gold);
+                Assert.Equal("facebook_free_gold", DialogStackManager.Singleton.stackList.Single().ID);
+                Assert.True(EngineDriver.RunUntil(() => (string)server.PlayerOf(PlayerLocalData.UniqueIdentifier)?["facebookId"] == "1234567890"));
+                Assert.Equal("Ace Racer", PlayerLocalData.FacebookName);
+                Assert.Equal(server.ApiBaseUrl + "/storage/facebook/1234567890.png", PlayerLocalData.FacebookProfileImageURL);
+                Assert.Equal(new[] { "111", "222", "1234567890" }, PlayerLocalData.FacebookFriendsIDs); // the friends and the player
+                Assert.Equal("Ace Racer", (string)server.PlayerOf(PlayerLocalData.UniqueIdentifier)["name"]);
+
+                Confirm("logout_info_dialog");
+                Assert.Equal("", PlayerLocalData.FacebookID);
+                Confirm("login_info_dialog");
+                EngineDriver.RunFor(0.5f);
+                Assert.Equal(15, PlayerLocalData.Gold);
+                Assert.Equal("1234567890", PlayerLocalData.FacebookID);
+            }
+            finally { Prime31.FacebookAndroid.SetTestUser(null, null); }
         }
     }
 
