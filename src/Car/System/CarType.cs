@@ -64,7 +64,7 @@ public class PlayerCarPattern : ScriptableObject
     {
         get
         {
-            return researchTopic != null && !researchTopic.isResearched;
+            return researchTopic == null || researchTopic.isResearched;
         }
     }
 
@@ -80,7 +80,7 @@ public class PlayerCarPattern : ScriptableObject
     {
         get
         {
-            return isResearched;
+            return !isResearched;
         }
     }
 

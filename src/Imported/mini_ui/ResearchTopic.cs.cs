@@ -41,7 +41,7 @@ public class ResearchTopic : ScriptableObject
         int _reminder = 0;
         if (_points > fillSteps)
         {
-            _reminder = _points - fillSteps;
+            _reminder = _points - Mathf.Min(fillSteps, remainingPoints);
             currentPoints += fillSteps;
             fillCount++;
 
@@ -58,6 +58,7 @@ public class ResearchTopic : ScriptableObject
         }
         else
         {
+            _reminder = Mathf.Max(_points - remainingPoints, 0);
             currentPoints += _points;
         }
 

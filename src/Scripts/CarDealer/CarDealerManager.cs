@@ -543,6 +543,8 @@ public class CarDealerManager : MonoBehaviour {
 
 			EventTrackingManager.FuseEventTracking.CashSpentOnCarPurchaseByCampaignProgress +=  player.car.price.discountedCash;
 		}
+
+		Events.instance.Raise(new BuyCarEvent(player.car));
 			
 	}
 
@@ -559,6 +561,8 @@ public class CarDealerManager : MonoBehaviour {
 		EventTrackingManager.FuseEventTracking.RegisterBuyCarEvent(player.car, 0, player.car.price.discountedGold);
 
 		EventTrackingManager.FuseEventTracking.GoldSpentOnCarPurchaseByCampaignProgress +=  player.car.price.discountedGold;
+
+		Events.instance.Raise(new BuyCarEvent(player.car));
 	}
 
 	public bool isCarPurchased()

@@ -3,7 +3,7 @@ using UnityEngine;
 public class UIShowSkipUpgradeDelayDialogButton : MonoBehaviour {
     private void OnClick ()
     {
-        if (DelayManager.Singleton.checkDelay ("Upgrade_Delay")) {
+        if (DelayManager.Singleton.checkDelay (RealTimeDelay.DelayType.Upgrade)) {
 			
             Events.instance.Raise (new ShowSkipUpgradeDelayDialogEvent ("Upgrade_Delay"));
         }

@@ -22,7 +22,7 @@ public class UISpecialCarOfferDelayInfoBox : MonoBehaviour {
             item.ID = "Special_Car_Offer_Delay";
         }
 		
-        checkDelay = DelayManager.Singleton.checkDelay ("Special_Car_Offer_Delay");
+        checkDelay = DelayManager.Singleton.checkDelay (RealTimeDelay.DelayType.SpecialCarOffer);
         item.gameObject.SetActive (checkDelay);
         grid.repositionNow = item.gameObject.activeSelf;
         Events.instance.AddListener<RealTimeDelayTickEvent> (OnRealTimeDelayTick);
@@ -37,7 +37,7 @@ public class UISpecialCarOfferDelayInfoBox : MonoBehaviour {
 
     private void OnRealTimeDelayTick (RealTimeDelayTickEvent e)
     {
-        if (e.sender.ID == "Special_Car_Offer_Delay" && item != null) {
+        if (e.sender.delayType == RealTimeDelay.DelayType.SpecialCarOffer && item != null) {
             if (!item.gameObject.activeSelf) {
                 item.gameObject.SetActive (true);
                 grid.repositionNow = true;
@@ -50,7 +50,7 @@ public class UISpecialCarOfferDelayInfoBox : MonoBehaviour {
 
     private void OnRealTimeDelayComplited (RealTimeDelayComplitedEvent e)
     {
-        if (e.sender.ID == "Special_Car_Offer_Delay" && item != null) {
+        if (e.sender.delayType == RealTimeDelay.DelayType.SpecialCarOffer && item != null) {
             item.gameObject.SetActive (false);
             grid.repositionNow = true;
         }

@@ -20,7 +20,7 @@ public class UIUpgradeDelayInfoBox : MonoBehaviour {
             item.timeInfo.text = timeInfo;
             item.ID = "Upgrade_Delay";
         }
-        checkDelay = DelayManager.Singleton.checkDelay ("Upgrade_Delay");
+        checkDelay = DelayManager.Singleton.checkDelay (RealTimeDelay.DelayType.Upgrade);
         item.gameObject.SetActive (checkDelay);
         grid.repositionNow = item.gameObject.activeSelf;
         Events.instance.AddListener<RealTimeDelayTickEvent> (OnRealTimeDelayTick);
@@ -37,7 +37,7 @@ public class UIUpgradeDelayInfoBox : MonoBehaviour {
 
     private void OnRealTimeDelayTick (RealTimeDelayTickEvent e)
     {
-        if (e.sender.ID == "Upgrade_Delay" && item != null) {
+        if (e.sender.delayType == RealTimeDelay.DelayType.Upgrade && item != null) {
             if (!item.gameObject.activeSelf) {
                 item.gameObject.SetActive (true);
                 grid.repositionNow = true;
@@ -50,7 +50,7 @@ public class UIUpgradeDelayInfoBox : MonoBehaviour {
 
     private void OnRealTimeDelayComplited (RealTimeDelayComplitedEvent e)
     {
-        if (e.sender.ID == "Upgrade_Delay" && item != null) {
+        if (e.sender.delayType == RealTimeDelay.DelayType.Upgrade && item != null) {
             item.gameObject.SetActive (false);
             grid.repositionNow = true;
         }

@@ -28,7 +28,7 @@ public class UIBuyCarDelayInfoBox : MonoBehaviour
 			item.timeInfo.text = timeInfo;
 			item.ID = "Buy_Car_Delay";
 		}
-		checkDelay = DelayManager.Singleton.checkDelay("Buy_Car_Delay");
+		checkDelay = DelayManager.Singleton.checkDelay(RealTimeDelay.DelayType.Car);
 		item.gameObject.SetActive(checkDelay);
 		grid.repositionNow = item.gameObject.activeSelf;
 		Events.instance.AddListener<RealTimeDelayTickEvent>(OnRealTimeDelayTick);
@@ -43,7 +43,7 @@ public class UIBuyCarDelayInfoBox : MonoBehaviour
 
 	private void OnRealTimeDelayTick(RealTimeDelayTickEvent e)
 	{
-		if (e.sender.ID == "Buy_Car_Delay" && item != null)
+		if (e.sender.delayType == RealTimeDelay.DelayType.Car && item != null)
 		{
 			if (!item.gameObject.activeSelf)
 			{
@@ -56,7 +56,7 @@ public class UIBuyCarDelayInfoBox : MonoBehaviour
 
 	private void OnRealTimeDelayComplited(RealTimeDelayComplitedEvent e)
 	{
-		if (e.sender.ID == "Buy_Car_Delay" && item != null)
+		if (e.sender.delayType == RealTimeDelay.DelayType.Car && item != null)
 		{
 			item.gameObject.SetActive(value: false);
 			grid.repositionNow = true;

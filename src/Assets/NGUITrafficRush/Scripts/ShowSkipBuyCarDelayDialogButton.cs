@@ -4,7 +4,7 @@ public class ShowSkipBuyCarDelayDialogButton : MonoBehaviour {
 	
 	void OnClick()
 	{
-		if (DelayManager.Singleton.checkDelay("Buy_Car_Delay"))
+		if (DelayManager.Singleton.checkDelay(RealTimeDelay.DelayType.Car))
 		{
 			Events.instance.Raise(new ShowSkipBuyCarDelayDialogEvent("Buy_Car_Delay"));
 		}

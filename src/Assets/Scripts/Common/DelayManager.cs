@@ -241,6 +241,16 @@ public class DelayManager : MonoBehaviour
         return delays.ContainsKey(id);
     }
 
+    public bool checkDelay(RealTimeDelay.DelayType type)
+    {
+        if (ignoreAllDelays)
+            return false;
+        foreach (RealTimeDelay delay in delays.Values)
+            if (delay.delayType == type)
+                return true;
+        return false;
+    }
+
     public RealTimeDelay getDelay(string id)
     {
         if (delays.ContainsKey(id))
