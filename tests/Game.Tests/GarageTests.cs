@@ -139,14 +139,18 @@ namespace Game.Tests
             });
         }
 
-        // GARAGE-1: the dealer shows the next car with its name, tier and power, and announces it.
+        // GARAGE-1: the dealer shows the next car with its name, tier and power, and announces it; the "can afford" dot
+        // lights for a researched car the player can pay, and remembers that it was looked at.
         [Fact]
         public void NextCarShowsItsNameTierAndPowerInTheTopPanel()
         {
             BuildGarage(CarDealerManager.Show.Dealer,
-                Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2), Pattern("Ford", "GT", Car.Tier.T3));
+                Pattern("Audi", "A1", Car.Tier.T1), Pattern("BMW", "M3", Car.Tier.T2, topic: Topic("car_bmw", 0, ResearchTopic.TopicType.Car)), Pattern("Ford", "GT", Car.Tier.T3));
+            player.cash = 5000;
             Record<CarSelectedEvent>();
+            var dot = Make<UINotificationDot>("CanAfford", d => { d.sprite = Child<UISprite>(d, "Dot"); d.checkHaveEnoughCashOrGoldToBuySelectedCar = true; });
             Assert.Equal("AUDI A1", carNameLabel.text);
+            Assert.False(dot.isActive);
 
             var next = DealerButton(CarDealerActions.Action.NextCar);
             EngineDriver.Frame();
@@ -157,6 +161,8 @@ namespace Game.Tests
             Assert.Equal(player.car.getHP().ToString(), carPowerLabel.text);
             Assert.True(player.car.gameObject.activeSelf);
             Assert.Equal("BMW_M3", Assert.IsType<CarSelectedEvent>(Assert.Single(raised)).car.fullName);
+            Assert.True(dot.isActive);
+            Assert.Equal(1, ObscuredPrefs.GetInt("Looked_BMW_M3", -1));
             // A car not owned yet: the select buttons stay hidden.
             Assert.False(next.selectButton.activeSelf);
             Assert.False(next.SelectedButton.activeSelf);
@@ -198,9 +204,17 @@ namespace Game.Tests
             UICamera.Click(buy.gameObject);
             Assert.Equal(3800, PlayerLocalData.Cash);
             Assert.DoesNotContain("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_NAME));
-
-            Events.instance.Raise(new BuyCarEvent(player.car));
             Assert.Contains("BMW_M3", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
+
+            // DELAY-1, DELAY-2: the running delivery shows its row in the info box, and the skip button offers to skip it.
+            var rows = new GameObject("Rows");
+            var row = Make<UIInfoBoxItem>("Row", r => { r.title = Label("Title"); r.timeInfo = Label("Info"); r.time = Label("Time"); r.bg = Child<UISprite>(r, "Bg"); }, rows.transform);
+            Make<UIBuyCarDelayInfoBox>("BuyCarDelays", b => { b.grid = rows.AddComponent<UIGrid>(); b.cloneItem = row.gameObject; b.title = "DELIVERY"; });
+            var deliveryRow = rows.transform.GetChild(1).gameObject;
+            Assert.True(deliveryRow.activeSelf);
+            Record<ShowSkipBuyCarDelayDialogEvent>();
+            UICamera.Click(Make<ShowSkipBuyCarDelayDialogButton>("Skip").gameObject);
+            Assert.Single(raised.OfType<ShowSkipBuyCarDelayDialogEvent>());
             Thread.Sleep(1100);
             EngineDriver.Frame();
             EngineDriver.Frame();
@@ -208,6 +222,7 @@ namespace Game.Tests
             Assert.Contains("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_NAME));
             Assert.Equal("BMW_M3", SavedCell(PlayerCarCollection.PURCHASED_CARS_TABLE_NAME, PlayerCarCollection.PURCHASED_CARS_TABLE_FIELD_SELECTED_CAR));
             Assert.DoesNotContain("BMW_M3", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
+            Assert.False(deliveryRow.activeSelf);
             var delivered = raised.OfType<UIShowDialogEvent>().Single(e => e.ID == "car_delivery_complete");
             Assert.Equal("BMW_M3", delivered.data["carName"]);
 
@@ -246,6 +261,7 @@ namespace Game.Tests
             Assert.Equal(2, PlayerLocalData.Gold);
             Assert.Equal(300, PlayerLocalData.Cash);
             Assert.False(exchange.window.activeSelf);
+            Assert.Contains("BMW_M3", ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", ""));
         }
 
         // GARAGE-2: gold: the price shows only when the player has enough; short of gold, the shop is offered and nothing is taken.
@@ -268,6 +284,7 @@ namespace Game.Tests
             Assert.Equal(outOfGold, raised.OfType<OutOfResourceEvent>().Any(e => e.currency == Currency.Gold));
             UICamera.Click(buy.gameObject);
             Assert.Equal(goldAfter, PlayerLocalData.Gold);
+            Assert.Equal(!outOfGold, ObscuredPrefs.GetString("RealTime_Delay_Manager_Delays", "").Contains("BMW_M3"));
         }
     }
 
@@ -283,7 +300,8 @@ namespace Game.Tests
             };
         }
 
-        // CUSTOM-1: previewing a skin paints the car with it and shows its price; buying takes the price, or offers the shop when short.
+        // CUSTOM-1: the screen lists the car's skins; previewing one paints the car with it and shows its price; buying takes
+        // the price and puts the skin on for good (still owned and selected after a restart), or offers the shop when short.
         [Theory]
         [InlineData(Currency.Cash, 800, 1000, "[$] 800", true, 200)]
         [InlineData(Currency.Cash, 800, 500, "[$] 800", false, 500)]
@@ -298,18 +316,14 @@ namespace Game.Tests
             Record<OutOfResourceEvent>();
             var flames = player.car.pattern.carSkins[1];
             var buy = Make<CarSkinBuyButton>("Buy", b => { b.priceLabel = Label("Price"); b.tokenGoldPricePlaceHolder = new GameObject("Tokens"); });
-            var screen = Make<CarCustomizeUI>("Customize", c => { c.skinNameLabel = Label("SkinName"); c.buyButton = buy; });
-            var preview = Make<CarSkinPreviewButton>("Preview", b =>
+            var previews = new[] { "Stock", "Flames" }.Select(n => Make<CarSkinPreviewButton>(n, b => b.ui = new CarSkinPreviewButton.UI
             {
-                b._carCustomizeUi = screen;
-                b.ui = new CarSkinPreviewButton.UI
-                {
-                    skinIcon = new GameObject("Icon").AddComponent<UISprite>(), installedIcon = new GameObject("Installed").AddComponent<UISprite>(),
-                    availableIcon = new GameObject("Available").AddComponent<UISprite>(), lockedIcon = new GameObject("Locked").AddComponent<UISprite>(),
-                };
-            });
-            preview.carSkin = flames;
+                skinIcon = Child<UISprite>(b, "Icon"), installedIcon = Child<UISprite>(b, "Installed"), availableIcon = Child<UISprite>(b, "Available"), lockedIcon = Child<UISprite>(b, "Locked"),
+            })).ToArray();
+            var screen = Make<CarCustomizeUI>("Customize", c => { c.skinNameLabel = Label("SkinName"); c.buyButton = buy; c.previewButtons = previews; });
+            var preview = previews[1];
             EngineDriver.Frame();
+            Assert.Same(flames, preview.carSkin);
             var body = player.car.GetComponentInChildren<MeshRenderer>();
             Assert.Equal("stock_atlas", body.sharedMaterials[0].name);
             Assert.True(preview.ui.lockedIcon.gameObject.activeSelf);
@@ -322,11 +336,19 @@ namespace Game.Tests
 
             UICamera.Click(buy.gameObject);
             Assert.Equal(bought, flames.isPurchased);
+            Assert.Equal(bought, flames.isSelected);
             Assert.Equal(left, currency == Currency.Cash ? PlayerLocalData.Cash : PlayerLocalData.Gold);
             if (bought)
                 Assert.Same(flames, Assert.Single(raised.OfType<CarSkinPurchasedEvent>()).skin);
             else
                 Assert.Equal(currency, Assert.Single(raised.OfType<OutOfResourceEvent>()).currency);
+
+            Restart();
+            bmw = Pattern("BMW", "M3", Car.Tier.T1);
+            bmw.carSkins = new[] { Skin("stock", Currency.Cash, 0, isDefault: true), Skin("flames", currency, price) };
+            BuildGarage(CarDealerManager.Show.MyCars, bmw);
+            Assert.Equal(bought, player.car.pattern.carSkins[1].isPurchased);
+            Assert.Equal(bought ? "flames" : "stock", player.car.pattern.getSelectedCarSkin().id);
         }
     }
 }

@@ -247,22 +247,23 @@ namespace Game.Tests
             return tile;
         }
 
-        // RESEARCH-1: holding "use" pours the player's research points into the topic until it is researched.
+        // RESEARCH-1: holding "use" pours the player's research points into the topic until it is researched, taking
+        // no more than it needs.
         [Fact]
         public void HoldingUseFillsTheTopicWithResearchPointsUntilItIsResearched()
         {
-            BuildResearch(100, 45);
+            BuildResearch(120, 50);
             var tile = TopicTile(upgradeTree.windows[0]);
             Assert.True(tile.useButton.gameObject.activeSelf);
-            Assert.Equal("0/45", tile.lbPoints.text);
+            Assert.Equal("0/50", tile.lbPoints.text);
 
             UICamera.Press(tile.useButton.gameObject, true);
             Assert.True(EngineDriver.RunUntil(() => engineTopic.isResearched, 200));
             UICamera.Press(tile.useButton.gameObject, false);
 
-            Assert.Equal(45, ObscuredPrefs.GetInt("ResearchTopic_engine_2", 0));
-            Assert.Equal(55, PlayerLocalData.ResearchPoints);
-            Assert.Equal("45/45", tile.lbPoints.text);
+            Assert.Equal(50, ObscuredPrefs.GetInt("ResearchTopic_engine_2", 0));
+            Assert.Equal(70, PlayerLocalData.ResearchPoints);
+            Assert.Equal("50/50", tile.lbPoints.text);
             Assert.False(tile.useButton.gameObject.activeSelf);
             var done = raised.OfType<UIShowDialogEvent>().Single(e => e.ID == "upgrade_research_complete");
             Assert.Equal("engine_2 ORDERED", done.text);
