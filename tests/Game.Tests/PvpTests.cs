@@ -517,11 +517,12 @@ namespace Game.Tests
 
         // PVP-4: the reward is that of my place: first pays 3000 cash, 3 gold and 30 research points and counts as a
         // win; second behind a recorded racer who finished before me pays 2000 cash and is a loss. In a season the win
-        // earns the rank's step of points and the loss takes it back; the season's race result shows after the cup bar.
+        // earns the rank's step of points and the loss takes it back, moving the rank up or down from "Pro"; the
+        // season's race result shows after the cup bar.
         [Theory]
-        [InlineData(false, 0, 3000, 3, 1)]
-        [InlineData(true, 1, 2000, 0, -1)]
-        public void RewardAndSeasonPointsFollowMyPlace(bool opponentFinishesFirst, int place, int cash, int gold, int seasonPoints)
+        [InlineData(false, 0, 3000, 3, 1, "Legend")]
+        [InlineData(true, 1, 2000, 0, -1, "Rookie")]
+        public void RewardAndSeasonPointsFollowMyPlace(bool opponentFinishesFirst, int place, int cash, int gold, int seasonPoints, string rank)
         {
             var server = StartServer();
             PVPLocalData.PVPSelectedMode = PVPLocalData.PVPMode.SEASON;
@@ -534,11 +535,12 @@ namespace Game.Tests
             {
                 m.seasonRanks = new PVPSeasonManager.PVPSeasonRanks
                 {
-                    ranks = new[] { "Pro", "Rookie" }.Select(n => new PVPSeasonManager.PVPSeasonRank { name = n }).ToList(),
+                    ranks = new[] { "Legend", "Pro", "Rookie" }.Select(n => new PVPSeasonManager.PVPSeasonRank { name = n, points = 1 }).ToList(),
                     rankupSteps = 1,
                 };
                 m.raceEndResultDialog = new UIShowDialogEvent("season_race_end", "SEASON", string.Empty, string.Empty, string.Empty);
             });
+            PVPLocalData.Season_Selected_PVPSeasonRank_Index = 1; // "Pro"
             PlayerLocalData.Cash = 0; PlayerLocalData.Gold = 0;
             var lost = Heard<LoseEvent>();
             var dialogs = Heard<UIShowDialogEvent>();
@@ -552,6 +554,7 @@ namespace Game.Tests
             Assert.Equal(opponentFinishesFirst ? new[] { place } : new int[0], lost.Select(l => l.position));
             Assert.True(EngineDriver.RunUntil(() => dialogs.Any(d => d.ID == "season_race_end"), 600));
             Assert.Equal(seasonPoints, season.raceEndResultDialog.data["points"]);
+            Assert.Equal(rank, season.seasonRanks.currentRank.name);
         }
 
         // ---- PVP-5: the prize wheel ----

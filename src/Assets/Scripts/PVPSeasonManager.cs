@@ -127,6 +127,11 @@ public class PVPSeasonManager : MonoBehaviour
                 points
             }
         };
+
+        if (isSeasonActive)
+        {
+            seasonRanks.addPoints(points);
+        }
     }
 
     void OnLose(LoseEvent e)
@@ -148,6 +153,11 @@ public class PVPSeasonManager : MonoBehaviour
                 -points
             }
         };
+
+        if (isSeasonActive)
+        {
+            seasonRanks.addPoints(-points);
+        }
     }
 
     bool canGetReward
