@@ -268,12 +268,12 @@ namespace Game.Tests
 
         // CHASE-1: once the chase is on (the flow's SpawnChasersEvent), pooled cops come in on the player's trace, off screen behind
         // the car, facing it and already driving at it; never more at once than the event's count, however many wait in the pool;
-        // a cop wrecked by the player blows up,
-        // leaves its wreck, goes back to the pool, and the next one comes in.
+        // a cop wrecked by the player blows up at once,
+        // pays its 10 cash and 20 XP, leaves its wreck, goes back to the pool, and the next one comes in.
         [Fact]
         public void CopsComeFromBehindOneAtATimeAndAWreckedOneIsReplaced()
         {
-            var s = ChaseScene(count: 3);
+            var s = ChaseScene(count: 3, before: sc => Traffic.DestructionFlyers(sc));
             var car = s.carObject.transform;
             Traffic.Drive(s, 150f);
             var camera = Traffic.TopDownCamera(car.position);
@@ -298,10 +298,12 @@ namespace Game.Tests
 
             Traffic.Bumper(s, 100f);
             Traffic.Crash(s.carObject, cop.gameObject, 20f);
-            EngineDriver.Frame();
             Assert.False(cop.gameObject.activeSelf);
+            Assert.Equal(10, GameManager.Player.cash);
             Assert.Contains(Object.FindObjectsOfType<Rigidbody>(), b => b.name.StartsWith("CopWreck"));
             Assert.Equal(1, Object.FindObjectOfType<EventTrackingManager>().totalChaserCarDestroyedByPlayer);
+            EngineDriver.RunFor(2f);
+            Assert.Equal(20, s.topPanel.DestructionPointsDisplay);
             Assert.True(EngineDriver.RunUntil(() => Cops().Count == 1, 300));
             Assert.Equal(100f, Cops()[0].GetComponent<HealthController>().currentHealth);
             Assert.Empty(s.exceptions);

@@ -277,6 +277,7 @@ public class AIChase : AIFollowPath
     public void OnEnable()
     {
         Events.instance.AddListener<StopChasersEvent>(OnStopChasers);
+        Events.instance.AddListener<CarDestroyedEvent>(OnCarDestroyed);
         if (smoke)
         {
             smoke.reset();
@@ -286,6 +287,15 @@ public class AIChase : AIFollowPath
     public void OnDisable()
     {
         Events.instance.RemoveListener<StopChasersEvent>(OnStopChasers);
+        Events.instance.RemoveListener<CarDestroyedEvent>(OnCarDestroyed);
+    }
+    void OnCarDestroyed(CarDestroyedEvent e)
+    {
+        if (e.destroyedObject == gameObject && e.destroyedByObject == GameManager.Player.car.gameObject)
+        {
+            explode(true);
+            GetComponent<HealthController>().reset();
+        }
     }
     void OnStopChasers(StopChasersEvent e)
     {
