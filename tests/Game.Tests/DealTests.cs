@@ -64,6 +64,7 @@ namespace Game.Tests
         static TraffickingDeal Deal(Action<TraffickingDeal> set = null)
         {
             var d = new TraffickingDeal { investment = 300, payout = 1200, withTime = true, time = 60f };
+            d.offer.title = "Pick up the goods"; d.offer.description = "Two parcels wait in the city.";
             d.completed.title = "Goods delivered"; d.completed.description = "The buyer paid."; d.completed.picture = "buyer";
             d.failed.title = "Too late"; d.failed.description = "The buyer left.";
             set?.Invoke(d);
@@ -92,6 +93,7 @@ namespace Game.Tests
             {
                 d.btnDeal = Child(d, "Deal"); d.btnDecline = Child(d, "Decline"); d.canDecline = true;
                 d.title = Label(d, "Title"); d.payout = Label(d, "Payout"); d.investment = Label(d, "Investment");
+                d.description = Label(d, "Description");
             });
             c.complete = Screen<MissionCompleteUI>("MissionCompleteUI", m =>
             {
@@ -158,9 +160,9 @@ namespace Game.Tests
 
         // ---------- MISSION-6: take a deal and close it ----------
 
-        // MISSION-6: nothing is offered on the way; inside the point's radius the deal screen shows and the game slows to a
-        // pause; taking the deal resumes the game and starts the pick-ups with the clock; picking up the goods pays out on
-        // the completion screen; closing it lets the next deal be offered.
+        // MISSION-6: nothing is offered on the way; inside the point's radius the deal screen shows the deal's terms and the
+        // game slows to a pause; taking the deal resumes the game and starts the pick-ups with the clock; picking up the goods
+        // pays out on the completion screen; closing it lets the next deal be offered.
         [Fact]
         public void DealOfferedAtItsPointIsTakenAndClosedWithThePayout()
         {
@@ -174,6 +176,8 @@ namespace Game.Tests
             Traffic.Drive(c.s, 5f);
             Assert.True(c.offer.gameObject.activeSelf);
             Assert.Equal(TraffickingManager.State.DealOffered, TraffickingManager.state);
+            Assert.Equal(("PICK UP THE GOODS", "Two parcels wait in the city."), (c.offer.title.text, c.offer.description.text));
+            Assert.Equal(("$300,-", "$1200,-"), (c.offer.investment.text, c.offer.payout.text));
             Assert.True(GameManager.Pause.getState());
             EngineDriver.RunFor(2f);
             Assert.Equal(0f, Time.timeScale);
@@ -246,6 +250,8 @@ namespace Game.Tests
                 {
                     d.btnDeal = Child(d, "Deal"); d.btnDecline = Child(d, "Decline");
                     d.timerLabel = Label(d, "Timer");
+                    d.title = Label(d, "Title"); d.description = Label(d, "Description");
+                    d.payout = Label(d, "Payout"); d.investment = Label(d, "Investment");
                 });
                 m.dealUI = auto;
             });

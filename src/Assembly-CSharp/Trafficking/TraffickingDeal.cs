@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // One trafficking deal as set in a DealSpawnPoint's inspector list: what the player has to do (pick up,
-// chase down, smash, or drive to the drop-off point), its money and time, and the texts of its result screens.
+// chase down, smash, or drive to the drop-off point), its money and time, and the texts of its offer and result screens.
 [System.Serializable]
 public class TraffickingDeal
 {
@@ -65,6 +65,7 @@ public class TraffickingDeal
 	public Chase chase = new Chase();
 	public PickUp pickUp = new PickUp();
 	public Smash smash = new Smash();
+	public Story offer = new Story();
 	public Story completed = new Story();
 	public Story failed = new Story();
 

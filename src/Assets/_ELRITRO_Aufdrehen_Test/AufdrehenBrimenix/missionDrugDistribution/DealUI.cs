@@ -94,6 +94,10 @@ public class DealUI : StoryDialog {
 
         _currentRaceStartTime = manager.RaceStartTime;
         this._deal = _deal;
+        title.text = _deal.offer.title.ToUpper();
+        description.text = _deal.offer.description;
+        investment.text = "$" + _deal.investment + ",-";
+        payout.text = "$" + _deal.payout + ",-";
         gameObject.SetActive(true);
     }
 
