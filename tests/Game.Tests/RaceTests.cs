@@ -486,11 +486,12 @@ namespace Game.Tests
         }
 
         // RACE-5: driving round the track counts the laps (a lap is counted on passing the track's last waypoint) and
-        // the distance driven; the best lap time is the fastest lap, a slower lap after it leaves it.
+        // the distance driven, shown on the lap label; the best lap time is the fastest lap, a slower lap after it leaves it.
         [Fact]
         public void DrivingRoundTheTrackCountsLapsDistanceAndTheBestLap()
         {
             var car = PlayerCar();
+            var lapInfo = Make<LapInfo>("LapInfo", l => l.label = Child<UILabel>(l, "Label"));
             var corners = new[] { new Vector3(0, 0, 0), new Vector3(100, 0, 0), new Vector3(100, 0, 100), new Vector3(0, 0, 100) };
             var path = Make<RaceProgressIndicatorPath>("RacePath", r =>
             {
@@ -518,6 +519,7 @@ namespace Game.Tests
 
             Drive(2, 2, 2f);
             Assert.Equal(1, path.currentLap);
+            Assert.Equal("Lap: 1/3", lapInfo.label.text);
             float firstLap = RaceProgressIndicatorPath.BestLapTime;
 
             Drive(0, 4, 10f);
@@ -527,6 +529,7 @@ namespace Game.Tests
 
             Drive(0, 4, 2f);
             Assert.Equal(3, path.currentLap);
+            Assert.Equal("Lap: 3/3", lapInfo.label.text);
             Assert.Equal(fastLap, RaceProgressIndicatorPath.BestLapTime);
         }
 

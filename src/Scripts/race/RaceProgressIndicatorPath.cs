@@ -81,6 +81,8 @@ public class RaceProgressIndicatorPath : MonoBehaviour
         {
             currentIndex++;
             currentLap = currentIndex / waypoints.Count;
+            if (LapInfo.Singleton != null)
+                LapInfo.Singleton.setLapInfo(currentLap, lapCount);
 
             calcBestLapTime();
         }
@@ -89,6 +91,8 @@ public class RaceProgressIndicatorPath : MonoBehaviour
         {
             currentIndex--;
             currentLap = currentIndex / waypoints.Count;
+            if (LapInfo.Singleton != null)
+                LapInfo.Singleton.setLapInfo(currentLap, lapCount);
         }
 
         calcDistance();
