@@ -212,7 +212,8 @@ namespace Game.Tests
             Assert.Equal(expectedScene, Application.loadedLevelName);
         }
 
-        // LEVEL-2: SKIP asks once (label 1 → label 2), the second tap leaves for the next scene; each tap counts the race track.
+        // LEVEL-2: SKIP asks once (label 1 → label 2), the second tap leaves for the next scene and counts the race track once;
+        // a skip cancelled after the first tap counts nothing.
         [Fact]
         public void SkipRaceAsksForASecondTapBeforeLeaving()
         {
@@ -238,11 +239,17 @@ namespace Game.Tests
             Assert.False(skip.label1.activeSelf);
             Assert.True(skip.label2.activeSelf);
             Assert.Equal("RaceTrack", Application.loadedLevelName);
+            UICamera.Click(skip.cancel);
+            Assert.False(skip.gameObject.activeSelf);
+            Assert.Equal(0, ObscuredPrefs.GetInt("RaceTrack_Completed_Count"));
 
+            skip.gameObject.SetActive(true);
+            Assert.True(skip.label1.activeSelf);
+            UICamera.Click(skip.skip);
             UICamera.Click(skip.skip);
             EngineDriver.Frame();
             Assert.Equal("garage", Application.loadedLevelName);
-            Assert.Equal(2, ObscuredPrefs.GetInt("RaceTrack_Completed_Count"));
+            Assert.Equal(1, ObscuredPrefs.GetInt("RaceTrack_Completed_Count"));
         }
 
         // LEVEL-2: the garage button of a level's end screen shows only once that level was completed.

@@ -21,9 +21,8 @@ public class SkipRace : MonoBehaviour {
 
     void SkipClick(GameObject go)
     {
-		AchievementManager.Singleton.achievement.completingAchievement.check("RaceTrack");
-
         if (confirm) {
+            AchievementManager.Singleton.achievement.completingAchievement.check("RaceTrack");
             SceneFadeInOut FINISH = (SceneFadeInOut)FindObjectOfType(typeof(SceneFadeInOut));
             if (FINISH)
             {
