@@ -365,5 +365,30 @@ namespace Game.Tests
                 Assert.Equal(shown, dialogs.all.Count == 1);
             }
         }
+
+        // TUT-6: a hint set to show twice with a delay of 3 checks shows at the first check, waits out its delay, shows again at
+        // the fourth, and then no more.
+        [Fact]
+        public void HintShownTwiceComesBackAfterItsDelay()
+        {
+            Scene.Player(Player.Tutorials.Completed);
+            Scene.Levels();
+            ObscuredPrefs.SetInt("TheRival_default_Completed", 1);
+            var hint = new HintManager.CheckHints
+            {
+                name = "again", showIn = HintType.Garage, totalLoseInARowCount = 0, totalWinInARowCount = 0, checkCount = 2, checkDelay = 3,
+                levelId = "TheRival_default", dialog = new UIShowDialogEvent { ID = "hint_again" },
+            };
+            Scene.Add<HintManager>("HintManager", h => h.checkHints = new[] { hint });
+
+            var shownAt = new List<int>();
+            using (var dialogs = new Heard<UIShowDialogEvent>())
+                for (int check = 1; check <= 7; check++)
+                {
+                    Events.instance.Raise(new CheckHintsEvent(HintType.Garage));
+                    if (dialogs.all.Count > shownAt.Count) shownAt.Add(check);
+                }
+            Assert.Equal(new[] { 1, 4 }, shownAt);
+        }
     }
 }

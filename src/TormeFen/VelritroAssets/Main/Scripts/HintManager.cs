@@ -22,7 +22,7 @@ public class HintManager : MonoBehaviour
 			}
 		}
 
-		private int currentcheckDelay
+		public int currentcheckDelay
 		{ 
 			get
 			{
@@ -295,9 +295,9 @@ public class HintManager : MonoBehaviour
 
 		foreach(CheckHints ch in checkHints)
 		{
-			if(ch.checkDelay> 0)//checkDelay
+			if(ch.currentcheckDelay> 0)//checkDelay
 			{
-				ch.checkDelay--;
+				ch.currentcheckDelay--;
 			}
 		}
 
