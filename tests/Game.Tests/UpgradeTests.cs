@@ -106,6 +106,29 @@ namespace Game.Tests
             Assert.Equal("top_speed", Assert.Single(raised.OfType<RedirectEvent>()).page);
         }
 
+        // UPGRADE-3: the in-game toast names the car and the upgraded category when the delivery ends.
+        [Fact]
+        public void TheToastShowsTheUpgradedCarWhenItsDeliveryEnds()
+        {
+            BuildUpgradeScreen();
+            player.cash = 1500;
+            var toast = Make<UIInGameUpgradeNotification>("UpgradeNotification", n =>
+            {
+                n.panel = Child<UIPanel>(n, "Panel"); n.title = Label("ToastTitle"); n.text = Label("ToastText");
+                n.alphaCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            });
+            EngineDriver.Frame();
+            Assert.False(toast.panel.gameObject.activeSelf);
+
+            UICamera.Click(upgradeButton.gameObject);
+            Thread.Sleep(1100);
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+            Assert.True(toast.panel.gameObject.activeSelf);
+            Assert.Equal("BMW M3", toast.title.text);
+            Assert.Equal("Engine is upgraded!", toast.text.text);
+        }
+
         // UPGRADE-2: short of cash the shop is offered; during a delivery the button skips it for gold, or offers gold when short.
         [Theory]
         [InlineData(999, 0, false, Currency.Cash, 999, 0)]

@@ -53,7 +53,7 @@ public class UIInGameUpgradeNotification : MonoBehaviour {
 	}
 
 	private void OnRealTimeDelayComplited(RealTimeDelayComplitedEvent e){
-		if(e.sender.ID == "Upgrade_Delay"){
+		if(e.sender.delayType == RealTimeDelay.DelayType.Upgrade){
 			PlayerCarHolder pch = GameManager.Player.carCollectionInstance.getCarHolderByCarName(e.sender.data["carName"].ToString());
 
 			if(pch != null){
@@ -66,7 +66,7 @@ public class UIInGameUpgradeNotification : MonoBehaviour {
 				title.text = string.Format(upgradeDelayTitleFormat , pch.patternInstance.displayName);
 				text.text = string.Format(componentCategoryFormat , e.sender.data["componentCategory"].ToString());
 			}
-		}else if(e.sender.ID == "Buy_Car_Delay"){
+		}else if(e.sender.delayType == RealTimeDelay.DelayType.Car){
 			PlayerCarHolder pch = GameManager.Player.carCollectionInstance.getCarHolderByCarName(e.sender.data["carName"].ToString());
 			
 			if(pch != null){
