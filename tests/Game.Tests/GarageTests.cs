@@ -350,5 +350,29 @@ namespace Game.Tests
             Assert.Equal(bought, player.car.pattern.carSkins[1].isPurchased);
             Assert.Equal(bought ? "flames" : "stock", player.car.pattern.getSelectedCarSkin().id);
         }
+
+        // CUSTOM-1: a skin on sale is checked, shown and paid at its discounted price.
+        [Fact]
+        public void ADiscountedSkinIsBoughtForItsDiscountedPrice()
+        {
+            var bmw = Pattern("BMW", "M3", Car.Tier.T1);
+            bmw.carSkins = new[] { Skin("flames", Currency.Cash, 1000), Skin("stock", Currency.Cash, 0, isDefault: true) };
+            bmw.carSkins[0].price.discount = 20;
+            BuildGarage(CarDealerManager.Show.MyCars, bmw);
+            player.cash = 900;
+            var buy = Make<CarSkinBuyButton>("Buy", b => { b.priceLabel = Label("Price"); b.tokenGoldPricePlaceHolder = new GameObject("Tokens"); });
+            var preview = Make<CarSkinPreviewButton>("Flames", b => b.ui = new CarSkinPreviewButton.UI
+            {
+                skinIcon = Child<UISprite>(b, "Icon"), installedIcon = Child<UISprite>(b, "Installed"), availableIcon = Child<UISprite>(b, "Available"), lockedIcon = Child<UISprite>(b, "Locked"),
+            });
+            Make<CarCustomizeUI>("Customize", c => { c.buyButton = buy; c.previewButtons = new[] { preview }; });
+            EngineDriver.Frame();
+
+            UICamera.Click(preview.gameObject);
+            Assert.Equal("[$] 800", buy.priceLabel.text);
+            UICamera.Click(buy.gameObject);
+            Assert.True(player.car.pattern.carSkins[0].isPurchased);
+            Assert.Equal(100, PlayerLocalData.Cash);
+        }
     }
 }

@@ -102,10 +102,10 @@ public class CarSkinBuyButton : MonoBehaviour {
                         }
                         return;
                     }
-                        GameManager.Player.cash -= price.cash;
-                        EventTrackingManager.FuseEventTracking.RegisterSpendGrind(price.cash, EventTrackingManager.FuseEventTracking.SpendGrindTarget.Customize_Car);
+                        GameManager.Player.cash -= price.discountedCash;
+                        EventTrackingManager.FuseEventTracking.RegisterSpendGrind(price.discountedCash, EventTrackingManager.FuseEventTracking.SpendGrindTarget.Customize_Car);
                         //amount of cash spent in each level (as part of the Campaign Progress)
-                        EventTrackingManager.FuseEventTracking.CashSpentOnCustomizeByCampaignProgress += price.cash;
+                        EventTrackingManager.FuseEventTracking.CashSpentOnCustomizeByCampaignProgress += price.discountedCash;
                         skin.isPurchased = true;
                         Events.instance.Raise(new CarSkinPurchasedEvent(skin));
                 }
@@ -152,10 +152,10 @@ public class CarSkinBuyButton : MonoBehaviour {
                         }
                         return;
                     }
-                        GameManager.Player.gold -= price.gold;
-                        EventTrackingManager.FuseEventTracking.RegisterSpendPremium(price.gold, EventTrackingManager.FuseEventTracking.SpendPremiumTarget.Customize_Car);
+                        GameManager.Player.gold -= price.discountedGold;
+                        EventTrackingManager.FuseEventTracking.RegisterSpendPremium(price.discountedGold, EventTrackingManager.FuseEventTracking.SpendPremiumTarget.Customize_Car);
                         //amount of premium currency spent in each level (as part of the Campaign Progress)
-                        EventTrackingManager.FuseEventTracking.GoldSpentOnCustomizeByCampaignProgress += price.gold;
+                        EventTrackingManager.FuseEventTracking.GoldSpentOnCustomizeByCampaignProgress += price.discountedGold;
                         skin.isPurchased = true;
                         Events.instance.Raise(new CarSkinPurchasedEvent(skin));
                 }
