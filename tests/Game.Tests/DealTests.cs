@@ -237,6 +237,27 @@ namespace Game.Tests
             Assert.Empty(c.s.exceptions);
         }
 
+        // MISSION-6: the offer shown again after a decline opens visible, stays visible while paused, and can be taken.
+        [Fact]
+        public void DealOfferedAgainAfterADeclineIsVisibleAndCanBeTaken()
+        {
+            var c = Build(Deal(d => d.pickUp.count = 1), parts: m => PickUps(m, 1));
+            DriveToThePoint(c);
+            UICamera.Click(c.offer.btnDecline);
+            Assert.True(EngineDriver.RunUntil(() => !c.offer.gameObject.activeSelf));
+
+            c.Player.transform.position = new Vector3(0f, 0f, 60f);
+            EngineDriver.Frame();
+            c.Player.transform.position = new Vector3(0f, 0f, 48f);
+            EngineDriver.Frame();
+            EngineDriver.RunFor(1f);
+            Assert.True(c.offer.gameObject.activeSelf);
+            Assert.Equal(1f, c.offer.GetComponentInChildren<UIPanel>().alpha);
+            Accept(c);
+            Assert.False(GameManager.Pause.getState());
+            Assert.Empty(c.s.exceptions);
+        }
+
         // MISSION-6: the auto-start deal screen counts down from the manager's start time and takes the deal by itself.
         [Fact]
         public void AutoDealScreenCountsDownAndStartsTheDeal()

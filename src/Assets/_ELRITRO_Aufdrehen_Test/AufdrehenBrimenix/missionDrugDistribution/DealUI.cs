@@ -98,7 +98,9 @@ public class DealUI : StoryDialog {
         description.text = _deal.offer.description;
         investment.text = "$" + _deal.investment + ",-";
         payout.text = "$" + _deal.payout + ",-";
+        fadein = true;
         gameObject.SetActive(true);
+        panel.alpha = 1;
     }
 
 	protected void updateUI()
