@@ -50,6 +50,23 @@ namespace Game.Tests
             Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "TheRival"));
         }
 
+        // MISSION-5: the destruction points the smash score reads are those the HUD's pop-ups land on its counter.
+        [Fact]
+        public void DestructionPointsOfThePopUpsEqualTheHudsCount()
+        {
+            var s = MissionScene.Build("City", "Free Ride");
+            var counter = Traffic.DestructionFlyers(s);
+            EngineDriver.Frame();
+            foreach (int xp in new[] { 5, 10, 12 })
+                s.topPanel.settings.ui.level.addXP(xp);
+            EngineDriver.RunFor(2f);
+
+            Assert.Equal("270", counter.text);
+            Assert.Equal(27, s.topPanel.DestructionPointsDisplay);
+            Assert.Equal(27, s.topPanel.DestructionPoints);
+            Assert.Empty(s.exceptions);
+        }
+
         // MISSION-5: gold only while below 5 stars, 1000 cash only per new star, the cash-pool bonus only while the pool is over half full.
         [Theory]
         [InlineData(5, 10000, 480, 0)]

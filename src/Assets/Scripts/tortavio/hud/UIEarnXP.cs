@@ -85,7 +85,7 @@ public class UIEarnXP : MonoBehaviour {
 			return this.gameObject.activeSelf;
 		}
 		set{
-			if(value){
+			if(value && !setStartScale){
 				this.Start();
 			}
 			this.gameObject.SetActive(value);
