@@ -313,7 +313,9 @@ namespace UnityEngine
     public partial struct LayerMask
     {
         public int value;
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        // Unity's built-in layers, then the project's "Player" on 19 (ProximityMineObject's player layer) and
+        // "AIDetectorLayer" on 8, a user layer no script uses for anything else.
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "AIDetectorLayer", "", "", "", "", "", "", "", "", "", "", "Player" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
         public static implicit operator int(LayerMask m) { return m.value; }

@@ -160,6 +160,38 @@ namespace Game.Tests
             Assert.Empty(s.exceptions);
         }
 
+        // CITY-3, CITY-4: the car its holder makes the player's (as Player.spawnCar does) has its mesh colliders on the "Player"
+        // layer: driving through a money trigger plays its money visualisation, and a mine's blast 4 m away hurts it.
+        [Fact]
+        public void PlayerCarMadeByItsHolderSetsOffMoneyVisualisationAndIsHurtByAMine()
+        {
+            var s = City();
+            var cash = Traffic.Asset("CashParticles").AddComponent<ParticleSystem>();
+            var holder = new PlayerCarHolder { pattern = s.car.pattern, lowPolyPrefab = Traffic.CarPrefab("Audi", c =>
+            {
+                c.AddComponent<Car>();
+                c.AddComponent<MoneyVisualizationManager>().particlePrefab = cash.gameObject;
+                var body = new GameObject("Body");
+                body.transform.SetParent(c.transform, false);
+                new GameObject("Mesh").AddComponent<MeshCollider>().transform.SetParent(body.transform, false);
+            }) };
+            holder.isPlayer = true;
+            var car = GameManager.Player.car = holder.getLowPolyCar;
+            var mesh = car.GetComponentInChildren<MeshCollider>();
+            var money = MissionScene.Make<MoneyVisualizationTrigger>("MoneyTrigger");
+            var mine = Mine("Mine", null);
+            mine.transform.position = new Vector3(4, 0, 0);
+            EngineDriver.Frame();
+
+            MissionScene.Enter(money, mesh);
+            EngineDriver.RunFor(1.1f);
+            Assert.True(car.GetComponentInChildren<ParticleSystem>().isPlaying);
+            MissionScene.Enter(mine, mesh);
+            EngineDriver.RunFor(1.1f);
+            Assert.Equal(100f - 50f * (1f - 4f / 10f), car.GetComponent<HealthController>().currentHealth, 3);
+            Assert.Empty(s.exceptions);
+        }
+
         // ---------- CITY-1: the city and its traffic ----------
 
         // CITY-1: the city's blocks and objects are not made all at once but a few per frame; a block switched off is not made,

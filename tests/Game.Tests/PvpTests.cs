@@ -301,6 +301,26 @@ namespace Game.Tests
             Assert.Equal(30f, (float)search["maxSpeed"]);
             Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
         }
+        // PVP-2: the player's car carries an object detector as the bosses do; the player's car driving into a boss's
+        // detector ahead of it is the car the detector reports, the one the boss attacks.
+        [Fact]
+        public void BossDetectorReportsThePlayerCarThatEnteredIt()
+        {
+            var server = StartServer();
+            RaceScene(server);
+            Recorded(server, "racer-Ann", "Ann");
+            Race();
+            Assert.True(EngineDriver.RunUntil(() => AIBoss.Singleton != null && !UILoading.IsActive, 600));
+            EngineDriver.Frame();
+            var boss = AIBoss.Singleton.bosses.Single();
+            var detector = boss.GetComponent<AIObjectDetector>();
+            var car = GameManager.Player.car;
+            car.transform.position = boss.transform.position + boss.transform.forward * 3f;
+
+            MissionScene.Enter(detector, car.GetComponent<SphereCollider>());
+            Assert.Equal(car.transform, detector.closestTransform);
+        }
+
         // PVP-2: after a win the next opponents are picked higher in the speed range, by one step more for each win in a row
         // (at most five steps); after a loss one step lower.
         [Theory]
