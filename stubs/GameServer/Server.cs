@@ -143,11 +143,12 @@ namespace GameServer
             return p;
         }
 
-        // user/: updates the fields the game sends of a known player.
+        // user/: updates the fields the game sends of the player of that id; else of the player of its unique identifier,
+        // made as user/auth makes it (new players are posted here with no id).
         JObject UpdatePlayer(JObject data)
         {
             string id = (string)data["id"];
-            var p = players.Values.FirstOrDefault(x => (string)x["id"] == id) ?? throw new ArgumentException("unknown player " + id);
+            var p = players.Values.FirstOrDefault(x => (string)x["id"] == id) ?? Auth(data);
             foreach (var f in data.Properties())
                 if (f.Name != "id" && f.Value.Type != JTokenType.Null) p[f.Name] = f.Value;
             return p;

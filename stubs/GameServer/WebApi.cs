@@ -160,7 +160,7 @@ namespace GameServer
         /// <summary>The best car a player raced with (cardata/), or null.</summary>
         public JObject BestCarOf(string uniqueIdentifier) { lock (gate) return bestCars.TryGetValue(uniqueIdentifier, out var c) ? (JObject)c.DeepClone() : null; }
 
-        /// <summary>The web API's player with this unique identifier (made by user/auth), or null.</summary>
+        /// <summary>The web API's player with this unique identifier (made by user/auth or user/), or null.</summary>
         public JObject PlayerOf(string uniqueIdentifier) { lock (gate) return (JObject)PlayerByKey(uniqueIdentifier)?.DeepClone(); }
 
         // user/block/{id}: the player of this unique identifier is blocked.

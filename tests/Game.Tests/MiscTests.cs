@@ -394,6 +394,21 @@ namespace Game.Tests
             Assert.Contains("POST /api/user/auth", server.requests);
         }
 
+        // The profile generator posts its fake players (no id yet) to user/; the web API stores each by its unique identifier.
+        [Fact]
+        public void ProfileGeneratorStoresItsFakePlayersOnTheServer()
+        {
+            var server = StartServer();
+            Api(server);
+            Session().fakeProfileImages = new[] { new Texture2D(1, 1) { name = "racer_1" } };
+            Make<ProfileGenerator>("ProfileGenerator", g => g.profileCount = 2);
+
+            Assert.True(EngineDriver.RunUntil(() => server.PlayerOf("GEN_1") != null, 200));
+            Assert.Equal("Abner", (string)server.PlayerOf("GEN_0")["name"]);
+            Assert.Equal("Alistair", (string)server.PlayerOf("GEN_1")["name"]);
+            Assert.Equal("racer_1", (string)server.PlayerOf("GEN_1")["profileImage"]);
+        }
+
         [Theory]
         [InlineData(false, "TheRival_test")]
         [InlineData(true, "PrisonEscape_default")]
