@@ -213,7 +213,7 @@ namespace Game.Tests
         }
 
         // MISSION-6: a declined deal resumes the game and starts nothing; it is not offered again while the car stays at the
-        // point, only once the car has left and comes back.
+        // point, only once the car has left and comes back, and then it opens visible and can be taken.
         [Fact]
         public void DeclinedDealComesBackOnlyAfterThePlayerLeftThePoint()
         {
@@ -234,24 +234,7 @@ namespace Game.Tests
             EngineDriver.Frame();
             Assert.True(c.offer.gameObject.activeSelf);
             Assert.Equal(TraffickingManager.State.DealOffered, TraffickingManager.state);
-            Assert.Empty(c.s.exceptions);
-        }
-
-        // MISSION-6: the offer shown again after a decline opens visible, stays visible while paused, and can be taken.
-        [Fact]
-        public void DealOfferedAgainAfterADeclineIsVisibleAndCanBeTaken()
-        {
-            var c = Build(Deal(d => d.pickUp.count = 1), parts: m => PickUps(m, 1));
-            DriveToThePoint(c);
-            UICamera.Click(c.offer.btnDecline);
-            Assert.True(EngineDriver.RunUntil(() => !c.offer.gameObject.activeSelf));
-
-            c.Player.transform.position = new Vector3(0f, 0f, 60f);
-            EngineDriver.Frame();
-            c.Player.transform.position = new Vector3(0f, 0f, 48f);
-            EngineDriver.Frame();
             EngineDriver.RunFor(1f);
-            Assert.True(c.offer.gameObject.activeSelf);
             Assert.Equal(1f, c.offer.GetComponentInChildren<UIPanel>().alpha);
             Accept(c);
             Assert.False(GameManager.Pause.getState());

@@ -75,26 +75,13 @@ namespace Game.Tests
         /// result, whose Go button ("button_go") is a tutorial step.</summary>
         static void DialogTemplates()
         {
-            var prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-            var prefab = new GameObject("Anchor_Dialog_Upgrade_Research_Complete");
-            prefab.transform.SetParent(prefabs.transform, false);
-            var d = prefab.AddComponent<Dialog>();
-            d.panel = prefab.AddComponent<UIPanel>();
-            d.bg = new GameObject("Bg").AddComponent<UISprite>();
-            d.bg.transform.SetParent(prefab.transform, false);
-            d.bg.gameObject.AddComponent<BoxCollider>();
-            d.text = new GameObject("Text").AddComponent<UILabel>();
-            d.text.transform.SetParent(prefab.transform, false);
-            d.buttonGo = new GameObject("button_go") { tag = "TutorialStep" };
-            d.buttonGo.transform.SetParent(prefab.transform, false);
-            d.buttonGo.AddComponent<TutorialClickButtonUiStep>().enabled = false;
-            d.content = new DialogContentController { contents = new DialogContent[0] };
-            d.morePanels = new UIPanel[0];
-            d.moreButtons = new DialogButton[0];
-            d.colliders = new BoxCollider[0];
-            d.fadeInCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            d.fadeOutCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            var prefab = DialogPrefab(d =>
+            {
+                d.gameObject.name = "Anchor_Dialog_Upgrade_Research_Complete";
+                d.buttonGo.name = "button_go";
+                d.buttonGo.tag = "TutorialStep";
+                d.buttonGo.AddComponent<TutorialClickButtonUiStep>().enabled = false;
+            });
             Make<DialogManager>("DialogManager", m =>
             {
                 m.parent = m.transform;

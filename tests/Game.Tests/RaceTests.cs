@@ -650,14 +650,7 @@ namespace Game.Tests
                 c.panel = Widget<UIPanel>("CountDownPanel");
                 c.counts = new[] { Count("3"), Count("2"), Count("1") };
             });
-            var timer = Make<TimerUI>("Timer", t =>
-            {
-                t.uiPanel = t.gameObject.AddComponent<UIPanel>();
-                t.time = Widget<UILabel>("Time");
-                t.fullScreenTime = Widget<UILabel>("FullScreenTime");
-                t.timeBg = Widget<UISprite>("TimeBg");
-                t.timeIcon = Widget<UISprite>("TimeIcon");
-            });
+            var timer = Timer();
             var shown = Listen<UICountDownEvent>();
             var ends = Listen<UICountDownEndEvent>();
             var timeouts = Listen<TimerTimeoutEvent>();
@@ -683,11 +676,10 @@ namespace Game.Tests
             Assert.NotEmpty(timeouts);
         }
 
-        // RACE-4: a race against the clock counts up from 0 and never times out; TimerStopEvent freezes and hides it.
-        [Fact]
-        public void ClockCountsUpUntilStopped()
+        /// <summary>The race HUD's clock.</summary>
+        static TimerUI Timer()
         {
-            var timer = Make<TimerUI>("Timer", t =>
+            return Make<TimerUI>("Timer", t =>
             {
                 t.uiPanel = t.gameObject.AddComponent<UIPanel>();
                 t.time = Widget<UILabel>("Time");
@@ -695,6 +687,13 @@ namespace Game.Tests
                 t.timeBg = Widget<UISprite>("TimeBg");
                 t.timeIcon = Widget<UISprite>("TimeIcon");
             });
+        }
+
+        // RACE-4: a race against the clock counts up from 0 and never times out; TimerStopEvent freezes and hides it.
+        [Fact]
+        public void ClockCountsUpUntilStopped()
+        {
+            var timer = Timer();
             var timeouts = Listen<TimerTimeoutEvent>();
 
             Events.instance.Raise(new TimerStartEvent { time = 30f, countDown = false, criticalThreshold = 100f });
