@@ -144,13 +144,13 @@ namespace GameServer
         }
 
         // user/: updates the fields the game sends of the player of that id; else of the player of its unique identifier,
-        // made as user/auth makes it (new players are posted here with no id).
+        // made as user/auth makes it (new players are posted here with no id). Only user/block/{id} sets blocked.
         JObject UpdatePlayer(JObject data)
         {
             string id = (string)data["id"];
             var p = players.Values.FirstOrDefault(x => (string)x["id"] == id) ?? Auth(data);
             foreach (var f in data.Properties())
-                if (f.Name != "id" && f.Value.Type != JTokenType.Null) p[f.Name] = f.Value;
+                if (f.Name != "id" && f.Name != "blocked" && f.Value.Type != JTokenType.Null) p[f.Name] = f.Value;
             return p;
         }
 

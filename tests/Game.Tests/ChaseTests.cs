@@ -310,7 +310,8 @@ namespace Game.Tests
         }
 
         // CHASE-1: the chase ends two ways: escaped (StopChasersEvent with explosion, as the mission flows raise it) the cops blow up
-        // and no more come; the player's car wrecked, the cops stop where they are, braking, and the game fades back to the garage.
+        // and no more come until the next chase, which brings its cops again; the player's car wrecked, the cops stop where
+        // they are, braking, and the game fades back to the garage.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -344,6 +345,8 @@ namespace Game.Tests
                 Assert.Empty(Cops());
                 Assert.Equal("Cruise", Application.loadedLevelName);
                 Assert.Equal(0, GameManager.Player.cash);
+                Events.instance.Raise(new SpawnChasersEvent { count = 2 }); // the next chase in the same scene
+                Assert.True(EngineDriver.RunUntil(() => Cops().Count == 2, 600));
             }
             Assert.Empty(s.exceptions);
         }

@@ -321,6 +321,32 @@ namespace Game.Tests
             Assert.Equal(car.transform, detector.closestTransform);
         }
 
+        // PVP-2: the lined-up opponents wait on the start with the hand brake on until the countdown ends, then drive off.
+        [Fact]
+        public void OpponentsDriveOffOnceTheCountdownEnds()
+        {
+            var server = StartServer();
+            RaceScene(server);
+            Recorded(server, "racer-Ann", "Ann");
+            Recorded(server, "racer-Ben", "Ben");
+            var countDown = RaceTests.CountDown();
+            foreach (var place in Race().spawnPoints) place.pathStartPoint = Traffic.Road("Track", place.spawnPoint.position, Vector3.forward);
+            Assert.True(EngineDriver.RunUntil(() => AIBoss.Singleton != null && !UILoading.IsActive, 600));
+            var bosses = AIBoss.Singleton.bosses;
+            EngineDriver.RunFor(1f);
+            Assert.All(bosses, b => Assert.Equal(1f, b.vehicleController.handbrakeInput));
+
+            bool ended = false;
+            Events.instance.AddListener<UICountDownEndEvent>(e => ended = true);
+            Events.instance.Raise(new UICountDownEvent(UICountDownEvent.Action.Show));
+            Assert.True(EngineDriver.RunUntil(() => ended, 600));
+            Assert.False(countDown.panel.gameObject.activeSelf);
+            EngineDriver.RunFor(1f);
+            Assert.Equal(2, bosses.Count);
+            Assert.All(bosses, b => Assert.True(b.canDrive));
+            Assert.All(bosses, b => Assert.True(b.vehicleController.handbrakeInput < 1f && b.vehicleController.motorInput > 0f));
+        }
+
         // PVP-2: after a win the next opponents are picked higher in the speed range, by one step more for each win in a row
         // (at most five steps); after a loss one step lower.
         [Theory]
@@ -712,7 +738,7 @@ namespace Game.Tests
         // ---- CHEAT-1: the ban reaches the web API ----
 
         [Fact]
-        public void BannedPlayerStaysBannedOnTheServerAfterTheLocalFlagIsCleared()
+        public void BannedPlayerStaysBannedOnTheServerAfterAProfileSaveAndTheLocalFlagCleared()
         {
             var server = StartServer();
             Api(server);
@@ -723,6 +749,10 @@ namespace Game.Tests
 
             antiCheat.OnObscuredTypeCheatingDetected();
             Assert.True(EngineDriver.RunUntil(() => (bool)server.PlayerOf(PlayerLocalData.UniqueIdentifier)["blocked"]));
+            Object.FindObjectOfType<AzureUserAuthentication>().UpdatePlayerInfo("Speedy", "avatar_3"); // the profile saved
+            Assert.True(EngineDriver.RunUntil(() => PlayerLocalData.PlayerData.name == "Speedy"));
+            Assert.True((bool)server.PlayerOf(PlayerLocalData.UniqueIdentifier)["blocked"]);
+            Assert.True(PlayerLocalData.isPlayerBlocked);
 
             PlayerLocalData.isPlayerBlocked = false; // the saved flag wiped
             SignIn();

@@ -638,18 +638,7 @@ namespace Game.Tests
         [Fact]
         public void ClockCountsDownPlaysThreeTwoOneAndTimesOut()
         {
-            UICountDown.CountDownSprite Count(string name) => new UICountDown.CountDownSprite
-            {
-                panel = Widget<UIPanel>(name),
-                scale = new UICountDown.ScaleAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
-                move = new UICountDown.MoveAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
-                alpha = new UICountDown.AlphaAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
-            };
-            var countDown = Make<UICountDown>("CountDown", c =>
-            {
-                c.panel = Widget<UIPanel>("CountDownPanel");
-                c.counts = new[] { Count("3"), Count("2"), Count("1") };
-            });
+            var countDown = CountDown();
             var timer = Timer();
             var shown = Listen<UICountDownEvent>();
             var ends = Listen<UICountDownEndEvent>();
@@ -674,6 +663,23 @@ namespace Game.Tests
             EngineDriver.RunFor(2f);
             Assert.Equal("00:00:00", timer.time.text);
             Assert.NotEmpty(timeouts);
+        }
+
+        /// <summary>The HUD's 3-2-1 countdown, a second a number.</summary>
+        internal static UICountDown CountDown()
+        {
+            UICountDown.CountDownSprite Count(string name) => new UICountDown.CountDownSprite
+            {
+                panel = Widget<UIPanel>(name),
+                scale = new UICountDown.ScaleAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
+                move = new UICountDown.MoveAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
+                alpha = new UICountDown.AlphaAnimator { curve = AnimationCurve.Linear(0, 0, 1, 1) },
+            };
+            return Make<UICountDown>("CountDown", c =>
+            {
+                c.panel = Widget<UIPanel>("CountDownPanel");
+                c.counts = new[] { Count("3"), Count("2"), Count("1") };
+            });
         }
 
         /// <summary>The race HUD's clock.</summary>

@@ -239,6 +239,7 @@ public class AIBoss : AIFollowPath
 	{
 		Events.instance.AddListener<SetLapCountEvent> (OnSetLapCount);
 		Events.instance.AddListener<StopAIBossesEvent> (OnStopAIBosses);
+		Events.instance.AddListener<UICountDownEndEvent> (OnCountDownEnd);
 		Events.instance.AddListener<NitroStartEvent> (OnNitroStart);
 	}
 
@@ -246,7 +247,12 @@ public class AIBoss : AIFollowPath
 	{
 		Events.instance.RemoveListener<SetLapCountEvent> (OnSetLapCount);
 		Events.instance.RemoveListener<StopAIBossesEvent> (OnStopAIBosses);
+		Events.instance.RemoveListener<UICountDownEndEvent> (OnCountDownEnd);
 		Events.instance.RemoveListener<NitroStartEvent> (OnNitroStart);
+	}
+	private void OnCountDownEnd (UICountDownEndEvent e)
+	{
+		canDrive = true;
 	}
 	private void OnStopAIBosses (StopAIBossesEvent e)
 	{

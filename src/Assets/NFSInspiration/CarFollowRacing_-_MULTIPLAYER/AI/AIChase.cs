@@ -128,6 +128,7 @@ public class AIChase : AIFollowPath
             Events.instance.Raise(new AddCashEvent(destroyCash));
         }
         setActive(false);
+        if (!giveXp) Events.instance.Raise(new CarCleanUpEvent(gameObject));
     }
     void chasePlayer()
     {
