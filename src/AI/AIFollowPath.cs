@@ -27,24 +27,29 @@ public class AIFollowPath : MGBaseClass
         public float leftChance = 20;
         public float rightChance = 20;
         float _total = 0f;
+        bool _hasForward, _hasLeft, _hasRight;
 
         public void reset()
         {
             _total = 0;
+            _hasForward = _hasLeft = _hasRight = false;
         }
 
         public void countForwardIn()
         {
             _total += forwardChance;
+            _hasForward = true;
         }
 
         public void countLeftIn()
         {
             _total += leftChance;
+            _hasLeft = true;
         }
         public void countRightIn()
         {
             _total += rightChance;
+            _hasRight = true;
         }
 
         public int getSelectedRandomIndex
@@ -52,19 +57,24 @@ public class AIFollowPath : MGBaseClass
             get
             {
                 float result = Random.Range(0, _total);
-                if (result <= forwardChance)
+                int index = 0;
+                if (_hasForward)
                 {
-                    return 0;
+                    if (result < forwardChance) return index;
+                    result -= forwardChance;
+                    index++;
                 }
-                else if (result > forwardChance && result <= forwardChance + leftChance)
+                if (_hasLeft)
                 {
-                    return 1;
+                    if (result < leftChance) return index;
+                    result -= leftChance;
+                    index++;
                 }
-                else if (result > forwardChance + leftChance)
+                if (_hasRight)
                 {
-                    return 2;
+                    return index;
                 }
-                return 0;
+                return Mathf.Max(index - 1, 0);
             }
         }
     }
@@ -213,10 +223,14 @@ public class AIFollowPath : MGBaseClass
 
                
             }
-            else if (loc_curvePoint.nextDirection.forward)
+            else if (loc_curvePoint != null && loc_curvePoint.nextDirection.forward)
             {
                 
                 loc_currentWayPoint = loc_curvePoint.nextDirection.forward;
+            }
+            else
+            {
+                loc_currentWayPoint = null;
             }
         }
 
