@@ -19,9 +19,11 @@ public class MGDataTable
 	
 	public void addRow(MGRow _row)
 	{
-		_row.index=Count;
+		int _key=Count;
+		while(list.ContainsKey(_key.ToString())) _key++;
+		_row.index=_key;
 		_row.tableName=name;
-		list.Add(Count.ToString(),_row);
+		list.Add(_key.ToString(),_row);
 		Count++;
 		
 	}
@@ -35,8 +37,8 @@ public class MGDataTable
 	public void removeRow(string _column,object _value)
 	{
 		int _index=getRowIndex(_column,_value);
-		list.Remove(_index.ToString());
-		Count--;
+		if(list.Remove(_index.ToString()))
+			Count--;
 	}
 	
 	
@@ -156,9 +158,10 @@ public class MGDataTable
 	//---------------------------------return column values ________________
 	public string[] getColumnValues(string _columnName)
 	{
-		string[] result=new string[Count];
-		for(int i=0;i<Count;i++)
-			result[i] = getRow(i).getCell(_columnName).value;
+		string[] result=new string[list.Count];
+		int i=0;
+		foreach (MGRow _row in list.Values)
+			result[i++] = _row.getCell(_columnName).value;
 		return result;
 	}
 	
