@@ -501,6 +501,15 @@ public class FmodVehicleAudio : MonoBehaviour
         }
         m_engineRpmDamp = engine.gearUpRpmRate;
         m_wheelsRpm = 0;
+
+        if (engine.eventInstance != null)
+        {
+            engine.eventInstance.start();
+        }
+        if (wheels.eventInstance != null)
+        {
+            wheels.eventInstance.start();
+        }
     }
 
     void OnDisable()
