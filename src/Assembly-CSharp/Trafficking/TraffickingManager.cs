@@ -38,7 +38,11 @@ public class TraffickingManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if (currentManager == this) currentManager = null;
+		if (currentManager == this)
+		{
+			currentManager = null;
+			if (Deal == null) state = State.NoDeal;
+		}
 	}
 
 	private void Start()
