@@ -141,7 +141,7 @@ public class AzureWebAppApi
 		request.JsonSerializer = new CustomJsonSerializer();
 		request.RequestFormat = DataFormat.Json;
 		request.AddBody(data);
-		restClient.ExecuteAsync( request, response => { callback(int.Parse(response.Content), response); } );
+		restClient.ExecuteAsync( request, response => { int value; int.TryParse(response.Content, out value); callback(value, response); } );
 	}
 }
 
