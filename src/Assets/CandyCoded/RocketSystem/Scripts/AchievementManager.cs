@@ -162,6 +162,7 @@ public class AchievementManager : MonoBehaviour
 					{
 						if(completeScenePayout.completeByIndex == completedCount)
 						{
+							_lastPayout = new Payout();
 							GameManager.Player.gold += completeScenePayout.gold;
 							_lastPayout.cash += completeScenePayout.cash;
 							_lastPayout.gold += completeScenePayout.gold;
