@@ -22,6 +22,7 @@ public class ShowAdAction : Action {
 			}else{
 				readyToShow = true;
 				isShowing = false;
+				timeWaiting = 0;
 				
 			}
 
