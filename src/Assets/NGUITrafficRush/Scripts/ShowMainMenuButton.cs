@@ -6,11 +6,13 @@ public class ShowMainMenuButton : MonoBehaviour
 
 	void OnEnable()
 	{
+#if DEBUG_UNLOCK_ALL_LEVELS
         foreach (var level in UILevelCompleted.Levels)
         {
             UILevelCompleted.CompletLevel(level);
             Debug.Log(level);
 		}
+#endif
 
         foreach (var level in UILevelCompleted.Levels)
         {
