@@ -184,7 +184,10 @@ public class CarUpgradeUI : MonoBehaviour {
                     Events.instance.Raise(new RedirectEvent("dealer", false, false));
                     Events.instance.Raise(new UIHideDialogEvent("research_upgrades_tree"));
 
-                    CarDealerManager.Singleton.next(car.fullName);
+                    if (car != null)
+                    {
+                        CarDealerManager.Singleton.next(car.fullName);
+                    }
                 }
             }
         }
@@ -208,7 +211,10 @@ public class CarUpgradeUI : MonoBehaviour {
                         Events.instance.Raise(new RedirectEvent("dealer", false, false));
                         Events.instance.Raise(new UIHideDialogEvent("research_upgrades_tree"));
 
-                        CarDealerManager.Singleton.next(car.fullName);
+                        if (car != null)
+                        {
+                            CarDealerManager.Singleton.next(car.fullName);
+                        }
                     }
                 }
             }
