@@ -96,8 +96,10 @@ public class UIComponentUpgradeButtonController : MonoBehaviour {
 			
 			if(!upgradeButton.deliveryInProgress  ){
 				upgradeButton.Price = cc.cash;
-				int timestep = DelayManager.Singleton.GetUpgradeDelayByComponentIndex(cindex-1);
-				upgradeButton.RefreshDeliveryUi(timestep ,true);
+				if(DelayManager.Singleton!=null){
+					int timestep = DelayManager.Singleton.GetUpgradeDelayByComponentIndex(cindex-1);
+					upgradeButton.RefreshDeliveryUi(timestep ,true);
+				}
 			}else{
 				RealTimeDelay rt=DelayManager.Singleton.getDelay(currentComponent.researchTopic.ID);
 				int seconds= rt==null ? 0: rt.remainingSeconds;
