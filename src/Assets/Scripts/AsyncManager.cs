@@ -690,7 +690,7 @@ public class AsyncManager: MonoBehaviour {
                 maxSpeedRangePosition -= _casualDifficultyDown;
                 break;
             case PVPLocalData.PVPMode.SEASON:
-                float _seasonDifficultyDown = maxSpeedFilterOptions.steps * EventTrackingManager.Singleton.inGameTotalPVPSeasonWinInARowCount + maxSpeedFilterOptions.steps;
+                float _seasonDifficultyDown = maxSpeedFilterOptions.steps * EventTrackingManager.Singleton.inGameTotalLoseInARowCount + maxSpeedFilterOptions.steps;
                 _seasonDifficultyDown = Mathf.Clamp(_seasonDifficultyDown, 0, maxSpeedFilterOptions.difficultyDownStepsMultiplayerMax * maxSpeedFilterOptions.steps);
                 season_maxSpeedRangePosition -= _seasonDifficultyDown;
                 break;
