@@ -190,7 +190,7 @@ public class AzureWebAppApiTester : MonoBehaviour
         };
         var data = getUserAuthDetails();
         var jsonStr = JsonConvert.SerializeObject(data);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
         
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -217,7 +217,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(data);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
 
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -271,7 +271,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(requestData);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
         
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -307,7 +307,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(requestData);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
         
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -353,7 +353,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(requestData);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
         
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -386,7 +386,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(requestData);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
 
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -418,7 +418,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(requestData);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
         
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
@@ -450,7 +450,7 @@ public class AzureWebAppApiTester : MonoBehaviour
             {"Content-Type", "text/json"}
         };
         var jsonStr = JsonConvert.SerializeObject(requestData);
-        var rawdata = Encoding.ASCII.GetBytes(jsonStr);
+        var rawdata = Encoding.UTF8.GetBytes(jsonStr);
         
         StartCoroutine(WebApiHelper.postData(delegate(string jsonData)
         {
