@@ -168,7 +168,7 @@ public class BreakableObject : MGBaseClass
             Vector3 fdir = forceDirection;
             if (randomDirection)
             {
-                fdir = new Vector3(Random.Range(-1, 1), Random.Range(0, 1), Random.Range(-1, 1));
+                fdir = new Vector3(Random.Range(-1f, 1f), Random.Range(0f, 1f), Random.Range(-1f, 1f));
             }
             m_rigidbody.velocity = (fdir + fdir).normalized * wreckImpactForce + _refrectionDirection * wreckRefrectionForce;
             m_rigidbody.angularVelocity += angularVelocity;
@@ -190,7 +190,7 @@ public class BreakableObject : MGBaseClass
             Vector3 fdir = forceDirection;
             if (randomDirection)
             {
-                fdir = new Vector3(Random.Range(-1, 1), Random.Range(0, 1), Random.Range(-1, 1));
+                fdir = new Vector3(Random.Range(-1f, 1f), Random.Range(0f, 1f), Random.Range(-1f, 1f));
             }
             m_rigidbody.velocity = (fdir + fdir).normalized * wreckImpactForce + _refrectionDirection * wreckRefrectionForce;
             m_rigidbody.angularVelocity += angularVelocity;
