@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Newtonsoft.Json;
@@ -165,8 +166,8 @@ public class ConfigDataManager : MonoBehaviour
         XmlNodeList nodes = xmlDoc.SelectNodes(xPath);
         for (int i = 0; i < nodes.Count; i++)
         {
-            float phone = float.Parse(nodes[i]["phoneRangeAmplifier"].InnerText);
-            float tablet = float.Parse(nodes[i]["tabletRangeAmplifier"].InnerText);
+            float phone = float.Parse(nodes[i]["phoneRangeAmplifier"].InnerText, CultureInfo.InvariantCulture);
+            float tablet = float.Parse(nodes[i]["tabletRangeAmplifier"].InnerText, CultureInfo.InvariantCulture);
 
             stickSettings.phoneRangeAmplifier = phone;
             stickSettings.tabletRangeAmplifier = tablet;
@@ -183,8 +184,8 @@ public class ConfigDataManager : MonoBehaviour
         XmlNodeList nodes = xmlDoc.SelectNodes(xPath);
         for (int i = 0; i < nodes.Count; i++)
         {
-            float phone = float.Parse(nodes[i]["phoneRangeAmplifier"].InnerText);
-            float tablet = float.Parse(nodes[i]["tabletRangeAmplifier"].InnerText);
+            float phone = float.Parse(nodes[i]["phoneRangeAmplifier"].InnerText, CultureInfo.InvariantCulture);
+            float tablet = float.Parse(nodes[i]["tabletRangeAmplifier"].InnerText, CultureInfo.InvariantCulture);
 
             sliderSettings.phoneRangeAmplifier = phone;
             sliderSettings.tabletRangeAmplifier = tablet;
@@ -202,8 +203,8 @@ public class ConfigDataManager : MonoBehaviour
         for (int i = 0; i < nodes.Count; i++)
         {
             timers[i] = new TimerStartEvent();
-            timers[i].time = float.Parse(nodes[i]["time"].InnerText);
-            timers[i].criticalThreshold = float.Parse(nodes[i]["criticalThreshold"].InnerText);
+            timers[i].time = float.Parse(nodes[i]["time"].InnerText, CultureInfo.InvariantCulture);
+            timers[i].criticalThreshold = float.Parse(nodes[i]["criticalThreshold"].InnerText, CultureInfo.InvariantCulture);
         }
 
         return timers;
@@ -217,10 +218,10 @@ public class ConfigDataManager : MonoBehaviour
         XmlNodeList nodes = xmlDoc.SelectNodes(xPath);
         for (int i = 0; i < nodes.Count; i++)
         {
-            float minAmp = float.Parse(nodes[i]["minAmplifier"].InnerText);
-            float maxAmp = float.Parse(nodes[i]["maxAmplifier"].InnerText);
-            float highCarPoT = float.Parse(nodes[i]["higherCarPowerThreshold"].InnerText);
-            float steps = float.Parse(nodes[i]["steps"].InnerText);
+            float minAmp = float.Parse(nodes[i]["minAmplifier"].InnerText, CultureInfo.InvariantCulture);
+            float maxAmp = float.Parse(nodes[i]["maxAmplifier"].InnerText, CultureInfo.InvariantCulture);
+            float highCarPoT = float.Parse(nodes[i]["higherCarPowerThreshold"].InnerText, CultureInfo.InvariantCulture);
+            float steps = float.Parse(nodes[i]["steps"].InnerText, CultureInfo.InvariantCulture);
             int postUpgradeReset = int.Parse(nodes[i]["postUpgradeResetSteps"].InnerText);
             int upMax = int.Parse(nodes[i]["difficultyUpStepsMultiplayerMax"].InnerText);
             int downMax = int.Parse(nodes[i]["difficultyDownStepsMultiplayerMax"].InnerText);
