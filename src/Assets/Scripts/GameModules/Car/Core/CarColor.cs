@@ -10,7 +10,7 @@ public class CarColor : MonoBehaviour {
 		_ColorTexture.SetPixel( 0, 0, color );
 		_ColorTexture.Apply();
 		if (model != null && model.GetComponent<Renderer> ().materials.Length > 2)
-			model.GetComponent<Renderer> ().materials [1].SetTexture (0, _ColorTexture);
+			model.GetComponent<Renderer> ().materials [1].SetTexture ("_MainTex", _ColorTexture);
 		enabled = false;
 	}
 }
