@@ -240,7 +240,7 @@ public class PlayerLocalData
 
     public static bool FacebookIDIsset
     {
-        get { return FacebookID != "-1"; }
+        get { return !string.IsNullOrEmpty(FacebookID); }
     }
 
     public static List<string> FacebookFriendsIDs
