@@ -94,7 +94,7 @@ public class PlayerActionManager : MonoBehaviour
             Vector3 curAxis;
             rotation.ToAngleAxis(out curAngle, out curAxis);
 
-            float diff = curAngle - prevAngle;
+            float diff = Mathf.DeltaAngle(prevAngle, curAngle);
             if (diff < 0)
             {
                 diff = diff * -1;
