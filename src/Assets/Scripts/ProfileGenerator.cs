@@ -343,7 +343,7 @@ public class ProfileGenerator : MonoBehaviour
 
         raceData.averageSpeed = raceData.maxSpeed * averageSpeedPercent;
 
-        raceData.finishTime = finishTimeMax - Calculator.Map(averageSpeedPercent, 0.5f, 0.8f, finishTimeMin, finishTimeMax);
+        raceData.finishTime = finishTimeMax + finishTimeMin - Calculator.Map(averageSpeedPercent, 0.5f, 0.8f, finishTimeMin, finishTimeMax);
 
         float startTime = 10f;
 
@@ -412,7 +412,7 @@ public class ProfileGenerator : MonoBehaviour
         float averageSpeedPercent = Calculator.Map((nitroPercentage + maxSpeedPercentage + motMaxPercentage + gripPercentage) / 4, 0, 1, 0.6f, 0.9f);
         raceData.averageSpeed = raceData.maxSpeed * averageSpeedPercent;
 
-        raceData.finishTime = finishTimeMax - Calculator.Map(averageSpeedPercent, 0.6f, 0.9f, finishTimeMin, finishTimeMax);
+        raceData.finishTime = finishTimeMax + finishTimeMin - Calculator.Map(averageSpeedPercent, 0.6f, 0.9f, finishTimeMin, finishTimeMax);
 
         NitroProperties properties = component.nitroProperties;
 
