@@ -68,6 +68,9 @@ public class CarDealerActions : MonoBehaviour
 
 		void OnEnable ()
 		{
+				if (carDealerManager == null) {
+						carDealerManager = FindObjectOfType<CarDealerManager> ();
+				}
 				if (trigger == Trigger.OnEnable) {
 						actions ();
 				} else if (trigger == Trigger.AfterEnable) {
