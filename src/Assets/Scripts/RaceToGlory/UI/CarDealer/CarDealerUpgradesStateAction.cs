@@ -97,6 +97,7 @@ public class CarDealerUpgradesStateAction : MonoBehaviour
 	}
 
 	public void init(){
+		if (carDealerManager == null) carDealerManager = FindObjectOfType<CarDealerManager> ();
 		cmp = carDealerManager.player.car.componentList.groups[upgradeIndex];
 
 		GameObject sprite;
