@@ -81,6 +81,9 @@ public class UpgradeItem : MonoBehaviour {
 		// turn off original sprite
 		NGUITools.SetActive (ui.levelSprite, false);
 
+		startButtonColor = ui.upgradeButtonBg.color;
+		startButtonText = ui.upgradeText.text;
+
 		if (nextLevel == -1) {
 			disableButton();
 		}else{
@@ -89,8 +92,6 @@ public class UpgradeItem : MonoBehaviour {
 		
 		isInited = true;
 		
-		startButtonColor = ui.upgradeButtonBg.color;
-		startButtonText = ui.upgradeText.text;
 	}
 
 	void OnEnable(){
@@ -158,7 +159,7 @@ public class UpgradeItem : MonoBehaviour {
 		ui.upgradeButtonBg.color = startButtonColor;
 		ui.upgradeText.text = startButtonText;
 		if (ui.upgradeButtonBg.transform.parent.gameObject.GetComponent<BoxCollider> () == null) {
-			ui.upgradeButtonBg.transform.parent.gameObject.AddComponent<BoxCollider> ();
+			NGUITools.AddWidgetCollider (ui.upgradeButtonBg.transform.parent.gameObject);
 		}
 
 		if (nextLevel < cmp.components.Length) {
