@@ -62,7 +62,7 @@ public class ServerReplicator : MonoBehaviour {
     void raceDataAdded(WWW www)
     {
         _canCheckRaceData = true;
-        if (www.error != null && www.text == string.Empty)
+        if (www.error != null)
         {
             Debug.LogError(www.error);
             return;
