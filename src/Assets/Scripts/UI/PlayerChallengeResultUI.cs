@@ -162,9 +162,10 @@ public class PlayerChallengeResultUI : MonoBehaviour {
 					NGUITools.SetActive(sprite.gameObject, false);
 				}
 			}
-			totalEarnedCash = cashStolen + perfectStart + perfectShifts + goodShifts + decalBonus;
 			cashStolen *= -1;
 			respectStolen *= -1;
+			totalEarnedCash = cashStolen + perfectStart + perfectShifts + goodShifts + decalBonus;
+			ui.totalEarnedCashLabel.text = string.Format(cashFormat, totalEarnedCash);
 			
 			ui.cashStolenLabel.color 	= cashGainColor;
 			ui.perfectStartLabel.color 	= cashGainColor;
