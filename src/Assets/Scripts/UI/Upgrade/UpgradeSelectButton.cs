@@ -176,7 +176,7 @@ public class UpgradeSelectButton : MonoBehaviour
 
                 NGUITools.SetActive(ui.notificationDot.gameObject, !isLocked);
 
-                if (DelayManager.Singleton != null && !DelayManager.Singleton.ignoreAllDelays && DelayManager.Singleton.checkDelay(cc.researchTopic.ID))
+                if (cc != null && DelayManager.Singleton != null && !DelayManager.Singleton.ignoreAllDelays && DelayManager.Singleton.checkDelay(cc.researchTopic.ID))
                 {
                     ui.notificationDot.spriteName = "timer_blue_icon";
                 }
