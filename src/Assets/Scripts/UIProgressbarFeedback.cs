@@ -73,9 +73,11 @@ public class UIProgressbarFeedback : MonoBehaviour{
                     _uiPanel.alpha = _parentPanel.alpha;
 
                 if (Time.timeScale == 0) {
-                    if (gain)
-                        gainEffect.Simulate(_timeSpent, true, false);
-                    else
+                    if (gain) {
+                        if (gainEffect)
+                            gainEffect.Simulate(_timeSpent, true, false);
+                    }
+                    else if (useEffect)
                         useEffect.Simulate(_timeSpent, true, false);
                 }
 
