@@ -89,7 +89,7 @@ public class UIRankUP : MonoBehaviour {
         } else if (alphaTo == 0) {
             panel.alpha -= Time.deltaTime * fadeInDamping;
             if (panel.alpha <= .01f) {
-                NGUITools.SetActive(gameObject, false);
+                NGUITools.SetActive(panel.gameObject, false);
             }
         }
     }
