@@ -40,7 +40,7 @@ public class GamepadControl
             dirAngle = 0;
         }
 
-        rotation = Quaternion.Euler(0.0f, cam.transform.eulerAngles.y + -dirAngle, 0.0f);
+        rotation = Quaternion.Euler(0.0f, (cam != null ? cam.transform.eulerAngles.y : 0.0f) + -dirAngle, 0.0f);
 
 
         var wantedDir = rotation * -Vector3.forward;
