@@ -19,9 +19,9 @@ public class HealthController : MGBaseClass
 		}
 		set
 		{
-			if(value > _currentHealth)
+			if(value > health)
 			{
-				value = _currentHealth;
+				value = health;
 			}
 			if(_currentHealth > value)
 			{
