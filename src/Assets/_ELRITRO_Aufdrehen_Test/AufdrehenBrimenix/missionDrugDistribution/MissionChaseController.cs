@@ -98,6 +98,7 @@ public class MissionChaseController : MissionController {
 		TraffickingManager.Deal = null;
 
         _deal.smash.show(false);
+        _deal.chase.show(false);
 
 		this.enabled = false;
         _deal = null;
@@ -115,6 +116,7 @@ public class MissionChaseController : MissionController {
 		TraffickingManager.currentManager.timerUI.isActive = false;
 
         _deal.smash.show(false);
+        _deal.chase.show(false);
 
 		GameManager.Player.cash = (int)Mathf.Max (0, GameManager.Player.cash - _deal.investment);
 		
@@ -144,7 +146,7 @@ public class MissionChaseController : MissionController {
             _deal.chase.count = _deal.chase.smashAmount;
 
 
-            if (playerCarTrace != null && playerCarTrace.traces.Count < 10)
+            if (playerCarTrace == null || playerCarTrace.traces.Count < 10)
                 return;
 
             spawnPosition = playerCarTrace.traces[playerCarTrace.traces.Count - 4];
