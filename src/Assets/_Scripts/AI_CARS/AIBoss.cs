@@ -74,6 +74,9 @@ public class AIBoss : AIFollowPath
 			if (_AIObjectDetector != null) {
 				return _AIObjectDetector.closestTransform;
 			}
+			if (_player == null || _player.car == null) {
+				return null;
+			}
 			return _player.car.transform;
 		}
 	}
@@ -640,7 +643,7 @@ public class AIBoss : AIFollowPath
 
 	private void onHitByOther(float _damage, GameObject hitByGameObject)
 	{
-		if (_damage > 10 && lossOfControl.currentTimeByImpact >= lossOfControl.timeByImpact + lossOfControl.carCorectionTime && _player.car.gameObject == hitByGameObject) {
+		if (_damage > 10 && lossOfControl.currentTimeByImpact >= lossOfControl.timeByImpact + lossOfControl.carCorectionTime && _player != null && _player.car != null && _player.car.gameObject == hitByGameObject) {
 			lossOfControl.currentTimeByImpact = 0;
 		}
 	}
