@@ -287,7 +287,7 @@ public class BossResultUI : MonoBehaviour
 			}
 			else
 			{
-				if (!CupManager.Singleton.requestFailed)
+				if (CupManager.Singleton == null || !CupManager.Singleton.requestFailed)
 				{
 					// do nothing
 				}
@@ -307,19 +307,20 @@ public class BossResultUI : MonoBehaviour
 
 	void NextClick(GameObject go)
 	{
+		string cupName = CupManager.Singleton != null && CupManager.Singleton.playerData != null ? CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name : string.Empty;
 		if (GameManager.Player.CurrentTutorial != Player.Tutorials.Completed)
 		{
 			if (payoutCashForRGA > 0)
 			{
-				RGAnalytics.SendEvent("FTUE_M", "Intro_Race_End1", CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name, racePointsNew.text, cupInfoUI.score.text, finishBigBestTime.text, finishBigTime.text, PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "1", payoutCashForRGA.ToString(), GameManager.Player.cash.ToString());
+				RGAnalytics.SendEvent("FTUE_M", "Intro_Race_End1", cupName, racePointsNew.text, cupInfoUI.score.text, finishBigBestTime.text, finishBigTime.text, PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "1", payoutCashForRGA.ToString(), GameManager.Player.cash.ToString());
 			}
 			if (payoutGoldForRGA > 0)
 			{
-				RGAnalytics.SendEvent("FTUE_M", "Intro_Race_End1", CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name, racePointsNew.text, cupInfoUI.score.text, finishBigBestTime.text, finishBigTime.text, PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "2", payoutGoldForRGA.ToString(), GameManager.Player.gold.ToString());
+				RGAnalytics.SendEvent("FTUE_M", "Intro_Race_End1", cupName, racePointsNew.text, cupInfoUI.score.text, finishBigBestTime.text, finishBigTime.text, PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "2", payoutGoldForRGA.ToString(), GameManager.Player.gold.ToString());
 			}
 			if (payoutRPForRGA > 0)
 			{
-				RGAnalytics.SendEvent("FTUE_M", "Intro_Race_End1", CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name, racePointsNew.text, cupInfoUI.score.text, finishBigBestTime.text, finishBigTime.text, PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "3", payoutRPForRGA.ToString(), GameManager.Player.researchPoints.ToString());
+				RGAnalytics.SendEvent("FTUE_M", "Intro_Race_End1", cupName, racePointsNew.text, cupInfoUI.score.text, finishBigBestTime.text, finishBigTime.text, PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "3", payoutRPForRGA.ToString(), GameManager.Player.researchPoints.ToString());
 			}
 		}
 		else
@@ -328,15 +329,15 @@ public class BossResultUI : MonoBehaviour
 			{
 				if (payoutCashForRGA > 0)
 				{
-					RGAnalytics.SendEvent("Multiplayer_Race_End", levelData.timesPlayed.ToString(), "Casual", CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name, racePointsNew.text, cupInfoUI.score.text, (playerRank == 0 ? "Win" : "Loss"), PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "1", payoutCashForRGA.ToString(), GameManager.Player.cash.ToString());
+					RGAnalytics.SendEvent("Multiplayer_Race_End", levelData.timesPlayed.ToString(), "Casual", cupName, racePointsNew.text, cupInfoUI.score.text, (playerRank == 0 ? "Win" : "Loss"), PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "1", payoutCashForRGA.ToString(), GameManager.Player.cash.ToString());
 				}
 				if (payoutGoldForRGA > 0)
 				{
-					RGAnalytics.SendEvent("Multiplayer_Race_End", levelData.timesPlayed.ToString(), "Casual", CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name, racePointsNew.text, cupInfoUI.score.text, (playerRank == 0 ? "Win" : "Loss"), PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "2", payoutGoldForRGA.ToString(), GameManager.Player.gold.ToString());
+					RGAnalytics.SendEvent("Multiplayer_Race_End", levelData.timesPlayed.ToString(), "Casual", cupName, racePointsNew.text, cupInfoUI.score.text, (playerRank == 0 ? "Win" : "Loss"), PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "2", payoutGoldForRGA.ToString(), GameManager.Player.gold.ToString());
 				}
 				if (payoutRPForRGA > 0)
 				{
-					RGAnalytics.SendEvent("Multiplayer_Race_End", levelData.timesPlayed.ToString(), "Casual", CupManager.Singleton.data.GetCupData(CupManager.Singleton.playerData.position).name, racePointsNew.text, cupInfoUI.score.text, (playerRank == 0 ? "Win" : "Loss"), PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "3", payoutRPForRGA.ToString(), GameManager.Player.researchPoints.ToString());
+					RGAnalytics.SendEvent("Multiplayer_Race_End", levelData.timesPlayed.ToString(), "Casual", cupName, racePointsNew.text, cupInfoUI.score.text, (playerRank == 0 ? "Win" : "Loss"), PlayerLocalData.Name, (playerRank + 1).ToString(), "8", "", "Source", "3", payoutRPForRGA.ToString(), GameManager.Player.researchPoints.ToString());
 				}
 			}
 			else if (PVPLocalData.PVPSelectedMode == PVPLocalData.PVPMode.SEASON)
@@ -624,7 +625,7 @@ public class BossResultUI : MonoBehaviour
 			racePointsBest.text = "0";
 		}
 
-		if (LevelManager.CurrentLevelData.missionTime > this._data.results[playerRank].finishTime || LevelManager.CurrentLevelData.missionTime <= 0)
+		if (this._data.results[playerRank].finishTime != -1f && (LevelManager.CurrentLevelData.missionTime > this._data.results[playerRank].finishTime || LevelManager.CurrentLevelData.missionTime <= 0))
 		{
 			LevelManager.CurrentLevelData.missionTime = this._data.results[playerRank].finishTime;
 			Debug.Log("Setting new record : " + this._data.results[playerRank].finishTime);
@@ -768,7 +769,7 @@ public class BossResultUI : MonoBehaviour
 					cupInfoUI.progressBarBackground.gameObject.SetActive(false);
 			}
 		}
-		else if (cupInfoUI.currentCup != null && cupInfoUI.nextCup != null && cupInfoUI.score != null && cupInfoUI.progressBarCurrent != null)
+		else if (playerData != null && cupInfoUI.currentCup != null && cupInfoUI.nextCup != null && cupInfoUI.score != null && cupInfoUI.progressBarCurrent != null)
 		{
 			IsRankingDataLoaded = true;
 			loadingIcon.gameObject.SetActive(false);
