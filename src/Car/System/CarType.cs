@@ -343,19 +343,21 @@ public class PlayerCarPattern : ScriptableObject
 
 		int i;
 		int j;
+		bool lockedFound = false;
 
 		if(data.componentUpgrades.Count > 0)
         {            
-			for(i = 0, j = 14; i < j; i++)
+			for(i = 0, j = componentList.groups[groupIndex].components.Length; i < j; i++)
             {
 				if(componentList.groups[groupIndex].components[i].isUpgraded && componentList.groups[groupIndex].components[i].isDefault)
                 {
                     defaultIndex = i;                    
                 }
 
-				if(i != 0 && componentList.groups[groupIndex].components[i].isLocked)
+				if(i != 0 && !lockedFound && componentList.groups[groupIndex].components[i].isLocked)
                 {
 					minItems = i - 1;
+					lockedFound = true;
                 }                
             }
         }
