@@ -59,6 +59,10 @@ public class RaceCarSuspension : MGBaseClass {
                 dir = -1;
             }
         }
+        else if (currentSuspensionTime > suspensionTime) //straight
+        {
+            dir = 0;
+        }
 
         
 
