@@ -179,6 +179,7 @@ public class  BankRobberyFlow: MonoBehaviour
 				this.Fail(true);
 			}
 			break;
+		case BankRobberyFlow.State.BankSmashed:
 		case BankRobberyFlow.State.PickupStart:
 			if (TimerUI.Singleton.timeOut)
 			{
