@@ -116,7 +116,11 @@ public class ClanServerHandler : ServerBehaviour
     
     private void setClan( WWW www )
     {   
-        if ( !www.isDone || www.text == null || www.text == string.Empty || www.text == "null" )
+        if ( www.error != null )
+        {
+            Debug.LogError( www.error );
+        }
+        else if ( !www.isDone || www.text == null || www.text == string.Empty || www.text == "null" )
         {
             currentClan = null;
             if ( LeaveClan != null )
