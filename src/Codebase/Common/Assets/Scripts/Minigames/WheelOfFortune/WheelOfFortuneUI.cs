@@ -147,8 +147,12 @@ public class WheelOfFortuneUI : MonoBehaviour
                 break;
         }
         // Calculate which prize was won
-        wonSektor = GetPrize(Calculator.Map(transform.localRotation.eulerAngles.z, 0, 360, 1, 0));
-        wonColor = wonSektor.prize.color;
+        var currentSektor = GetPrize(Calculator.Map(transform.localRotation.eulerAngles.z, 0, 360, 1, 0));
+        if (currentSektor != null)
+        {
+            wonSektor = currentSektor;
+            wonColor = wonSektor.prize.color;
+        }
     }
 
 
