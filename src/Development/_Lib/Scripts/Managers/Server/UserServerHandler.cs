@@ -143,7 +143,7 @@ public class UserServerHandler : ServerBehaviour
 				return;
 			}
 			
-			var value = float.Parse(www.text); // influence parsing
+			var value = float.Parse(www.text, System.Globalization.CultureInfo.InvariantCulture); // influence parsing
 			if(playerInfluenceLoaded != null) { // handling
 				playerInfluenceLoaded(value);
 			}
