@@ -21,7 +21,7 @@ public class AdjustPanelWidth: Action
 			if (panelSprite != null)
 			{
 				Vector3 localScale = panelSprite.transform.localScale;
-				localScale.x = Screen.width * panelToScreenRatio;
+				localScale.x = panelWidth * panelToScreenRatio;
 				panelSprite.transform.localScale = localScale;
 				panelWidth = localScale.x;
 			}
@@ -33,7 +33,7 @@ public class AdjustPanelWidth: Action
 			if (targetButtonWidth <= 0)
 			{
 				distanceBetweenButtons = 0;
-				panelWidth = Screen.width;
+				panelWidth = Screen.width * transform.root.GetComponent<UIRoot>().GetPixelSizeAdjustment(Screen.height);
 				targetButtonWidth = (panelWidth / buttons.GetLength(0)) - (distanceBetweenButtons * 2);
 				xDelta = (targetButtonWidth / 2) + distanceBetweenButtons;
 			}
