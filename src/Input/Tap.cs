@@ -343,6 +343,18 @@ public class Tap
 						_taps_by_finger_id.Remove( _fingerId );
 						_fingerId = -1;
 					}
+					else if (_touchPhase.Equals(TouchPhase.Canceled))
+					{
+						_position = (Vector3)_touch.position;
+						_endPosition = (Vector3)_touch.position;
+						_press = false;
+						_up = true;
+						_currentHoldTime = 0;
+						
+						// touch canceled, unregister finger
+						_taps_by_finger_id.Remove( _fingerId );
+						_fingerId = -1;
+					}
 					if (_touchPhase.Equals(TouchPhase.Moved))
 					{
 						_position = (Vector3)_touch.position;
