@@ -40,11 +40,15 @@ public class UILevelSelector : MonoBehaviour {
 										(levelData.unlocked || levelData.isCompleteLevelsUnlocked)
 										);
 			
-			if (i + 1 < LevelManager.Singleton.levels.Count)
+			int nextIndex = i + 1;
+			while (nextIndex < LevelManager.Singleton.levels.Count && LevelManager.Singleton.levels[nextIndex].isPVP)
+				++nextIndex;
+			
+			if (nextIndex < LevelManager.Singleton.levels.Count)
 			{
 				if(canStartMission)	//To next lvl
 				{
-					LevelData nextLevelData				= LevelManager.Singleton.levels[i + 1];
+					LevelData nextLevelData				= LevelManager.Singleton.levels[nextIndex];
 					
 					neededStarsToUnlockMission	= nextLevelData.collectStarsToUnlock - playerStars;
 					
