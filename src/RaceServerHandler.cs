@@ -43,7 +43,7 @@ public class RaceServerHandler : ServerBehaviour
         if ( !loadRaceResultOnAdd )
             return;
         
-        if ( www.error != null && www.text == string.Empty )
+        if ( www.error != null )
         {
             RaceResultLoaded( null, true );
 
@@ -70,6 +70,15 @@ public class RaceServerHandler : ServerBehaviour
     {
         if ( !loadRaceResultOnAdd )
             return;
+        
+        if ( www.error != null )
+        {
+            RaceResultLoaded( null, true );
+
+            Debug.LogError( www.error );
+
+            return;
+        }
         
         if ( www == null || www.text == null || www.text == string.Empty )
             return;
@@ -98,7 +107,7 @@ public class RaceServerHandler : ServerBehaviour
     
     private void gotRaceData( WWW www )
     {
-        if ( www.error != null && www.text == string.Empty )
+        if ( www.error != null )
         {
             RaceDataLoaded( null, true );
             
