@@ -408,6 +408,9 @@ public class Main : MonoBehaviour
 				}catch(System.Exception e)
 				{
 					Debug.LogError("Exception: " + e.Message);
+					switchUI(UIState.Retry);
+					www.Dispose();
+					yield break;
 				}
 				Debug.Log("WriteAllBytes");
 				if(www != null && www.assetBundle != null )
