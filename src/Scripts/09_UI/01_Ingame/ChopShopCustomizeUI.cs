@@ -23,6 +23,7 @@ public class ChopShopCustomizeUI : MonoBehaviour
 	void Start()
 	{
 		selectedDecal = ui.menuWheel.currentButton.GetComponent<CarDecal>();
+		refreshUI();
 	}
 
 	private void refreshUI()
