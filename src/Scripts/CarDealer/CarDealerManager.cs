@@ -65,7 +65,8 @@ public class CarDealerManager : MonoBehaviour {
 			}
 		}
 		
-		player.car.gameObject.SetActive(false);
+		if (player.car != null)
+			player.car.gameObject.SetActive(false);
 	}
 	
 	void OnShowDialog (UIShowDialogEvent e)
@@ -75,7 +76,8 @@ public class CarDealerManager : MonoBehaviour {
 			if(e.ID == dialogIdList[i])
 			{
 				bool show = (optionForDialog == OptionForDialog.ShowCar)? true: false;
-				player.car.gameObject.SetActive(show);
+				if (player.car != null)
+					player.car.gameObject.SetActive(show);
 				
 				return;
 			}
@@ -89,7 +91,8 @@ public class CarDealerManager : MonoBehaviour {
 			if(e.ID == dialogIdList[i])
 			{
 				bool show = (optionForDialog == OptionForDialog.ShowCar)? true: false;
-				player.car.gameObject.SetActive(!show);
+				if (player.car != null)
+					player.car.gameObject.SetActive(!show);
 				
 				return;
 			}
@@ -408,7 +411,7 @@ public class CarDealerManager : MonoBehaviour {
 					Debug.LogError("CarDealerManager 427: i < 0" );
 				}
 
-				next(i - 1);
+				next((i - 1 + _buffer.Count) % _buffer.Count);
 
 				SwipeSelector.arrowButtonClicked = true;
 				SwipeSelector.nextSelectionButtonLeft = true;
