@@ -142,7 +142,7 @@ public class CruiseNitro {
 	
   public int progressValue {
     get {
-      return (int)(_nitroTime * 100 / selectedNitroLevel.duration);
+      return selectedNitroLevel != null ? (int)(_nitroTime * 100 / selectedNitroLevel.duration) : 0;
     }
   }
 
