@@ -112,4 +112,14 @@ public class FMODCarAudioController : MonoBehaviour
 
         eventEngine.set3DAttributes(attributes3d);
     }
+
+    void OnDestroy()
+    {
+        if (eventEngine != null)
+        {
+            eventEngine.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            eventEngine.release();
+            eventEngine = null;
+        }
+    }
 }
