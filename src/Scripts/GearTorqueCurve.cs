@@ -34,7 +34,7 @@ public class GearTorqueCurve
       0,
 	Mathf.Atan2(PeakTorque * 0.1f - (PeakTorque * 0.1f * 2), maxRPM)
     );
-    keys[3] = new Keyframe(7000f, 0); 
+    keys[3] = new Keyframe(Mathf.Max(7000f, maxRPM + 1f), 0); 
 
     curve = new AnimationCurve(keys);
   }
