@@ -125,10 +125,18 @@ public class RaceProgressIndicatorPath : MonoBehaviour
             return;
         }
 
-        currentDistance = pathLength * (currentLap);
+        int lap = currentLap;
+        int segmentEnd = getCurrentIndex;
+        if (segmentEnd == 0 && currentIndex > 0)
+        {
+            lap--;
+            segmentEnd = waypoints.Count;
+        }
+
+        currentDistance = pathLength * (lap);
 
         Vector3 prevWaypoint = waypoints[0].position;
-        for (int i = 0; i < getCurrentIndex; i++)
+        for (int i = 0; i < segmentEnd; i++)
         {
             currentDistance += Vector3.Distance(prevWaypoint, waypoints[i].position);
             prevWaypoint = waypoints[i].position;
