@@ -124,8 +124,10 @@ public class RaceFollowPath : MonoBehaviour {
 					point = null;
 				}
 			} else {
-				if(curve.nextDirection.forward)
+				if(curve && curve.nextDirection.forward)
 					point = curve.nextDirection.forward;
+				else
+					point = null;
 			}
 		}
 		return points.ToArray();
