@@ -34,9 +34,7 @@ public class Sensor {
 	public void update() {
 		if(Physics.Raycast(startPosition, relativeDirection, out _hit, distance, ~ignoreLayers) && !_hit.collider.isTrigger && !ignoreTags.contains(_hit.collider.gameObject)) {
 			_onHit = true;
-			if(_hit.collider.tag == "Player") {
-				_onHitPlayer = true;
-			}
+			_onHitPlayer = _hit.collider.tag == "Player";
 		} else {
 			_onHit = false;
 			_onHitPlayer = false;
