@@ -93,7 +93,7 @@ public class SpawnPointManager : MonoBehaviour {
 		SpawnPoint result = null;
 		float lastSqrMagnitude = Mathf.Infinity;
 		Vector3 carPosition = GameManager.Player.car.transform.position;
-		Vector2 carDirection = GameManager.Player.car.transform.forward;
+		Vector3 carDirection = GameManager.Player.car.transform.forward;
 		foreach(SpawnPoint point in _spawnPoints) {
 			Vector3 spawnPointToCarPositionDifference = point.position - carPosition;
 			float sqrMagnitudeDifference = spawnPointToCarPositionDifference.sqrMagnitude;
@@ -117,7 +117,7 @@ public class SpawnPointManager : MonoBehaviour {
 		SpawnPoint result = null;
 		float lastSqrMagnitude = Mathf.Infinity;
 		Vector3 carPosition = GameManager.Player.car.transform.position;
-		Vector2 carDirection = GameManager.Player.car.transform.forward;
+		Vector3 carDirection = GameManager.Player.car.transform.forward;
 		foreach(SpawnPoint point in _spawnPoints) {
 			Vector3 spawnPointToCarPositionDifference = carPosition - point.position;
 			float sqrMagnitudeDifference = spawnPointToCarPositionDifference.sqrMagnitude;
