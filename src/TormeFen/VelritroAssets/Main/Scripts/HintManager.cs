@@ -202,17 +202,19 @@ public class HintManager : MonoBehaviour
 
 			//totalStarsAchievedCount
 			int totalAchievedStars = StarManager.Singleton.getTotalAchievedStars();
-			if(totalStarsAchievedCount > 0 && totalAchievedStars >= totalStarsAchievedCount)
+			if(totalStarsAchievedCount > 0)
 			{
 				totalReqToComplete++;
-				totalRequirementsMet++;
+				if(totalAchievedStars >= totalStarsAchievedCount)
+					totalRequirementsMet++;
 			}
 
 			//Check if Level Completed
-			if(levelId != string.Empty && LevelManager.isLevelCompleted(levelId))
+			if(levelId != string.Empty)
 			{
 				totalReqToComplete++;
-				totalRequirementsMet++;
+				if(LevelManager.isLevelCompleted(levelId))
+					totalRequirementsMet++;
 			}
 
 			//Car Tier Unlocked Event
