@@ -76,6 +76,6 @@ public class UserAuthentication : ServerBehaviour
     
     public void setUserName( string name )
     {
-        sendServerRequest( string.Format( "users/name/{0}/{1}", getUserKey(), name ) ); 
+        sendServerRequest( string.Format( "users/name/{0}/{1}", getUserKey(), escapeString( name ) ) ); 
     }
 }
