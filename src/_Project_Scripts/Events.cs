@@ -413,6 +413,11 @@ public class UIShowDialogEvent : GameEvent
         evt.goToPage = goToPage;
         evt.hideDelay = hideDelay;
         evt.autoHide = autoHide;
+        evt.contentID = contentID;
+        evt.goToScene = goToScene;
+        evt.goAction = goAction;
+        evt.action = action;
+        evt.data = data;
 
         return evt;
     }
