@@ -212,6 +212,5 @@ public class UpgradeUI : MonoBehaviour
 
     private void Start()
     {
-        GameManager.Player.cash += 50000;
     }
 }
