@@ -92,7 +92,6 @@ public class CarResearchButton : MonoBehaviour
         var areAllCarsResearchable = hasResearchableCars || researchedCars.Count == carNodes.Count;
         unlockedCarIcon.SetActive(areAllCarsResearchable);
         lockedCarIcon.SetActive(!areAllCarsResearchable);
-        _carNodes = carNodes;
         var isAllResearched = !hasResearchableCars && !hasLockedCars;
         var isResearchable = hasResearchableCars;
         var hasLockedCarsButNoResearchable = (hasResearchableCars || hasLockedCars) && !hasResearchableCars;
