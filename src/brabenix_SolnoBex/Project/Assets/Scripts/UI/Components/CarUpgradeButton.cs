@@ -77,13 +77,13 @@ public class CarUpgradeButton : MonoBehaviour
                 goldPrice.text = string.Format("[G]\n{0}", (value.tokenAmount - amount_of_tokens) * value.token.goldPrise);
                 if (amount_of_tokens >= value.tokenAmount)
                 {
-                    tokenPrice.color = Color.green;
+                    if (tokenPrice != null) tokenPrice.color = Color.green;
                     goldPrice.gameObject.SetActive(false);
                     checkmark.gameObject.SetActive(true);
                 }
                 else
                 {
-                    tokenPrice.color = Color.red;
+                    if (tokenPrice != null) tokenPrice.color = Color.red;
                     goldPrice.gameObject.SetActive(true);
                     checkmark.gameObject.SetActive(false);
                 }
@@ -199,8 +199,8 @@ public class CarUpgradeButton : MonoBehaviour
                         deliveryInProgress = true;
                     }
                     Events.instance.Raise(new RefreshUpgradeUIEvent());
-                    RealTimeDelay delay = DelayManager.Singleton.getDelay(_researchTopic.ID);
-                    RGAnalytics.SendEvent("Upgrades", Category, "Upgrade_Research_Complete", getCurrentComponentIndex.ToString(), "Yes", delay.getRemainingTime, currentComponent.researchPoints.ToString(), LevelManager.Singleton.getLevelDataByID(LevelManager.LastCompletedLevelID).name, string.Empty, "Upgrade_Screen", string.Empty, "Sink", "1", _price.cash.ToString(), GameManager.Player.cash.ToString());
+                    RealTimeDelay delay = DelayManager.Singleton != null ? DelayManager.Singleton.getDelay(_researchTopic.ID) : null;
+                    RGAnalytics.SendEvent("Upgrades", Category, "Upgrade_Research_Complete", getCurrentComponentIndex.ToString(), "Yes", delay != null ? delay.getRemainingTime : string.Empty, currentComponent.researchPoints.ToString(), LevelManager.Singleton.getLevelDataByID(LevelManager.LastCompletedLevelID).name, string.Empty, "Upgrade_Screen", string.Empty, "Sink", "1", _price.cash.ToString(), GameManager.Player.cash.ToString());
                 }
                 else
                 {
@@ -222,8 +222,8 @@ public class CarUpgradeButton : MonoBehaviour
                     {
                         deliveryInProgress = true;
                     }
-                    RealTimeDelay delay = DelayManager.Singleton.getDelay(_researchTopic.ID);
-                    RGAnalytics.SendEvent("Upgrades", Category, "Upgrade_Research_Complete", getCurrentComponentIndex.ToString(), "Yes", delay.getRemainingTime, currentComponent.researchPoints.ToString(), LevelManager.Singleton.getLevelDataByID(LevelManager.LastCompletedLevelID).name, string.Empty, "Upgrade_Screen", string.Empty, "Sink", "2", _price.gold.ToString(), GameManager.Player.gold.ToString());
+                    RealTimeDelay delay = DelayManager.Singleton != null ? DelayManager.Singleton.getDelay(_researchTopic.ID) : null;
+                    RGAnalytics.SendEvent("Upgrades", Category, "Upgrade_Research_Complete", getCurrentComponentIndex.ToString(), "Yes", delay != null ? delay.getRemainingTime : string.Empty, currentComponent.researchPoints.ToString(), LevelManager.Singleton.getLevelDataByID(LevelManager.LastCompletedLevelID).name, string.Empty, "Upgrade_Screen", string.Empty, "Sink", "2", _price.gold.ToString(), GameManager.Player.gold.ToString());
                 }
                 else
                 {
@@ -252,8 +252,8 @@ public class CarUpgradeButton : MonoBehaviour
                 deliveryInProgress = true;
             }
             Events.instance.Raise(new RefreshUpgradeUIEvent());
-            RealTimeDelay delay = DelayManager.Singleton.getDelay(_researchTopic.ID);
-            RGAnalytics.SendEvent("Upgrades", Category, "Upgrade_Research_Complete", getCurrentComponentIndex.ToString(), "Yes", delay.getRemainingTime, currentComponent.researchPoints.ToString(), LevelManager.Singleton.getLevelDataByID(LevelManager.LastCompletedLevelID).name, string.Empty, "Upgrade_Screen", string.Empty, "Sink", "1", price.ToString(), GameManager.Player.cash.ToString());
+            RealTimeDelay delay = DelayManager.Singleton != null ? DelayManager.Singleton.getDelay(_researchTopic.ID) : null;
+            RGAnalytics.SendEvent("Upgrades", Category, "Upgrade_Research_Complete", getCurrentComponentIndex.ToString(), "Yes", delay != null ? delay.getRemainingTime : string.Empty, currentComponent.researchPoints.ToString(), LevelManager.Singleton.getLevelDataByID(LevelManager.LastCompletedLevelID).name, string.Empty, "Upgrade_Screen", string.Empty, "Sink", "1", price.ToString(), GameManager.Player.cash.ToString());
         }
     }
 
