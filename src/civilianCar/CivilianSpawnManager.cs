@@ -37,7 +37,7 @@ public class CivilianSpawnManager : MonoBehaviour
 			prefabs.Add(prefab);
 		}
 		// Add all prefabs
-		for (int i = 0; i < prefabs.Count; ++i)
+		for (int i = 0; i < Mathf.Max(count, prefabs.Count); ++i)
 		{
 			GameObject go = (GameObject) Instantiate (prefabs[_buffer.Count % prefabs.Count], Vector3.zero, Quaternion.identity);
 			go.name = "AICivilian _" + _buffer.Count;
