@@ -50,10 +50,6 @@ public class UIButtonLeaderboardSwitcher : MonoBehaviour
 		{
 			action();
 		}
-		else
-		{
-			action();
-		}
 	}
 
 	private void action()
