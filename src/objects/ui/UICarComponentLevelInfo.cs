@@ -82,7 +82,7 @@ public class UICarComponentLevelInfo : MonoBehaviour
 					lb_LVL_value.text = "0";
 				}
 			}
-			else if (target == Target.Current || target == Target.NextOrCurrent)
+			else if ((target == Target.Current || target == Target.NextOrCurrent) && carComponent != null)
 			{
 				lb_LVL_value.text = carComponent.researchTopic.topicName.Replace("LVL", string.Empty).Trim();
 			}
