@@ -127,10 +127,18 @@ public class DistanceCalculator
             return;
         }
 
-        currentDistance = pathLength * currentLap;
+        int lap = currentLap;
+        int segmentEnd = getCurrentIndex;
+        if (segmentEnd == 0 && currentIndex > 0)
+        {
+            lap--;
+            segmentEnd = waypoints.Length;
+        }
+
+        currentDistance = pathLength * lap;
 
         Vector3 p = waypoints[0];
-        for (int i = 0; i < getCurrentIndex; i++)
+        for (int i = 0; i < segmentEnd; i++)
         {
             currentDistance += Vector3.Distance(p, waypoints[i]);
             p = waypoints[i];
