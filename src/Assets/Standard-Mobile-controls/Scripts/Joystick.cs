@@ -247,7 +247,7 @@ public class Joystick : MonoBehaviour
                 Debug.LogError("Something is wrong with reference to main camera");
             }
 
-            rotation = Quaternion.Euler(0, camera.transform.eulerAngles.y + -_a_2, 0);
+            rotation = Quaternion.Euler(0, (camera != null ? camera.transform.eulerAngles.y : 0f) + -_a_2, 0);
             angle = rotation.eulerAngles.y;
             rotationVector = rotation * -Vector3.forward;
 
@@ -372,7 +372,7 @@ public class Joystick : MonoBehaviour
                 Debug.LogError("Something is wrong with reference to main camera");
             }
 
-            rotation = Quaternion.Euler(0, camera.transform.eulerAngles.y + -_a_2, 0);
+            rotation = Quaternion.Euler(0, (camera != null ? camera.transform.eulerAngles.y : 0f) + -_a_2, 0);
             angle = rotation.eulerAngles.y;
 
             rotationVector = rotation * -Vector3.forward;
@@ -496,7 +496,7 @@ public class Joystick : MonoBehaviour
                 Debug.LogError("Something is wrong with reference to main camera");
             }
 
-            rotation = Quaternion.Euler(0, camera.transform.eulerAngles.y + -_a_2, 0);
+            rotation = Quaternion.Euler(0, (camera != null ? camera.transform.eulerAngles.y : 0f) + -_a_2, 0);
             angle = rotation.eulerAngles.y;
 
             rotationVector = rotation * -Vector3.forward;
@@ -537,7 +537,7 @@ public class Joystick : MonoBehaviour
 
                 if (sliderSettings.deadzoneEnabled && Mathf.Abs(steerInput) < sliderSettings.deadzoneRange)
                 {
-                    rotation = Quaternion.Euler(0, camera.transform.eulerAngles.y, 0);
+                    rotation = Quaternion.Euler(0, camera != null ? camera.transform.eulerAngles.y : 0f, 0);
                     rotationVector = rotation * -Vector3.forward;
 
                     _dot = Vector3.Dot(vehicleController.transform.forward, rotationVector.normalized);
