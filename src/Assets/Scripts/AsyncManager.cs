@@ -328,7 +328,7 @@ public class AsyncManager: MonoBehaviour {
         } else {
             requestFailed = true;
 
-            if (CupManager.Singleton.requestFailed) {
+            if (CupManager.Singleton != null && CupManager.Singleton.requestFailed) {
                 BadConnectionWarning.Singleton.ShowOfflineFeedback();
             }
 
@@ -423,7 +423,7 @@ public class AsyncManager: MonoBehaviour {
                 if (!CupManager.Singleton.requestSuccesfull && !CupManager.Singleton.requestFailed) {
                     return;
                 } else {
-                    if (CupManager.Singleton.requestFailed) {
+                    if (CupManager.Singleton != null && CupManager.Singleton.requestFailed) {
                         if (!returningToGarage) {
                             ReturnToGarage();
                         } else {
