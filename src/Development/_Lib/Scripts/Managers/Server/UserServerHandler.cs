@@ -110,7 +110,7 @@ public class UserServerHandler : ServerBehaviour
 
 		void getPlayerData(WWW www)
     	{
-			if(www.error != null && www.text == string.Empty)
+			if(www.error != null)
 			{
 				Debug.LogError(www.error);
 				return;
