@@ -104,7 +104,7 @@ public class MessageServerHandler : ServerBehaviour
 
     private List < RaceDataSummary > LoadRaceData( WWW www )
     {
-        if ( !www.isDone || www.text == null || www.text == string.Empty )
+        if ( !www.isDone || www.error != null || www.text == null || www.text == string.Empty )
             return null;        
         
         return JsonMapper.ToObject< List < RaceDataSummary > >( www.text );
