@@ -58,7 +58,7 @@ public class ClanServerHandler : ServerBehaviour
     
     public void listClans( string name, int currentRespect )
     {
-        sendServerRequest( string.Format( "clan/list/{0}/{1}", name, currentRespect ), clanListProcess );
+        sendServerRequest( string.Format( "clan/list/{0}/{1}", escapeString( name ), currentRespect ), clanListProcess );
     }
     
     public void listClanRankings()
