@@ -303,6 +303,16 @@ namespace Game.Tests
             Assert.Empty(s.exceptions);
         }
 
+        // CITY-1: with a count above the number of car models, the pool still fills the count.
+        [Fact]
+        public void CiviliansFillACountAboveTheNumberOfCarModels()
+        {
+            var (s, spawner, _) = Traffic_(count: 3);
+            Assert.True(EngineDriver.RunUntil(() => Civilians().Count == 3, 600));
+            Assert.Equal(3, spawner.showCount);
+            Assert.Empty(s.exceptions);
+        }
+
         // CITY-1: a civilian the player's car hits hard is wrecked: it leaves the road (back to the pool), leaves its wreck and gives
         // its destruction XP once; a touch only makes it stop.
         [Theory]

@@ -241,6 +241,21 @@ namespace Game.Tests
             Assert.Empty(c.s.exceptions);
         }
 
+        // MISSION-6: a deal left on offer (the player leaves the city with its screen open) is offered again in the next city.
+        [Fact]
+        public void DealLeftOnOfferIsOfferedAgainWhenTheCityIsEnteredAgain()
+        {
+            DriveToThePoint(Build(Deal(d => d.pickUp.count = 1), parts: m => PickUps(m, 1)));
+            Application.LoadLevel("garage");
+            EngineDriver.Frame();
+
+            var c = Build(Deal(d => d.pickUp.count = 1), parts: m => PickUps(m, 1));
+            Traffic.Drive(c.s, 45f);
+            Assert.True(c.offer.gameObject.activeSelf);
+            Assert.Equal(TraffickingManager.State.DealOffered, TraffickingManager.state);
+            Assert.Empty(c.s.exceptions);
+        }
+
         // MISSION-6: the auto-start deal screen counts down from the manager's start time and takes the deal by itself.
         [Fact]
         public void AutoDealScreenCountsDownAndStartsTheDeal()

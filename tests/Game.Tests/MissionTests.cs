@@ -1,3 +1,4 @@
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -152,23 +153,27 @@ namespace Game.Tests
             Assert.Empty(s.exceptions);
         }
 
-        // MISSION-3: the route timer running out, or the car wrecked, ends the robbery with the matching failure screen.
+        // MISSION-3: the route timer running out, the pickups timer running out with the bank smashed and no cash taken,
+        // or the car wrecked, ends the robbery with the matching failure screen.
         [Theory]
-        [InlineData(false, MissionResultUI.Result.FailByTime)]
-        [InlineData(true, MissionResultUI.Result.FailByDamage)]
-        public void BankRobberyFailsByTimeOrByWreck(bool wreck, MissionResultUI.Result expected)
+        [InlineData(false, false, MissionResultUI.Result.FailByTime)]
+        [InlineData(false, true, MissionResultUI.Result.FailByTime)]
+        [InlineData(true, false, MissionResultUI.Result.FailByDamage)]
+        public void BankRobberyFailsByTimeOrByWreck(bool wreck, bool smashBank, MissionResultUI.Result expected)
         {
             LevelManager.LastCompletedLevelID = "Tutorial_default";
             var s = MissionScene.Build("BankRobbery", "Bank Robbery");
-            MissionScene.Make<BankRobberyFlow>("BankRobberyFlow", f =>
+            var flow = MissionScene.Make<BankRobberyFlow>("BankRobberyFlow", f =>
             {
                 f.bankRoute = MissionScene.Route("Bank", 1);
                 f.cashPickups = MissionScene.Route("Cash", 1);
                 f.escapeRoute = MissionScene.Route("Escape", 1);
+                f.skipPickups = false;
             });
             EngineDriver.RunFor(10f);
             Assert.False(s.result.gameObject.activeSelf);
             if (wreck) s.health.onHitByBlast(1000f);
+            if (smashBank) MissionScene.Enter(flow.bankRoute[0], s.CarCollider);
 
             Assert.True(EngineDriver.RunUntil(() => s.result.gameObject.activeSelf, 40 * 30));
             Assert.Equal(expected, s.result.result);
@@ -247,7 +252,7 @@ namespace Game.Tests
             ObscuredPrefs.SetFloat(Id + "_Mission_Time", 75f);
             var s = MissionScene.Build("BankRobbery", "Bank Robbery");
             MissionScene.Make<ConfigDataManager>("ConfigDataManager", c => c.configXML = new TextAsset(
-                "<config><EventPlayerManager><" + Id + "><TimerStartEvent><time>45</time><criticalThreshold>10</criticalThreshold></TimerStartEvent></" + Id + "></EventPlayerManager></config>"));
+                "<config><EventPlayerManager><" + Id + "><TimerStartEvent><time>45.5</time><criticalThreshold>10</criticalThreshold></TimerStartEvent></" + Id + "></EventPlayerManager></config>"));
             var preview = PreviewPanel();
             var finish = MissionScene.Make<OnTriggerEnterSender>("Finish");
             var intro = new EventPlayer { jumpTo = 2 };
@@ -267,7 +272,10 @@ namespace Game.Tests
             end.triggerEvents.Add(showResult);
             MissionScene.Make<EventPlayerManager>("EventPlayerManager", m => { m.players.Add(intro); m.players.Add(end); });
 
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // the config is read alike on a comma-decimal phone
             for (int i = 0; i < 60; i++) EngineDriver.Frame();
+            CultureInfo.CurrentCulture = culture;
             Assert.True(preview.gameObject.activeSelf);
             Assert.Equal("The Bank Job", preview.ui.missionName.text);
             Assert.Equal("00:01:15", preview.ui.personalTime.text);
@@ -281,7 +289,7 @@ namespace Game.Tests
             UICamera.Click(preview.ui.raceButton);
             for (int i = 0; i < 60; i++) EngineDriver.Frame();
             Assert.False(GameManager.Pause.getState());
-            Assert.InRange(TimerUI.CurrentTime, 40f, 45f);
+            Assert.InRange(TimerUI.CurrentTime, 40.5f, 45.5f);
 
             MissionScene.Enter(finish, new GameObject("Civilian").AddComponent<BoxCollider>());
             Assert.True(finish.gameObject.activeSelf);

@@ -93,7 +93,10 @@ namespace Game.Tests
         {
             Load("garage");
             Scene.Player(Player.Tutorials.Completed);
-            Scene.Levels(Level("Tutorial", "Tutorial"), Level("Prison Escape", "PrisonEscape", "Tutorial_default"), Level("The Rival", "TheRival", "PrisonEscape_default"));
+            // an unlocked PVP level (not on the map) right after the newest story level does not hide it
+            var arena = Level("Arena", "Arena");
+            arena.isPVP = true;
+            Scene.Levels(Level("Tutorial", "Tutorial"), Level("Prison Escape", "PrisonEscape", "Tutorial_default"), arena, Level("The Rival", "TheRival", "PrisonEscape_default"));
             Scene.Add<FuelManager>("FuelManager");
             ObscuredPrefs.SetInt("Tutorial_default_Completed", 1);
             ObscuredPrefs.SetFloat("PrisonEscape_default_Mission_Time", 125f);

@@ -603,6 +603,22 @@ namespace Game.Tests
             Assert.Equal(rank, season.seasonRanks.currentRank.name);
         }
 
+        // PVP-4: a race I did not finish shows DNF and leaves the level's stored best time as it was.
+        [Fact]
+        public void RaceIDidNotFinishKeepsTheLevelsBestTime()
+        {
+            var server = StartServer();
+            var result = RaceWithResultScreen(server);
+            level.missionTime = 75f; // my best race on this level
+            var data = new BossResultUI.ResultsData();
+            data.add("Ann", "racer-ann", 80f, 0f, 50000, 200f, "BMW_M3", "T2", 150, null);
+            data.add(PlayerLocalData.Name, PlayerLocalData.UniqueIdentifier, -1f, 0f, 0, 120f, "Audi_A1", "T1", 100, null);
+
+            result.show(data);
+            Assert.Equal("DNF", result.finishBigTime.text);
+            Assert.Equal(75f, level.missionTime);
+        }
+
         // ---- PVP-5: the prize wheel ----
 
         static WheelOfFortuneUI Wheel(WheelOfFortuneUI.PrizeData prize)
@@ -672,6 +688,27 @@ namespace Game.Tests
             Assert.Equal(Currency.Gold, outOfGold.Single().currency);
             Assert.Equal(WheelOfFortuneUI.State.Idle, wheel.currentState);
             Assert.Equal(29, PlayerLocalData.Gold);
+        }
+
+        // PVP-5: prize chances adding up to less than 1 leave a gap on the wheel; a spin stopping in it still ends once
+        // and pays the prize it last passed.
+        [Fact]
+        public void WheelStoppingInAGapStillEndsOnceAndPays()
+        {
+            Session();
+            Make<TokenManager>("TokenManager");
+            var wheel = Wheel(new WheelOfFortuneUI.PrizeData { gold = true, goldAmount = 25, chance = 0.5f });
+            wheel.freeRotationMaxTime = 0f; // no free turn: the wheel turns 96 degrees, from 200 past the prize to 104, in the gap
+            wheel.transform.localRotation = Quaternion.Euler(0, 0, 200);
+            var completed = Heard<WheelOfFortuneSpinFinishedEvent>();
+            PlayerLocalData.Gold = 0;
+
+            wheel.Spin();
+            Assert.True(EngineDriver.RunUntil(() => completed.Count > 0));
+            EngineDriver.RunFor(1f);
+            Assert.Equal(WheelOfFortuneUI.State.Idle, wheel.currentState);
+            Assert.Single(completed);
+            Assert.Equal(25, PlayerLocalData.Gold);
         }
 
         // ---- PVP-7: the season-end reward ----

@@ -197,7 +197,7 @@ namespace Game.Tests
         {
             string server = "http://127.0.0.1:" + FreePort() + "/unityws/";
             int sent = 0;
-            Application.LogCallback count = (message, stack, type) => { if (message.StartsWith(server + "raceData/add/new/")) sent++; };
+            Application.LogCallback count = (message, stack, type) => { if (message.Contains("/raceData/add/new/")) sent++; };
             Application.logMessageReceived += count;
             try
             {
@@ -235,12 +235,28 @@ namespace Game.Tests
                 Assert.Equal(kept, MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value);
 
                 Restart();
-                Handler();
+                handler = Handler();
                 Make<ServerReplicator>("ServerReplicator");
                 before = sent;
                 EngineDriver.RunFor(0.5f);
                 Assert.True(sent > before);
                 Assert.Equal(kept, MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value);
+
+                // an error answer with a body (404 at a wrong path) fails too: kept and resent until the right path clears it
+                var stand = StartServer();
+                handler.localhost = stand.ApiBaseUrl + "/missing/";
+                failed = false;
+                handler.RaceResultLoaded += (data, error) => failed = error;
+                handler.RecordRace(record);
+                EngineDriver.RunUntil(() => failed, 100);
+                Assert.True(failed);
+                before = sent;
+                EngineDriver.RunFor(0.5f);
+                Assert.Equal(kept, MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value);
+                Assert.True(sent - before >= 2, "resent " + (sent - before) + " times");
+                handler.localhost = stand.ApiBaseUrl + "/unityws/";
+                Assert.True(EngineDriver.RunUntil(() => MGData.getCell("RDP_Table", 0, "rdp", string.Empty).value == string.Empty));
+                Assert.Equal("Nissan_Skyline", (string)Assert.Single(stand.DragRaces)["carName"]);
             }
             finally { Application.logMessageReceived -= count; }
         }

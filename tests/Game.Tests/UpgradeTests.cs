@@ -134,22 +134,63 @@ namespace Game.Tests
         [InlineData(999, 0, false, Currency.Cash, 999, 0)]
         [InlineData(1000, 5, true, null, 0, 4)]
         [InlineData(1000, 0, true, Currency.Gold, 0, 0)]
-        public void TheUpgradeButtonTakesCashThenGoldToSkipTheDelivery(int cash, int gold, bool clickAgain, Currency? outOf, int cashAfter, int goldAfter)
+        [InlineData(1000, 0, false, null, 0, 0, true)]
+        public void TheUpgradeButtonTakesCashThenGoldToSkipTheDelivery(int cash, int gold, bool clickAgain, Currency? outOf, int cashAfter, int goldAfter, bool delaysOff = false)
         {
             BuildUpgradeScreen();
             player.cash = cash;
             player.gold = gold;
+            delays.ignoreAllDelays = delaysOff;
             Record<OutOfResourceEvent>();
+            var thrown = new System.Collections.Generic.List<string>();
+            Application.LogCallback onThrow = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message); };
+            Application.logMessageReceived += onThrow;
 
             UICamera.Click(upgradeButton.gameObject);
             if (clickAgain)
                 UICamera.Click(upgradeButton.gameObject);
+            Application.logMessageReceived -= onThrow;
 
             Assert.Equal(outOf, raised.OfType<OutOfResourceEvent>().Select(e => (Currency?)e.currency).SingleOrDefault());
             Assert.Equal(cashAfter, PlayerLocalData.Cash);
             Assert.Equal(goldAfter, PlayerLocalData.Gold);
-            // Installed at once only when the delivery was skipped.
-            Assert.Equal(goldAfter < gold, player.car.componentList.groups[0].components[1].isUpgraded);
+            // Installed at once only when the delivery was skipped, or with delays off (the tutorial's first garage visit).
+            Assert.Equal(goldAfter < gold || delaysOff, player.car.componentList.groups[0].components[1].isUpgraded);
+            // The clicks throw nothing.
+            Assert.Empty(thrown);
+        }
+
+        // UPGRADE-2: the older upgrade screen leaves the player's cash as it was when it starts, and takes the next part's price.
+        [Fact]
+        public void TheOlderUpgradeScreenTakesThePriceOfTheNextPart()
+        {
+            BuildGarage(CarDealerManager.Show.MyCars, UpgradableCar());
+            player.cash = 1500;
+            ProgressBar Bar(string n) { return Make<ProgressBar>(n, p => { p.background = new GameObject(n + "Back").transform; p.foreground = new GameObject(n + "Front").transform; }); }
+            var engine = Make<UpgradeCategoryUI>("Engine", c => c.index = 0);
+            var button = Make<UpgradeButton>("UpgradeButton", b =>
+            {
+                b.gameObject.AddComponent<BoxCollider>();
+                b.gameObject.AddComponent<UIButton>().tweenTarget = new GameObject("ButtonSprite").AddComponent<UISprite>().gameObject;
+            });
+            var screen = Make<UpgradeUI>("UpgradeUI", u => u.ui = new UpgradeUI.UI
+            {
+                menuWheel = Make<MenuWheel>("MenuWheel", w => { w.gameObject.AddComponent<UIRoot>(); w.moveSelectionSprite = true; w.currentButton = engine.gameObject; }),
+                powerLabel = Label("Power"), weightLabel = Label("Weight"), gripLabel = Label("Grip"), gearboxLabel = Label("Gearbox"), stageLabel = Label("Stage"),
+                priceLabel = Label("Price"), descriptionLabel = Label("Description"), topMessageLabel = Label("TopMessage"),
+                powerProgressBar = Bar("PowerBar"), weightProgressBar = Bar("WeightBar"), gripProgressBar = Bar("GripBar"),
+                upgradeButton = button.GetComponent<UIButton>(),
+            });
+            engine.upgradeUI = button.upgradeUI = screen;
+            EngineDriver.Frame();
+            Assert.Equal(1500, PlayerLocalData.Cash);
+
+            screen.SelectStage(1);
+            Assert.Equal("$1,000", screen.ui.priceLabel.text);
+            UICamera.Click(button.gameObject);
+            Assert.Equal(500, PlayerLocalData.Cash);
+            Assert.True(player.car.componentList.groups[0].components[1].isUpgraded);
+            Assert.Equal("UPGRADED", screen.ui.priceLabel.text);
         }
 
         static UpgradeSlots Slots(string name)
