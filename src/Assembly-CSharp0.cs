@@ -11,12 +11,12 @@ public class AsyncManagerHelper : MonoBehaviour
 	{
 		get
 		{
-			float num = PVPLocalData.Casual_MaxSpeedRangePosition;
-			if (num == 0f)
+			float position = PVPLocalData.Casual_MaxSpeedRangePosition;
+			if (position == 0f)
 			{
-				num = minAmplifier;
+				position = minAmplifier;
 			}
-			return num;
+			return position;
 		}
 		set
 		{
@@ -29,20 +29,20 @@ public class AsyncManagerHelper : MonoBehaviour
 	{
 		get
 		{
-			float num = PVPLocalData.Season_MaxSpeedRangePosition;
-			if (num == 0f)
+			float position = PVPLocalData.Season_MaxSpeedRangePosition;
+			if (position == 0f)
 			{
-				num = minAmplifier;
+				position = minAmplifier;
 			}
-			if (num < season_minAmplifier)
+			if (position < season_minAmplifier)
 			{
-				num = season_minAmplifier;
+				position = season_minAmplifier;
 			}
-			if (num > season_maxAmplifier)
+			if (position > season_maxAmplifier)
 			{
-				num = season_maxAmplifier;
+				position = season_maxAmplifier;
 			}
-			return num;
+			return position;
 		}
 		set
 		{
@@ -293,7 +293,7 @@ public class BadConnectionWarning : MonoBehaviour
 		{
 			isOnBadConnectionEvent = false;
 			DelayByContext delayByContext = AddDelayContext(bcwe.context, bcwe.waitForSeconds);
-			if (debug && (bool)debugLabel && bcwe.status != string.Empty)
+			if (debug && debugLabel && bcwe.status != string.Empty)
 			{
 				debugLabel.text = debugLabel.text + "\n" + bcwe.context + ": " + bcwe.status;
 			}
@@ -301,7 +301,7 @@ public class BadConnectionWarning : MonoBehaviour
 		if (_waitingForResponse)
 		{
 			Active = Check();
-			if (!_waitingForResponse && debug && (bool)debugLabel)
+			if (!_waitingForResponse && debug && debugLabel)
 			{
 				debugLabel.text = string.Empty;
 			}
@@ -310,26 +310,26 @@ public class BadConnectionWarning : MonoBehaviour
 
 	private bool Check()
 	{
-		bool flag = false;
-		bool flag3 = false;
+		bool waiting = false;
+		bool passed = false;
 		foreach (DelayByContext delay in delayList)
 		{
 			delay.update();
 			if (delay.seconds != 0f)
 			{
-				flag = true;
+				waiting = true;
 			}
 			if (delay.isDelayPassed())
 			{
-				flag3 = true;
+				passed = true;
 			}
 		}
-		_waitingForResponse = flag;
+		_waitingForResponse = waiting;
 		if (offlineModeIsActive)
 		{
 			return true;
 		}
-		return flag3;
+		return passed;
 	}
 
 	private DelayByContext AddDelayContext(string context, float seconds)
@@ -592,7 +592,7 @@ public class CBController : MGBaseClass
 		OnPress = false;
 		Angle = 0f;
 		rotation = Quaternion.Euler(Vector3.zero);
-		if ((bool)_carControl)
+		if (_carControl)
 		{
 			sendInput(_carControl, _carControl.reverseRequiresStop);
 		}
@@ -724,8 +724,8 @@ public class CBController : MGBaseClass
 			Reset();
 			return;
 		}
-		Vector3 vector = new Vector3(InputManager.gamepad.Horizontal, InputManager.gamepad.Vertical, 0f);
-		if ((Mathf.Abs(vector.magnitude) > 0.1f || InputManager.gamepad.Button1) && isEnabled && !GameManager.Player.joystickControl)
+		Vector3 stick = new Vector3(InputManager.gamepad.Horizontal, InputManager.gamepad.Vertical, 0f);
+		if ((Mathf.Abs(stick.magnitude) > 0.1f || InputManager.gamepad.Button1) && isEnabled && !GameManager.Player.joystickControl)
 		{
 			GamepadControl.instance.Update(_carControl);
 			ignoreFixedUpdatebyGamepadInput = true;
@@ -753,23 +753,23 @@ public class CBController : MGBaseClass
 
 	private void spriteUpdate(Vector3 tapPosition, Vector3 carCenterPosition)
 	{
-		if (!(spriteVinger == null))
+		if (spriteVinger != null)
 		{
 			spriteVinger.transform.localPosition = tapPosition;
 			spriteVinger.transform.eulerAngles = new Vector3(0f, 0f, calcAngle(tapPosition, carCenterPosition) - 90f);
-			float num = Vector3.Distance(tapPosition, carCenterPosition);
-			if (num > 140f)
+			float distance = Vector3.Distance(tapPosition, carCenterPosition);
+			if (distance > 140f)
 			{
 				spriteVinger.transform.localPosition += spriteVinger.transform.right * -70f;
 				return;
 			}
-			spriteVinger.transform.localPosition += (tapPosition - carCenterPosition).normalized * (70f - num);
+			spriteVinger.transform.localPosition += (tapPosition - carCenterPosition).normalized * (70f - distance);
 		}
 	}
 
 	public void autoControl()
 	{
-		if ((bool)_carControl)
+		if (_carControl)
 		{
 			OnPress = true;
 			sendInput(_carControl, _carControl.reverseRequiresStop);
@@ -779,23 +779,22 @@ public class CBController : MGBaseClass
 	public void sendInput(VehicleController _vehicleController, bool reverseRequiresStop)
 	{
 		float steerInput = 0f;
-		float num = 0f;
-		float num2 = 0f;
+		float forwardInput = 0f;
+		float reverseInput = 0f;
 		float handbrakeInput = 0f;
-		float value = Vector3.Dot(_vehicleController.m_rigidbody.velocity, _vehicleController.transform.forward);
-		float value2 = Vector3.Dot(_vehicleController.m_rigidbody.velocity, _vehicleController.transform.right);
+		float forwardSpeed = Vector3.Dot(_vehicleController.m_rigidbody.velocity, _vehicleController.transform.forward);
+		float sidewaysSpeed = Vector3.Dot(_vehicleController.m_rigidbody.velocity, _vehicleController.transform.right);
 		float angularSpeed = _vehicleController.m_rigidbody.angularVelocity.magnitude;
-		float num3 = value * value;
-		value2 *= value2;
+		float forwardSpeedSqr = forwardSpeed * forwardSpeed;
+		sidewaysSpeed *= sidewaysSpeed;
 		float motorInput = 0f;
 		float motorInput2 = 0f;
 		if (OnPress)
 		{
-			num = 1f;
-			Vector3 vector = m_rigidbody.velocity;
-			Vector3 lhs = base.transform.InverseTransformDirection(vector.normalized);
-			m_rigidbody.angularVelocity = Vector3.Lerp(m_rigidbody.angularVelocity, new Vector3(0f, (0f - Angle2) * rotationAmplifier * _carControl.steerAmplifierTouch, 0f), Time.deltaTime * currentAngularVelocitySpeed);
-			handbrakeInput = Calculator.Map(Mathf.Abs(lhs.x), 0.2f, 1f, 0f, 0.9f);
+			forwardInput = 1f;
+			Vector3 direction = base.transform.InverseTransformDirection(m_rigidbody.velocity.normalized);
+			m_rigidbody.angularVelocity = Vector3.Lerp(m_rigidbody.angularVelocity, new Vector3(0f, -Angle2 * rotationAmplifier * _carControl.steerAmplifierTouch, 0f), Time.deltaTime * currentAngularVelocitySpeed);
+			handbrakeInput = Calculator.Map(Mathf.Abs(direction.x), 0.2f, 1f, 0f, 0.9f);
 			_vehicleController.brakeInput = 0f;
 		}
 		else
@@ -805,31 +804,31 @@ public class CBController : MGBaseClass
 		}
 		if (reverseRequiresStop)
 		{
-			if (num3 < GEARSPEEDMIN && num == 0f && num2 == 0f)
+			if (forwardSpeedSqr < GEARSPEEDMIN && forwardInput == 0f && reverseInput == 0f)
 			{
 				brakeRelease = true;
 				_vehicleController.gearInput = 0f;
 			}
 			if (brakeRelease)
 			{
-				if (num3 < GEARSPEEDMIN)
+				if (forwardSpeedSqr < GEARSPEEDMIN)
 				{
-					if (num2 > 0f)
+					if (reverseInput > 0f)
 					{
 						_vehicleController.gearInput = -1f;
 					}
-					if (num > 0f)
+					if (forwardInput > 0f)
 					{
 						_vehicleController.gearInput = 1f;
 					}
 				}
-				else if (value2 < GEARSPEEDMIN && angularSpeed < GEARSPEEDMIN)
+				else if (sidewaysSpeed < GEARSPEEDMIN && angularSpeed < GEARSPEEDMIN)
 				{
-					if (value > 0f && _vehicleController.gearInput <= 0f && (num > 0f || num2 > 0f))
+					if (forwardSpeed > 0f && _vehicleController.gearInput <= 0f && (forwardInput > 0f || reverseInput > 0f))
 					{
 						_vehicleController.gearInput = 1f;
 					}
-					if (value < 0f && _vehicleController.gearInput >= 0f && (num > 0f || num2 > 0f))
+					if (forwardSpeed < 0f && _vehicleController.gearInput >= 0f && (forwardInput > 0f || reverseInput > 0f))
 					{
 						_vehicleController.gearInput = -1f;
 					}
@@ -837,13 +836,13 @@ public class CBController : MGBaseClass
 			}
 			if (_vehicleController.gearInput < 0f)
 			{
-				motorInput = num2;
-				motorInput2 = num;
+				motorInput = reverseInput;
+				motorInput2 = forwardInput;
 			}
 			else
 			{
-				motorInput = num;
-				motorInput2 = num2;
+				motorInput = forwardInput;
+				motorInput2 = reverseInput;
 			}
 			if (motorInput2 > 0f)
 			{
@@ -852,29 +851,29 @@ public class CBController : MGBaseClass
 		}
 		else
 		{
-			if (value > GEARSPEEDMIN)
+			if (forwardSpeed > GEARSPEEDMIN)
 			{
 				_vehicleController.gearInput = 1f;
-				motorInput = num;
-				motorInput2 = num2;
+				motorInput = forwardInput;
+				motorInput2 = reverseInput;
 			}
-			else if (value <= GEARSPEEDMIN && num2 > GEARSPEEDMIN)
+			else if (forwardSpeed <= GEARSPEEDMIN && reverseInput > GEARSPEEDMIN)
 			{
 				_vehicleController.gearInput = -1f;
-				motorInput = num2;
+				motorInput = reverseInput;
 				motorInput2 = 0f;
 			}
-			else if (num > GEARSPEEDMIN && num2 <= 0f)
+			else if (forwardInput > GEARSPEEDMIN && reverseInput <= 0f)
 			{
 				_vehicleController.gearInput = 1f;
-				motorInput = num;
+				motorInput = forwardInput;
 				motorInput2 = 0f;
 			}
-			else if (num > GEARSPEEDMIN)
+			else if (forwardInput > GEARSPEEDMIN)
 			{
 				_vehicleController.gearInput = 1f;
 			}
-			else if (num2 > GEARSPEEDMIN)
+			else if (reverseInput > GEARSPEEDMIN)
 			{
 				_vehicleController.gearInput = -1f;
 			}
@@ -903,23 +902,23 @@ public class CBController : MGBaseClass
 			}
 			_previewAngle = _angle;
 		}
-		float num = _angle - _previewAngle;
-		if (Mathf.Abs(num) > 190f)
+		float angleDelta = _angle - _previewAngle;
+		if (Mathf.Abs(angleDelta) > 190f)
 		{
 			_direction *= -1f;
 		}
 		_previewAngle = _angle;
 		if (_direction < 0f)
 		{
-			_angle = 0f - (360f - _angle);
+			_angle = -(360f - _angle);
 		}
 		return _angle;
 	}
 
 	private float calcAngle(Vector3 _from, Vector3 _to)
 	{
-		Vector3 vector = _to - _from;
-		float num = 57.29578f * Mathf.Atan2(vector.x, vector.y);
-		return 0f - num;
+		Vector3 direction = _to - _from;
+		float angle = Mathf.Rad2Deg * Mathf.Atan2(direction.x, direction.y);
+		return -angle;
 	}
 }
