@@ -84,8 +84,8 @@ public class DesktopControl
 
 	private float calcAngle(Vector3 _from, Vector3 _to)
 	{
-		var _angle = (_to) - _from;
-		var _radians = 57.29578f * Mathf.Atan2(_angle.x, _angle.y);
-		return -_radians;
+		var _direction = _to - _from;
+		var _degrees = Mathf.Rad2Deg * Mathf.Atan2(_direction.x, _direction.y);
+		return -_degrees;
 	}
 }

@@ -95,7 +95,7 @@ public class GamepadControl
     float calcAngle(Vector3 _from, Vector3 _to)
     {
         var v3 = _to - _from;
-        var ret = 57.29578f * Mathf.Atan2(v3.x, v3.y);
+        var ret = Mathf.Rad2Deg * Mathf.Atan2(v3.x, v3.y);
 
         return -ret;
     }
