@@ -122,9 +122,9 @@ public class Dialog : MonoBehaviour
 	{
 		lastDepth = value;
 		GetAllChilds(base.transform);
-		foreach (UIWidgetDepth uIWidgetDepth in UIWidgetDepths)
+		foreach (UIWidgetDepth depthEntry in UIWidgetDepths)
 		{
-			uIWidgetDepth.setDepth(value);
+			depthEntry.setDepth(value);
 		}
 	}
 
@@ -148,11 +148,11 @@ public class Dialog : MonoBehaviour
 		}
 		senderID = e.senderID;
 		bg.GetComponent<UnityEngine.Collider>().enabled = true;
-		if ((bool)buttonGo)
+		if (buttonGo)
 		{
 			buttonGo.SetActive(e.buttonGoEnabled);
 		}
-		if ((bool)buttonCancel)
+		if (buttonCancel)
 		{
 			buttonCancel.SetActive(e.buttonCancelEnabled);
 		}
@@ -165,27 +165,27 @@ public class Dialog : MonoBehaviour
 			_col.enabled = true;
 		}
 		content.showContentById(e.contentID);
-		if ((bool)sprite)
+		if (sprite)
 		{
 			sprite.spriteName = e.characterSprite;
 		}
-		if ((bool)characterName)
+		if (characterName)
 		{
 			characterName.text = e.characterName;
 		}
-		if ((bool)buttonGoLabel)
+		if (buttonGoLabel)
 		{
 			buttonGoLabel.text = e.buttonGoText;
 		}
-		if ((bool)buttonCancelLabel)
+		if (buttonCancelLabel)
 		{
 			buttonCancelLabel.text = e.buttonCancelText;
 		}
-		if ((bool)text)
+		if (text)
 		{
 			text.text = e.text;
 		}
-		if ((bool)title)
+		if (title)
 		{
 			title.text = e.title;
 		}
@@ -223,11 +223,11 @@ public class Dialog : MonoBehaviour
 		isReadyToDisable = false;
 		bg.GetComponent<UnityEngine.Collider>().enabled = false;
 		curve = fadeOutCurve;
-		if ((bool)buttonGo)
+		if (buttonGo)
 		{
 			buttonGo.SetActive(false);
 		}
-		if ((bool)buttonCancel)
+		if (buttonCancel)
 		{
 			buttonCancel.SetActive(false);
 		}
@@ -247,7 +247,7 @@ public class Dialog : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)DialogManager.Singleton)
+		if (DialogManager.Singleton)
 		{
 			DialogManager.Singleton.addDialog(this);
 		}
@@ -256,11 +256,11 @@ public class Dialog : MonoBehaviour
 			panelAlpha = 0f;
 			position = 1f;
 			curve = fadeOutCurve;
-			if ((bool)buttonGo)
+			if (buttonGo)
 			{
 				buttonGo.SetActive(false);
 			}
-			if ((bool)buttonCancel)
+			if (buttonCancel)
 			{
 				buttonCancel.SetActive(false);
 			}
@@ -279,14 +279,14 @@ public class Dialog : MonoBehaviour
 	private List<Transform> GetAllChilds(Transform transformForSearch)
 	{
 		List<Transform> list = new List<Transform>();
-		foreach (Transform transform in transformForSearch)
+		foreach (Transform child in transformForSearch)
 		{
-			GetAllChilds(transform);
-			UIWidget component = transform.GetComponent<UIWidget>();
-			if (component != null && !UIWidgets.Contains(component))
+			GetAllChilds(child);
+			UIWidget widget = child.GetComponent<UIWidget>();
+			if (widget != null && !UIWidgets.Contains(widget))
 			{
-				UIWidgets.Add(component);
-				UIWidgetDepths.Add(new UIWidgetDepth(component));
+				UIWidgets.Add(widget);
+				UIWidgetDepths.Add(new UIWidgetDepth(widget));
 			}
 		}
 		return list;
@@ -294,17 +294,17 @@ public class Dialog : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if ((bool)buttonGo)
+		if (buttonGo)
 		{
 			UIEventListener.Get(buttonGo).onClick += OnClickGo;
 		}
-		if ((bool)buttonCancel)
+		if (buttonCancel)
 		{
 			UIEventListener.Get(buttonCancel).onClick += OnClickCancel;
 		}
 		foreach (DialogButton _moreButton in moreButtons)
 		{
-			if ((bool)_moreButton.button)
+			if (_moreButton.button)
 			{
 				UIEventListener.Get(_moreButton.button).onClick += OnButtonClick;
 			}
@@ -315,17 +315,17 @@ public class Dialog : MonoBehaviour
 
 	private void OnDisable()
 	{
-		if ((bool)buttonGo)
+		if (buttonGo)
 		{
 			UIEventListener.Get(buttonGo).onClick -= OnClickGo;
 		}
-		if ((bool)buttonCancel)
+		if (buttonCancel)
 		{
 			UIEventListener.Get(buttonCancel).onClick -= OnClickCancel;
 		}
 		foreach (DialogButton _moreButton in moreButtons)
 		{
-			if ((bool)_moreButton.button)
+			if (_moreButton.button)
 			{
 				UIEventListener.Get(_moreButton.button).onClick -= OnButtonClick;
 			}
@@ -380,7 +380,7 @@ public class Dialog : MonoBehaviour
 	private void loadScene(string _toScene)
 	{
 		SceneFadeInOut sceneFadeInOut = (SceneFadeInOut)UnityEngine.Object.FindObjectOfType(typeof(SceneFadeInOut));
-		if ((bool)sceneFadeInOut)
+		if (sceneFadeInOut)
 		{
 			sceneFadeInOut.toScene = _toScene;
 			sceneFadeInOut.showUIBySceneEnding = false;
@@ -430,19 +430,19 @@ public class Dialog : MonoBehaviour
 		}
 		buttonGo.SetActive(e.buttonGoEnabled);
 		buttonCancel.SetActive(e.buttonCancelEnabled);
-		if ((bool)sprite)
+		if (sprite)
 		{
 			sprite.spriteName = e.characterSprite;
 		}
-		if ((bool)characterName)
+		if (characterName)
 		{
 			characterName.text = e.characterName;
 		}
-		if ((bool)buttonGoLabel)
+		if (buttonGoLabel)
 		{
 			buttonGoLabel.text = e.buttonGoText;
 		}
-		if ((bool)buttonCancelLabel)
+		if (buttonCancelLabel)
 		{
 			buttonCancelLabel.text = e.buttonCancelText;
 		}
@@ -468,7 +468,7 @@ public class Dialog : MonoBehaviour
 
 	private void addSortingOrder()
 	{
-		if ((bool)DialogManager.Singleton)
+		if (DialogManager.Singleton)
 		{
 			DialogManager.Singleton.setDialogDepthToFirstLayer(this);
 		}
@@ -477,14 +477,14 @@ public class Dialog : MonoBehaviour
 
 	private void findAllUIWidgets(Transform _transform)
 	{
-		foreach (Transform transform in _transform)
+		foreach (Transform child in _transform)
 		{
-			UIWidget[] components = transform.GetComponents<UIWidget>();
-			if (components.Length > 0)
+			UIWidget[] widgets = child.GetComponents<UIWidget>();
+			if (widgets.Length > 0)
 			{
-				selectedWidgets.AddRange(components);
+				selectedWidgets.AddRange(widgets);
 			}
-			findAllUIWidgets(transform);
+			findAllUIWidgets(child);
 		}
 	}
 
