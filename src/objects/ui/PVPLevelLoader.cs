@@ -116,7 +116,7 @@ public class PVPLevelLoader : MonoBehaviour
 
 	private void HideDialog()
 	{
-		if ((bool)currentDialog)
+		if (currentDialog)
 		{
 			currentDialog.hide();
 		}
@@ -137,7 +137,7 @@ public class PVPLevelLoader : MonoBehaviour
 		{
 			EventTrackingManager.FuseEventTracking.RegisterPlayMultiplayerModeEvent();
 			EventTrackingManager.FuseEventTracking.NumberOfRacesInSession++;
-			if ((bool)PVPSeasonManager.Singleton && PVPSeasonManager.Singleton.enabled && PVPSeasonManager.Singleton.isSeasonActive)
+			if (PVPSeasonManager.Singleton && PVPSeasonManager.Singleton.enabled && PVPSeasonManager.Singleton.isSeasonActive)
 			{
 				EventTrackingManager.FuseEventTracking.SeasonRacesSinceInstall++;
 				EventTrackingManager.FuseEventTracking.TotalNumberOfSeasonRaces++;
@@ -149,14 +149,14 @@ public class PVPLevelLoader : MonoBehaviour
 		}
 		if (_start_ad)
 		{
-			if ((bool)currentDialog)
+			if (currentDialog)
 			{
 				if (currentDialog.IsHidden())
 				{
 					Debug.LogError("HIDDEN");
 					showingAd = true;
 					_start_ad = false;
-					if ((bool)adAction)
+					if (adAction)
 					{
 						adAction.Enter();
 					}
@@ -166,7 +166,7 @@ public class PVPLevelLoader : MonoBehaviour
 			{
 				showingAd = true;
 				_start_ad = false;
-				if ((bool)adAction)
+				if (adAction)
 				{
 					adAction.Enter();
 				}
@@ -176,10 +176,10 @@ public class PVPLevelLoader : MonoBehaviour
 		{
 			fadeIn();
 		}
-		bool flag = adAction == null || adAction.isDone;
+		bool adDone = adAction == null || adAction.isDone;
 		if (showingAd)
 		{
-			if (flag)
+			if (adDone)
 			{
 				showingAd = false;
 				startTransition();
@@ -192,7 +192,7 @@ public class PVPLevelLoader : MonoBehaviour
 	{
 		faderTriggered = true;
 		SceneFadeInOut sceneFadeInOut = (SceneFadeInOut)Object.FindObjectOfType(typeof(SceneFadeInOut));
-		if ((bool)sceneFadeInOut)
+		if (sceneFadeInOut)
 		{
 			sceneFadeInOut.Fadein();
 			sceneFadeInOut.alpha = 1f;
@@ -210,14 +210,14 @@ public class PVPLevelLoader : MonoBehaviour
 	private void startTransition()
 	{
 		SceneFadeInOut sceneFadeInOut = (SceneFadeInOut)Object.FindObjectOfType(typeof(SceneFadeInOut));
-		if ((bool)sceneFadeInOut)
+		if (sceneFadeInOut)
 		{
 			sceneFadeInOut.toScene = levelData.toScene;
 			sceneFadeInOut.showUIBySceneEnding = false;
 			sceneFadeInOut.setState(SceneFadeInOut.State.SceneEnding);
 			sceneFadeInOut.alpha = 1f;
 			GameManager.previewSceneData.SceneName = Application.loadedLevelName;
-			if ((bool)GameManager.Player.car && (bool)GameManager.Player.car.vehicleController)
+			if (GameManager.Player.car && GameManager.Player.car.vehicleController)
 			{
 				GameManager.previewSceneData.playerPosition = GameManager.Player.car.vehicleController.transform.position;
 				GameManager.previewSceneData.playerRotation = GameManager.Player.car.vehicleController.transform.rotation;
@@ -239,7 +239,7 @@ public class PVPLevelLoader : MonoBehaviour
 			return;
 		}
 		levelData = LevelManager.Singleton.getRandomNextPVPLevel();
-		if (!(levelData != null))
+		if (levelData == null)
 		{
 			return;
 		}
