@@ -107,15 +107,14 @@ public class SteeringJoystickTutorialManager : MonoBehaviour
 	private Transform geRemotestPoint()
 	{
 		Transform result = waypointSpawnPoints[0];
-		float num = 0f;
-		Transform[] array = waypointSpawnPoints;
-		foreach (Transform transform in array)
+		float farthestDistance = 0f;
+		foreach (Transform spawnPoint in waypointSpawnPoints)
 		{
-			float num2 = Vector3.Distance(_car.transform.position, transform.position);
-			if (num2 > num)
+			float distance = Vector3.Distance(_car.transform.position, spawnPoint.position);
+			if (distance > farthestDistance)
 			{
-				num = num2;
-				result = transform;
+				farthestDistance = distance;
+				result = spawnPoint;
 			}
 		}
 		return result;
@@ -131,8 +130,8 @@ public class SteeringJoystickTutorialManager : MonoBehaviour
 				steerRight.gameObject.SetActive(false);
 				steerLeft.gameObject.SetActive(false);
 				steerRight2.gameObject.SetActive(false);
-				float num = Vector3.Distance(startPosition, _car.transform.position);
-				if (num > 60f)
+				float distanceFromStart = Vector3.Distance(startPosition, _car.transform.position);
+				if (distanceFromStart > 60f)
 				{
 					stepIndex = 1;
 					beforSteeringPosition = _car.transform.position;
@@ -161,21 +160,21 @@ public class SteeringJoystickTutorialManager : MonoBehaviour
 			{
 				_car.m_rigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 				steerRight.gameObject.SetActive(true);
-				float value3 = Vector3.Dot(_car.transform.forward, steerRight.transform.up);
-				value3 = Mathf.Clamp(value3, 0f, 0.95f);
-				value3 = 0.25f - Calculator.Map(value3, 0f, 0.95f, 0f, 0.25f);
-				steerRight.fillAmount = value3;
-				Vector3 eulerAngles2 = _car.transform.eulerAngles;
-				if (eulerAngles2.y > 90f)
+				float steerRightFill = Vector3.Dot(_car.transform.forward, steerRight.transform.up);
+				steerRightFill = Mathf.Clamp(steerRightFill, 0f, 0.95f);
+				steerRightFill = 0.25f - Calculator.Map(steerRightFill, 0f, 0.95f, 0f, 0.25f);
+				steerRight.fillAmount = steerRightFill;
+				Vector3 carAngles = _car.transform.eulerAngles;
+				if (carAngles.y > 90f)
 				{
-					Vector3 eulerAngles3 = _car.transform.eulerAngles;
-					eulerAngles3.y = 0f;
-					_car.transform.eulerAngles = eulerAngles3;
+					Vector3 resetAngles = _car.transform.eulerAngles;
+					resetAngles.y = 0f;
+					_car.transform.eulerAngles = resetAngles;
 					_car.transform.position = beforSteeringPosition;
 				}
-				if (value3 < 0.005f)
+				if (steerRightFill < 0.005f)
 				{
-					Debug.Log(value3);
+					Debug.Log(steerRightFill);
 					stepIndex = 2;
 					steerRight.gameObject.SetActive(false);
 					beforSteeringPosition = _car.transform.position;
@@ -209,34 +208,34 @@ public class SteeringJoystickTutorialManager : MonoBehaviour
 					RGAnalytics.SendEvent("FTUE", "Move_Right", string.Empty, "0", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
 				}
 				steerLeft.gameObject.SetActive(true);
-				float num2;
-				Vector3 eulerAngles3 = _car.transform.eulerAngles;
-				if (eulerAngles3.y >= 90f)
+				float steerLeftFill;
+				Vector3 carAngles = _car.transform.eulerAngles;
+				if (carAngles.y >= 90f)
 				{
-					eulerAngles3 = _car.transform.eulerAngles;
-					if (eulerAngles3.y <= 180f)
+					carAngles = _car.transform.eulerAngles;
+					if (carAngles.y <= 180f)
 					{
-						eulerAngles3 = _car.transform.eulerAngles;
-						eulerAngles3.y = 90f;
-						_car.transform.eulerAngles = eulerAngles3;
+						carAngles = _car.transform.eulerAngles;
+						carAngles.y = 90f;
+						_car.transform.eulerAngles = carAngles;
 					}
 				}
-				eulerAngles3 = _car.transform.eulerAngles;
-				if (eulerAngles3.y <= 270f)
+				carAngles = _car.transform.eulerAngles;
+				if (carAngles.y <= 270f)
 				{
-					eulerAngles3 = _car.transform.eulerAngles;
-					if (eulerAngles3.y > 180f)
+					carAngles = _car.transform.eulerAngles;
+					if (carAngles.y > 180f)
 					{
-						eulerAngles3 = _car.transform.eulerAngles;
-						eulerAngles3.y = 270f;
-						_car.transform.eulerAngles = eulerAngles3;
+						carAngles = _car.transform.eulerAngles;
+						carAngles.y = 270f;
+						_car.transform.eulerAngles = carAngles;
 					}
 				}
-				num2 = Quaternion.Angle(_car.transform.rotation, steerRight.transform.rotation);
-				num2 = Mathf.Clamp(num2, 90f, 180f);
-				num2 = Calculator.Map(num2, 90f, 180f, 0.5f, 0f);
-				steerLeft.fillAmount = num2;
-				if (num2 < 0.005f)
+				steerLeftFill = Quaternion.Angle(_car.transform.rotation, steerRight.transform.rotation);
+				steerLeftFill = Mathf.Clamp(steerLeftFill, 90f, 180f);
+				steerLeftFill = Calculator.Map(steerLeftFill, 90f, 180f, 0.5f, 0f);
+				steerLeft.fillAmount = steerLeftFill;
+				if (steerLeftFill < 0.005f)
 				{
 					stepIndex = 15;
 					steerLeft.gameObject.SetActive(false);
@@ -379,24 +378,24 @@ public class SteeringJoystickTutorialManager : MonoBehaviour
 			{
 				_car.m_rigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 				steerRight2.gameObject.SetActive(true);
-				float value2 = Vector3.Dot(_car.transform.forward, steerRight.transform.up);
-				value2 = Mathf.Clamp(value2, -1f, -0.05f);
-				value2 = 0.25f - Calculator.Map(value2, -1f, -0.05f, 0f, 0.25f);
-				steerRight2.fillAmount = value2;
+				float steerRight2Fill = Vector3.Dot(_car.transform.forward, steerRight.transform.up);
+				steerRight2Fill = Mathf.Clamp(steerRight2Fill, -1f, -0.05f);
+				steerRight2Fill = 0.25f - Calculator.Map(steerRight2Fill, -1f, -0.05f, 0f, 0.25f);
+				steerRight2.fillAmount = steerRight2Fill;
 				if (_car.transform.eulerAngles.y < 270f)
 				{
-					Vector3 eulerAngles = _car.transform.eulerAngles;
-					if (eulerAngles.y > 200f)
+					Vector3 carAngles = _car.transform.eulerAngles;
+					if (carAngles.y > 200f)
 					{
-						Vector3 eulerAngles2 = _car.transform.eulerAngles;
-						eulerAngles2.y = 270f;
-						_car.transform.eulerAngles = eulerAngles2;
+						Vector3 resetAngles = _car.transform.eulerAngles;
+						resetAngles.y = 270f;
+						_car.transform.eulerAngles = resetAngles;
 						_car.transform.position = beforSteeringPosition;
 					}
 				}
-				if (value2 < 0.005f)
+				if (steerRight2Fill < 0.005f)
 				{
-					Debug.Log(value2);
+					Debug.Log(steerRight2Fill);
 					stepIndex = 4;
 					steerRight2.gameObject.SetActive(false);
 					RGAnalytics.SendEvent("FTUE", "Straight_Direction", string.Empty, "0", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
@@ -409,11 +408,10 @@ public class SteeringJoystickTutorialManager : MonoBehaviour
 
 	private void RaiseMissionText(string _text, float _duration = 600f)
 	{
-		MissionTextEvent missionTextEvent2 = new MissionTextEvent();
-		missionTextEvent2.animate = true;
-		missionTextEvent2.duration = _duration;
-		missionTextEvent2.text = _text;
-		MissionTextEvent e = missionTextEvent2;
-		Events.instance.Raise(e);
+		MissionTextEvent missionTextEvent = new MissionTextEvent();
+		missionTextEvent.animate = true;
+		missionTextEvent.duration = _duration;
+		missionTextEvent.text = _text;
+		Events.instance.Raise(missionTextEvent);
 	}
 }
