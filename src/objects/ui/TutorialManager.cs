@@ -80,24 +80,22 @@ public class TutorialManager : MonoBehaviour
 
 	private void activate(int s)
 	{
-		GameObject[] array = steps[s].activate;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject target in steps[s].activate)
 		{
-			if (!(gameObject == null))
+			if (target != null)
 			{
-				NGUITools.SetActive(gameObject, state: true);
+				NGUITools.SetActive(target, state: true);
 			}
 		}
 	}
 
 	private void deactivate(int s)
 	{
-		GameObject[] array = steps[s].deactivate;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject target in steps[s].deactivate)
 		{
-			if (!(gameObject == null))
+			if (target != null)
 			{
-				NGUITools.SetActive(gameObject, state: false);
+				NGUITools.SetActive(target, state: false);
 			}
 		}
 	}
@@ -166,7 +164,7 @@ public class TutorialManager : MonoBehaviour
 		{
 			SceneFadeInOut sceneFadeInOut = (SceneFadeInOut)Object.FindObjectOfType(typeof(SceneFadeInOut));
 			GameManager.previewSceneData.SceneName = Application.loadedLevelName;
-			if ((bool)sceneFadeInOut)
+			if (sceneFadeInOut)
 			{
 				sceneFadeInOut.toScene = steps[step].switchToScene;
 				sceneFadeInOut.showUIBySceneEnding = false;
