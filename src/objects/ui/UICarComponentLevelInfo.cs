@@ -51,17 +51,17 @@ public class UICarComponentLevelInfo : MonoBehaviour
 	{
 		Car car = GameManager.Player.car;
 		CarComponentGroup componentGroup = car.componentList.groups.First((CarComponentGroup x) => x.category == category);
-		int num = 0;
-		CarComponent carComponent = null;
-		foreach (CarComponent carComponent2 in componentGroup.components)
+		int componentNumber = 0;
+		CarComponent lastUpgraded = null;
+		foreach (CarComponent component in componentGroup.components)
 		{
-			num++;
-			if (carComponent2.isUpgraded && num != componentGroup.components.Length)
+			componentNumber++;
+			if (component.isUpgraded && componentNumber != componentGroup.components.Length)
 			{
-				carComponent = carComponent2;
+				lastUpgraded = component;
 				continue;
 			}
-			currentComponent = carComponent2;
+			currentComponent = component;
 			if (!lb_LVL_value)
 			{
 				Debug.LogError("Value label is not set. Category = " + this.category);
@@ -73,18 +73,18 @@ public class UICarComponentLevelInfo : MonoBehaviour
 				{
 					lb_LVL_value.text = currentComponent.researchTopic.topicName.Replace("LVL", string.Empty).Trim();
 				}
-				else if (carComponent != null && carComponent.researchTopic != null)
+				else if (lastUpgraded != null && lastUpgraded.researchTopic != null)
 				{
-					lb_LVL_value.text = carComponent.researchTopic.topicName.Replace("LVL", string.Empty).Trim();
+					lb_LVL_value.text = lastUpgraded.researchTopic.topicName.Replace("LVL", string.Empty).Trim();
 				}
 				else
 				{
 					lb_LVL_value.text = "0";
 				}
 			}
-			else if ((target == Target.Current || target == Target.NextOrCurrent) && carComponent != null)
+			else if ((target == Target.Current || target == Target.NextOrCurrent) && lastUpgraded != null)
 			{
-				lb_LVL_value.text = carComponent.researchTopic.topicName.Replace("LVL", string.Empty).Trim();
+				lb_LVL_value.text = lastUpgraded.researchTopic.topicName.Replace("LVL", string.Empty).Trim();
 			}
 			else
 			{
