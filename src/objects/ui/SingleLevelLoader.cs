@@ -45,14 +45,14 @@ public class SingleLevelLoader : MonoBehaviour
 	private void startTransition()
 	{
 		SceneFadeInOut sceneFadeInOut = (SceneFadeInOut)Object.FindObjectOfType(typeof(SceneFadeInOut));
-		if ((bool)sceneFadeInOut)
+		if (sceneFadeInOut)
 		{
 			sceneFadeInOut.toScene = levelData.toScene;
 			sceneFadeInOut.showUIBySceneEnding = false;
 			sceneFadeInOut.setState(SceneFadeInOut.State.SceneEnding);
 			sceneFadeInOut.alpha = 1f;
 			GameManager.previewSceneData.SceneName = Application.loadedLevelName;
-			if ((bool)GameManager.Player.car && (bool)GameManager.Player.car.vehicleController)
+			if (GameManager.Player.car && GameManager.Player.car.vehicleController)
 			{
 				GameManager.previewSceneData.playerPosition = GameManager.Player.car.vehicleController.transform.position;
 				GameManager.previewSceneData.playerRotation = GameManager.Player.car.vehicleController.transform.rotation;
