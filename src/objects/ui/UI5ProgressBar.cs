@@ -18,7 +18,7 @@ public class UI5ProgressBar : MonoBehaviour
 		}
 		set
 		{
-			if ((bool)fg)
+			if (fg)
 			{
 				fg.fillAmount = value;
 			}
@@ -27,7 +27,7 @@ public class UI5ProgressBar : MonoBehaviour
 
 	public void setProgressInfo(string _txt)
 	{
-		if ((bool)progressInfo)
+		if (progressInfo)
 		{
 			progressInfo.text = _txt;
 		}
@@ -35,7 +35,7 @@ public class UI5ProgressBar : MonoBehaviour
 
 	public void setInfo(string _txt)
 	{
-		if ((bool)info)
+		if (info)
 		{
 			info.text = _txt;
 		}
