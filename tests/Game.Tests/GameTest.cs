@@ -21,6 +21,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(saves, "persistent"));
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             EngineDriver.Reset();
+            GameManager.Pause = new Pause();   // a static: a test that ends with the game pausing leaves it running down
         }
 
         /// <summary>A loopback port that nothing listens on.</summary>
