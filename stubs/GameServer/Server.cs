@@ -77,7 +77,8 @@ namespace GameServer
             {
                 HttpListenerContext ctx;
                 try { ctx = listener.GetContext(); } catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
+                // a request cut off by the server closing or the client leaving is dropped
+                ThreadPool.QueueUserWorkItem(_ => { try { Handle(ctx); } catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException || e is IOException) { } });
             }
         }
 
