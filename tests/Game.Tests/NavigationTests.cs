@@ -199,6 +199,20 @@ namespace Game.Tests
             Assert.True(AudioListener.volume > 0f);
         }
 
+        // UI-3: in a scene with the fader but no SceneFadeInOut, the scene button fades the screen, then loads its scene.
+        [Fact]
+        public void SceneButtonWithOnlyTheFaderFadesThenLoadsItsScene()
+        {
+            Load("garage");
+            var fader = Scene.Add<UIFader>("UIFader", f => { f.panel = f.gameObject.AddComponent<UIPanel>(); f.fadeInCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f); });
+            var button = Scene.Add<LoadSceneAction>("RaceButton", b => { b.sceneName = "PrisonEscape"; b.showAds = false; });
+            EngineDriver.Frame();
+
+            UICamera.Click(button.gameObject);
+            Assert.True(EngineDriver.RunUntil(() => Application.loadedLevelName == "PrisonEscape", 100));
+            Assert.Equal(1f, fader.alpha);
+        }
+
         // LEVEL-2: CONTINUE goes back to the scene the player came from; with none recorded it stays.
         [Theory]
         [InlineData("Civilian_Traffic", "Civilian_Traffic")]

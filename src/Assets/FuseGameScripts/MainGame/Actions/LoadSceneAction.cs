@@ -23,17 +23,17 @@ public class LoadSceneAction : Action {
 
 	void Update(){
 
+		if(useUIFader && UIFader.Singleton != null && UIFader.Singleton.isFadeInCompleted){ 
+			useUIFader = false;
+			GameManager.LoadLevel(sceneName);
+			enabled = false;
+		}
+
 		if(false == Application.HasProLicense()){ return; } 
 		
 		if( loader == null && preloadOnStart){
 			loader = Application.LoadLevelAsync(sceneName); 
 			loader.allowSceneActivation = false; 
-		}
-		
-		if(useUIFader && UIFader.Singleton != null && UIFader.Singleton.isFadeInCompleted){ 
-			useUIFader = false;
-			GameManager.LoadLevel(sceneName);
-			enabled = false;
 		}
 		
 	}
