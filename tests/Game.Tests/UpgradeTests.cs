@@ -223,6 +223,12 @@ namespace Game.Tests
                 i.category = "Engine";
                 i.ui = new UpgradeStatInfo.UI { lb_from = Label("From"), lb_to = Label("To"), from_format = "{0:0} MPH", to_format = "{0:0} MPH" };
             });
+            UISprite Bar(string n) { return new GameObject(n).AddComponent<UISprite>(); }
+            var speedBar = Make<UpgradeStatProgress>("SpeedBar", p =>
+            {
+                p.category = "Engine";
+                p.ui = new UpgradeStatProgress.UI { active = new GameObject("BarOn"), inactive = new GameObject("BarOff"), progressActive = Bar("Now"), progressInactive = Bar("NowOff"), progressDelta = Bar("Gain") };
+            });
             EngineDriver.Frame();
 
             UICamera.Click(engine.gameObject);
@@ -234,6 +240,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "next", "" }, engine.ui.activeSlots.sprites.Select(x => x.spriteName));
             Assert.Equal(new[] { "off", "" }, engine.ui.inactiveSlots.sprites.Select(x => x.spriteName));
             Assert.Equal(("45 MPH", "67 MPH"), (speed.ui.lb_from.text, speed.ui.lb_to.text));
+            Assert.True(speedBar.ui.progressDelta.gameObject.activeSelf); // the chosen category's bar shows the gain
         }
 
         // UPGRADE-1: the preview offers the next part for cash once researched, and its research while not.

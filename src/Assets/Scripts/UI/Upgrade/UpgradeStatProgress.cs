@@ -140,9 +140,8 @@ public class UpgradeStatProgress : MonoBehaviour
     {
         if (e.category == string.Empty) { return; }
         Activate();
-        updateState(e.car, e.showMaxValues);
-
         isSelected = (e.category == this.category);
+        updateState(e.car, e.showMaxValues);
     }
 
     private void OnAfterRedirect(AfterRedirectEvent e)
