@@ -711,6 +711,20 @@ namespace Game.Tests
             Assert.Equal(25, PlayerLocalData.Gold);
         }
 
+        // PVP-5: with one upgrade token in the game, the wheel drawn again after a spin offers that token again.
+        [Fact]
+        public void WheelWithOneTokenOfItsTypeIsDrawnAgainAfterASpin()
+        {
+            Session();
+            var turbo = ScriptableObject.CreateInstance<Token>();
+            turbo.id = "token_turbo"; turbo.tokenType = Token.TokenType.Upgrade;
+            Make<TokenManager>("TokenManager", t => t.tokenDataList.Add(turbo));
+            var wheel = Wheel(new WheelOfFortuneUI.PrizeData { tokenType = Token.TokenType.Upgrade, chance = 1f });
+
+            Assert.True(System.Threading.Tasks.Task.Run(() => wheel.Refresh()).Wait(5000)); // as each stop of the wheel does
+            Assert.Same(turbo, wheel.prizeDataList[0].token);
+        }
+
         // ---- PVP-7: the season-end reward ----
 
         // PVP-7: back in the garage after the season's time ran out, the reward of the rank reached is offered once;

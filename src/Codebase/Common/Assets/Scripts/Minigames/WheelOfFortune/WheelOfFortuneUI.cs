@@ -186,7 +186,7 @@ public class WheelOfFortuneUI : MonoBehaviour
                         firstUpgradeToken = prize.token;
                         isRandomTokenSet = true;
                     }
-                    else if (prize.token != null && prize.token.id != firstUpgradeToken.id)
+                    else if (prize.token != null && (prize.token.id != firstUpgradeToken.id || TokenManager.GetActiveTokensByType(prize.tokenType).Count < 2))
                     {
                         isRandomTokenSet = true;
                     }
