@@ -192,7 +192,9 @@ namespace Game.Tests
             }
 
             // The upgrade screen shows the mini tree: its top-speed tile becomes the step the next bubble points at.
+            tree.show(carTree, "Engine"); // a tree shown before: its tile is taken again for the top speed
             tree.show(upgradeTree, "Engine");
+            EngineDriver.Frame();
             var tile = GameObject.Find("Tree_Item(Clone)").GetComponent<MiniUITopicItem>();
             Scene.TapBubble();
             NextBubble();

@@ -37,14 +37,16 @@ public class MiniUIResearchTreeView : MonoBehaviour
         for (int i = 0; i < topicTree.windows.Count; i++)
         {
             ResearchTopicNode node = topicTree.windows[i];
-            if (i >= items.Count)
+            bool tutorialTopic = GameManager.Player.CurrentTutorial == Player.Tutorials.PurchaseAndResearch && node.researchTopic.ID == "11692_Tier_1_Max_Speed_001";
+            // a pooled item is made anew when it holds the tutorial step and should not, or should and does not
+            if (i >= items.Count || (items[i].tag == "TutorialStep") != tutorialTopic)
             {
                 GameObject go = GameObject.Instantiate(topicItemPrefab, panel.transform.position, Quaternion.identity) as GameObject;
                 go.transform.parent = panel.transform;
                 go.transform.localScale = topicItemPrefab.transform.localScale;
 
                 //if it is tutorial add Tutorial component and change tag
-                if (GameManager.Player.CurrentTutorial == Player.Tutorials.PurchaseAndResearch && node.researchTopic.ID == "11692_Tier_1_Max_Speed_001")
+                if (tutorialTopic)
                 {
                     TutorialClickButtonUiStep tut = go.AddComponent<TutorialClickButtonUiStep>();
                     tut.zOffset = -800;
@@ -86,7 +88,15 @@ public class MiniUIResearchTreeView : MonoBehaviour
                     GameObject.Destroy(tut.gameObject.GetComponent<BoxCollider>());
                     go.tag = "TutorialStep";
                 }
-                items.Add(go.GetComponent<MiniUITopicItem>());
+                if (i < items.Count)
+                {
+                    GameObject.Destroy(items[i].gameObject);
+                    items[i] = go.GetComponent<MiniUITopicItem>();
+                }
+                else
+                {
+                    items.Add(go.GetComponent<MiniUITopicItem>());
+                }
             }         
 
             items[i].parent = this;

@@ -48,14 +48,16 @@ public class UIResearchTreeView : MonoBehaviour {
 				
 		for (int i = 0; i < topicTree.windows.Count; ++i) {
 			ResearchTopicNode node = (ResearchTopicNode)topicTree.windows[i];
+			bool tutorialTopic = GameManager.Player.CurrentTutorial == Player.Tutorials.PurchaseAndResearch && node.researchTopic.ID == "11692_Tier_1_Max_Speed_001";
 			
-		    if (i >= this.items.Count) {
+		    // a pooled item is made anew when it holds the tutorial step and should not, or should and does not
+		    if (i >= this.items.Count || (this.items[i].tag == "TutorialStep") != tutorialTopic) {
 				GameObject loadItem = (GameObject)GameObject.Instantiate(topicItemPrefab, this.panel.transform.position, Quaternion.identity);
 				loadItem.transform.parent = this.panel.transform;
 				loadItem.transform.localScale = this.topicItemPrefab.transform.localScale;
 				
 				// Enable tutorial
-				if (GameManager.Player.CurrentTutorial == Player.Tutorials.PurchaseAndResearch && node.researchTopic.ID == "11692_Tier_1_Max_Speed_001")
+				if (tutorialTopic)
 				{					
 					// Add tutorial step
 					TutorialClickButtonUiStep tutorialStep = loadItem.AddComponent<TutorialClickButtonUiStep>();
@@ -107,7 +109,12 @@ public class UIResearchTreeView : MonoBehaviour {
 					loadItem.tag = "TutorialStep";
 				}
 				
-				this.items.Add(loadItem.GetComponent<UITopicItem>());
+				if (i < this.items.Count) {
+					GameObject.Destroy(this.items[i].gameObject);
+					this.items[i] = loadItem.GetComponent<UITopicItem>();
+				} else {
+					this.items.Add(loadItem.GetComponent<UITopicItem>());
+				}
 		    }
 			
 		    this.items[i].parent = this;
