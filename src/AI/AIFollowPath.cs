@@ -245,6 +245,8 @@ public class AIFollowPath : MGBaseClass
             var damp = Mathf.Clamp(linePointToCarDistance, 0, damping*vehicleController.motorInput);
             damp = damping + 1 - damp;
             transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(lookAtDirection, Vector3.up), Time.fixedDeltaTime*damp);
+            vehicleController.brakeInput = 0;
+            vehicleController.handbrakeInput = 0;
         }
         else
         {

@@ -60,7 +60,7 @@ public class AISensor : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (!isCarMoving)
+        if (!isCarMoving && !onHitOneOfAll)
         {
             return;
         }
